@@ -1,0 +1,22 @@
+using Newtonsoft.Json;
+using System;
+using System.Text;
+
+namespace LiveCapture.Domain
+{
+    [Serializable]
+    public class City : DomainBase
+    {
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("province")]
+        public Province Province { get; set; }
+
+        public override string ToString()
+        {
+            // Throws if Province is null; Name may be null without error.
+            return new StringBuilder(Name).Append(" (").Append(Province.Name).Append(")").ToString();
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using LiveCapture.Helpers;
+using Newtonsoft.Json;
+using System;
+
+namespace LiveCapture.Domain
+{
+    /// <summary>
+    /// Base for every serialisable entity: carries the Id and JSON output.
+    /// </summary>
+    [Serializable]
+    public class DomainBase
+    {
+        public string ToJson()
+        {
+            return JsonHelper.ToJson(this);
+        }
+
+        [JsonProperty("id")]
+        public string Id { get; set; }
+
+        /// <summary>
+        /// Two objects are equal by Id only when both Ids are non-empty; otherwise this falls back
+        /// to reference equality.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            if (obj is DomainBase && !string.IsNullOrEmpty((obj as DomainBase).Id) && !string.IsNullOrEmpty(Id))
+            {
+                return (obj as DomainBase).Id.Equals(Id);
+            }
+
+            return this == obj;
+        }
+
+        public override int GetHashCode()
+        {
+            // The hash stays reference-based, so objects equal by Id can hash differently;
+            // Dictionary and HashSet lookups by Id will not find them.
+            return base.GetHashCode();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace LiveCapture
+{
+    [Serializable]
+    public enum EnvironmentConfig
+    {
+        Local,
+        Dev,
+        Demo,
+        Prod
+    };
+}
