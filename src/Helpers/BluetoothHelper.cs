@@ -30,13 +30,13 @@ namespace LiveCapture.Helpers
         private void Init()
         {
             Logger.Info("Enter");
-            var radios = BluetoothRadio.AllRadios;
+            var radios = BluetoothRadio.Default;
             mClient = new BluetoothClient();
         }
 
         public static bool CheckBluetoothStatus()
         {
-            if (BluetoothRadio.PrimaryRadio == null)
+            if (BluetoothRadio.Default == null)
             {
                 return false;
             }
@@ -44,7 +44,7 @@ namespace LiveCapture.Helpers
             {
                 // Besides reporting whether a primary radio exists, this check switches that radio
                 // to connectable mode.
-                BluetoothRadio.PrimaryRadio.Mode = RadioMode.Connectable;
+                BluetoothRadio.Default.Mode = RadioMode.Connectable;
                 return true;
             }
         }
@@ -58,7 +58,7 @@ namespace LiveCapture.Helpers
                 var ret = new List<BluetoothDevice>();
                 // DiscoverDevices blocks until the inquiry ends, so it runs inside Task.Run, and
                 // filterFunc is called on that worker thread.
-                var deviceList = mClient.DiscoverDevices();
+                var deviceList = mClient.DiscoverDevices().ToArray();
                 for (int i = 0; i < deviceList.Length; i++)
                 {
                     // Paired mirrors the stack's Authenticated flag.

@@ -1,4 +1,3 @@
-using LiveCapture.Update;
 using System.IO;
 
 namespace LiveCapture.Helpers

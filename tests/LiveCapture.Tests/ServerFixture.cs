@@ -1,0 +1,30 @@
+using LiveCapture.StandInServer;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+namespace LiveCapture.Tests;
+
+/// <summary>
+/// Starts the local stand-in server on a free port of this machine and points the program's REST
+/// address at it, as the Local environment does. The program reads its INI file under the Windows
+/// relative name, which is written here in the working directory.
+/// </summary>
+public sealed class ServerFixture : IAsyncLifetime
+{
+    public static readonly string IniPath = Path.GetFullPath(".\\LiveCapture.INI");
+
+    private WebApplication app;
+
+    public async Task InitializeAsync()
+    {
+        File.WriteAllText(IniPath, "[LC]\nEnvironment=Local\n");
+        app = StandInApp.Create(new[] { "--urls", "http://127.0.0.1:0" });
+        await app.StartAsync();
+        Constants.DEFAULT_REST_URL = app.Urls.First() + "/";
+    }
+
+    public async Task DisposeAsync() => await app.DisposeAsync();
+}
+
+[CollectionDefinition("server")]
+public class ServerCollection : ICollectionFixture<ServerFixture> { }
