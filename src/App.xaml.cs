@@ -3,6 +3,7 @@
  * the environment name LcIniHelper reads, and makes sure a temp folder under the current working
  * directory exists.
  */
+using LiveCapture.Domain;
 using LiveCapture.Helpers;
 using LiveCapture.Properties;
 using System;

@@ -1,3 +1,4 @@
+using LiveCapture.Domain;
 using LiveCapture.StandInServer;
 using Microsoft.AspNetCore.Builder;
 using Xunit;

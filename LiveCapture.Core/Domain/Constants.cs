@@ -1,4 +1,4 @@
-namespace LiveCapture
+namespace LiveCapture.Domain
 {
     /// <summary>
     /// Values shared at run time: the REST address that App sets from the environment, and the
