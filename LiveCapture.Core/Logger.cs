@@ -19,6 +19,10 @@ namespace LiveCapture
 
         public static void Warn(Exception ex, string message, params object[] args) => Write(LogLevel.Warn, ex, message, args);
 
+        public static void Error(string message, params object[] args) => Write(LogLevel.Error, null, message, args);
+
+        public static void Error(Exception ex) => Write(LogLevel.Error, ex, ex.Message, null);
+
         public static void Error(Exception ex, string message, params object[] args) => Write(LogLevel.Error, ex, message, args);
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -35,6 +35,7 @@ namespace LiveCapture
                 {
                     case EnvironmentConfig.Local:
                         Constants.DEFAULT_REST_URL = "http://127.0.0.1:8080/";
+                        Constants.UPDATE_INFO_URL = Constants.DEFAULT_REST_URL + "updates_info.xml";
                         break;
                     case EnvironmentConfig.Dev:
                         Constants.DEFAULT_REST_URL = "http://dev-server.example:8081/live_capture/";

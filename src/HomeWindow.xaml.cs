@@ -138,7 +138,7 @@ namespace LiveCapture
                     // logged-out state.
                     DoctorHelper.Logout(false, false);
                     var autologged = await DoctorHelper.AutoLoginAsync();
-                    if (autologged == ErrorCode.Ok)
+                    if (autologged == LoginResult.Ok)
                     {
                         await LoadMeasurementsAsync();
                     }

@@ -56,7 +56,7 @@ namespace LiveCapture
                 }
             });
 
-            if (loginResult != LoginResult.OK)
+            if (loginResult != LoginResult.Ok)
             {
                 DoctorHelper.Logout(true, true);
             }

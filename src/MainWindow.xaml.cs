@@ -42,11 +42,11 @@ namespace LiveCapture
             Logger.Info("Enter");
             try
             {
-                var r = await Network.HttpServices.Instance.GetContentStringAsync("http://updates.example/livecapture/updates_info.xml");
+                await Network.HttpServices.Instance.GetContentStringAsync(Constants.UPDATE_INFO_URL);
                 Logger.Debug("User old check version method");
                 AutoUpdater.ReportErrors = true;
                 AutoUpdater.CheckForUpdateEvent += AutoUpdater_CheckForUpdateEvent;
-                AutoUpdater.Start("http://updates.example/livecapture/updates_info.xml");
+                AutoUpdater.Start(Constants.UPDATE_INFO_URL);
             }
             catch (Network.HttpWebException httpEx)
             {
@@ -67,7 +67,7 @@ namespace LiveCapture
                     StartWindows();
                     return;
                 }
-                if (appUpdateObject != null && appUpdateObject.Status != AppUpdateStatus.UpToDate)
+                if (appUpdateObject != null && appUpdateObject.Status != AppUpdateStatus.None)
                 {
                     Logger.Debug("AppUpdateStatus: {0}", appUpdateObject);
                     if (appUpdateObject.Status == AppUpdateStatus.Mandatory)
@@ -176,7 +176,7 @@ namespace LiveCapture
             {
                 var r = await DoctorHelper.AutoLoginAsync();
                 Logger.Info("Login result: {0}", r);
-                if (r == LoginResult.OK)
+                if (r == LoginResult.Ok)
                 {
                     if (!DoctorHelper.ChooseWorkingGroupAfter && (DoctorHelper.CurrentWorkingGroup == null || !DoctorHelper.CurrentDoctor.UserGroups.Contains(DoctorHelper.CurrentWorkingGroup)))
                     {

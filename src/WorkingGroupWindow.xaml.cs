@@ -94,7 +94,7 @@ namespace LiveCapture
             else
             {
                 Logger.Info("Ok_Click - Selected item isn't user group object");
-                MessageBox.Show(Resources.SelectWorkingGroupNeeded, Resources.Attention, MessageBoxButton.OK);
+                MessageBox.Show(Properties.Resources.SelectWorkingGroupNeeded, Properties.Resources.Attention, MessageBoxButton.OK);
             }
         }
     }

@@ -13,6 +13,9 @@ namespace LiveCapture.Domain
         Male,
         [EnumMember(Value = "F")]
         [Description("F")]
-        Female
+        Female,
+        [EnumMember(Value = "O")]
+        [Description("O")]
+        Other
     }
 }

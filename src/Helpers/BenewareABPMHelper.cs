@@ -550,7 +550,7 @@ namespace LiveCapture.Helpers
                 {
                     DoctorHelper.Logout(false, false);
                     var result = await DoctorHelper.AutoLoginAsync();
-                    if (result == DoctorHelper.Status.SUCCESS)
+                    if (result == LoginResult.Ok)
                     {
                         await UploadStart(measurementMetadata);
                     }
@@ -623,13 +623,17 @@ namespace LiveCapture.Helpers
         public enum ReadDataStatus
         {
             SUCCESS,
-            CANCEL
+            CANCEL,
+            UNKNOWN,
+            DLL_ERROR
         }
 
         public enum InitStatus
         {
             SUCCESS,
-            CANCEL
+            CANCEL,
+            UNKNOWN,
+            DLL_ERROR
         }
 
         public enum UploadMeasurementStatus

@@ -18,7 +18,7 @@ public static class StandInApp
         app.Use(async (context, next) =>
         {
             var path = context.Request.Path.Value;
-            if (path == "/authenticate" || path == "/version/app" || store.UserOf(context.Request.Headers.Authorization) != null)
+            if (path == "/authenticate" || path == "/version/app" || path == "/updates_info.xml" || store.UserOf(context.Request.Headers.Authorization) != null)
                 await next();
             else
                 context.Response.StatusCode = StatusCodes.Status401Unauthorized;
