@@ -39,6 +39,7 @@ namespace LiveCapture
             };
 
             DataContext = mViewModel;
+            birthStateComboBox.SelectionChanged += (sender, e) => mViewModel.BirthStateSelectionChangedCommand.Execute(birthStateComboBox.SelectedItem);
         }
     }
 }
