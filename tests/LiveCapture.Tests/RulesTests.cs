@@ -1,6 +1,7 @@
 using LiveCapture.Domain;
 using LiveCapture.Helpers;
 using LiveCapture.Network;
+using LiveCapture.Vendor.Beneware.Abpm;
 using Xunit;
 
 namespace LiveCapture.Tests;
@@ -57,5 +58,26 @@ public class RulesTests
         manager.AddFile(new HolterFile { State = Constants.UploadState.Queue });
         Assert.True(manager.AreFilesInProgress());
         manager.Clear();
+    }
+
+    [Fact]
+    public void AbpmRecorderBuffersAreReadAtTheirByteOffsets()
+    {
+        var system = new byte[62];
+        system[0] = 3;
+        system[2] = 24;
+        system[8] = (byte)'R';
+        system[47] = 30;
+        BitConverter.GetBytes((ushort)420).CopyTo(system, 48);
+        system[53] = 15;
+        var info = BeneABPSystemInfo.ConvertFromByte(system, 0, system.Length);
+        Assert.Equal((3, 24, 30, 420, 15), (info.nRecordNum, info.cYear, info.cSampleInterval, info.cDayTimeStart, info.cSampleConfig[1]));
+        Assert.Equal(system, BeneABPSystemInfo.ConvertToByte(info));
+
+        var result = new byte[24];
+        BitConverter.GetBytes((ushort)128).CopyTo(result, 4 + 6);
+        BitConverter.GetBytes((ushort)72).CopyTo(result, 4 + 12);
+        var reading = BeneABPResultInfo.ConvertFromByte(result, 4, 20);
+        Assert.Equal((128, 72), (reading.SBP, reading.HR));
     }
 }
