@@ -44,8 +44,9 @@ namespace LiveCapture.Helpers
 
         public static void WriteStringFilled(string value, int length, BinaryWriter writer, bool zeroTerminated = true)
         {
+            var text = value ?? string.Empty;
             var bytes = new byte[length + (zeroTerminated ? 1 : 0)];
-            Encoding.ASCII.GetBytes(value ?? string.Empty, 0, System.Math.Min(length, (value ?? string.Empty).Length), bytes, 0);
+            Encoding.ASCII.GetBytes(text, 0, System.Math.Min(length, text.Length), bytes, 0);
             writer.Write(bytes);
         }
     }
