@@ -5,7 +5,7 @@ using System.Text;
 namespace LiveCapture.Domain
 {
     [Serializable]
-    public class City : DomainBase
+    public partial class City : DomainBase
     {
         [JsonProperty("name")]
         public string Name { get; set; }

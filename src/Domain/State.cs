@@ -8,7 +8,7 @@ namespace LiveCapture.Domain
     /// LiveCapture.Domain.State
     /// </summary>
     [Serializable]
-    public class State : DomainBase
+    public partial class State : DomainBase
     {
         #region JSON Serialized fields
 

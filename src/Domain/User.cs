@@ -10,7 +10,7 @@ namespace LiveCapture.Domain
     /// LiveCapture.Domain.User
     /// </summary>
     [Serializable]
-    public class User : DomainBase
+    public partial class User : DomainBase
     {
         #region JSON Serialized fields
 

@@ -8,7 +8,7 @@ namespace LiveCapture.Domain
     /// LiveCapture.Domain.UserGroup
     /// </summary>
     [Serializable]
-    public class UserGroup : DomainBase
+    public partial class UserGroup : DomainBase
     {
         #region JSON Serialized fields
 

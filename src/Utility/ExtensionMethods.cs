@@ -1,6 +1,7 @@
 /*
  * Two collection helpers: AddRange appends a list to an ObservableCollection one item at a time,
- * and ClearAll empties every list in an array of double lists.
+ * and ClearAll empties every list in an array of double lists. Handle logs an exception that a
+ * navigation result carries.
  */
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -31,6 +32,11 @@ namespace LiveCapture.Utility
         {
             foreach (var item in ts)
                 item.Clear();
+        }
+
+        public static void Handle(this System.Exception exception)
+        {
+            NLog.LogManager.GetCurrentClassLogger().Error(exception);
         }
     }
 }

@@ -8,7 +8,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using LiveCapture.Domain;
 using LiveCaptureCommons.Domain;
-using LiveCaptureCommons.Network;
+using LiveCapture.Network;
 
 namespace LiveCapture.Utility
 {
@@ -22,6 +22,7 @@ namespace LiveCapture.Utility
 
         public int TotalPages
         {
+            get => _totalPages;
             set => _totalPages = value;
         }
 
@@ -29,6 +30,7 @@ namespace LiveCapture.Utility
 
         public int TotalElements
         {
+            get => _totalElements;
             set => _totalElements = value;
         }
 
@@ -36,6 +38,7 @@ namespace LiveCapture.Utility
 
         public int Size
         {
+            get => _size;
             set => _size = value;
         }
 
@@ -43,6 +46,7 @@ namespace LiveCapture.Utility
 
         public int NumberOfElements
         {
+            get => _numberOfElements;
             set => _numberOfElements = value;
         }
 
@@ -50,6 +54,7 @@ namespace LiveCapture.Utility
 
         public bool First
         {
+            get => _first;
             set => _first = value;
         }
 
@@ -57,30 +62,55 @@ namespace LiveCapture.Utility
 
         public bool Last
         {
+            get => _last;
             set => _last = value;
         }
 
-        private int _number;
+        private int _number = -1;
 
         public int Number
         {
+            get => _number;
             set => _number = value;
         }
 
         public void SetPaging<U>(RestBase<U> restContainer) where U : DomainBase
         {
+            TotalPages = restContainer.TotalPages;
+            TotalElements = restContainer.TotalElements;
+            Size = restContainer.Size;
+            Number = restContainer.Number;
+            NumberOfElements = restContainer.NumberOfElements;
+            First = restContainer.First;
+            Last = restContainer.Last;
         }
 
         public void SetPaging<U>(PagedList<U> list) where U : DomainBase
         {
+            TotalPages = list.TotalPages;
+            TotalElements = list.TotalElements;
+            Size = list.Size;
+            Number = list.Number;
+            NumberOfElements = list.NumberOfElements;
+            First = list.First;
+            Last = list.Last;
         }
 
         public void ClearPaging()
         {
+            TotalPages = 0;
+            TotalElements = 0;
+            Size = 0;
+            Number = -1;
+            NumberOfElements = 0;
+            First = false;
+            Last = false;
         }
 
         public void ClearAll()
         {
+            Clear();
+            ClearPaging();
         }
     }
 }

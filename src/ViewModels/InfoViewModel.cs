@@ -2,6 +2,7 @@
  * Exposes the app version and a command that opens a given web address with the system launcher.
  */
 using Prism.Commands;
+using Prism.Navigation;
 using LiveCaptureCommons.Helpers;
 using System;
 
@@ -10,6 +11,10 @@ namespace LiveCapture.ViewModels
     public class InfoViewModel : ViewModelBase
     {
         public string Version => DeviceInfo.VersionCheck();
+
+        public InfoViewModel(INavigationService navigationService) : base(navigationService)
+        {
+        }
 
         /// <summary>
         /// A new command is built on each read; blank input is logged and skipped, and a malformed

@@ -37,6 +37,16 @@ namespace LiveCapture.ViewModels {
         public DelegateCommand<string> OpenWebSiteCommand { get; private set; }
         public DelegateCommand LoginAsyncCommand { get; private set; }
 
+        private readonly Lazy<LoginService> loginService;
+
+        public LoginViewModel(INavigationService navigationService, Lazy<LoginService> loginService) : base(navigationService) {
+            this.loginService = loginService;
+            IsPassword = true;
+            ChangePasswordVisibility = new DelegateCommand(() => IsPassword = !isPassword);
+            OpenWebSiteCommand = new DelegateCommand<string>(webSite => Xamarin.Forms.Device.OpenUri(new Uri(webSite)));
+            LoginAsyncCommand = new DelegateCommand(LoginAsync);
+        }
+
         /// <summary>
         /// Each check shows an alert and returns, so the login service is only reached with
         /// non-null username and password of at least 6 characters each and a reachable network.
@@ -64,7 +74,7 @@ namespace LiveCapture.ViewModels {
             }
 
             // The keepMeLoggedIn flag is passed through to the service as the user set it.
-            var isSuccess = await loginService.Values.CheckLoginAsync(username, password, keepMeLoggedIn);
+            var isSuccess = await loginService.Value.CheckLoginAsync(username, password, keepMeLoggedIn);
             if (isSuccess) {
                 // Must be stored before CheckWorkingGroup runs, because that query filters on
                 // CurrentUsername.

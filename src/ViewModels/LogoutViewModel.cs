@@ -7,6 +7,8 @@ using LiveCapture.Utility;
 using LiveCapture.Views;
 using Prism.AppModel;
 using Prism.Commands;
+using Plugin.LatestVersion;
+using Prism.Navigation;
 using Rg.Plugins.Popup.Services;
 using System;
 
@@ -15,6 +17,11 @@ namespace LiveCapture.ViewModels {
 
         public DelegateCommand ShowLoginPageCommand { get; private set; }
         public DelegateCommand LeaveFeedbackCommand { get; private set; }
+
+        public LogoutViewModel(INavigationService navigationService) : base(navigationService) {
+            ShowLoginPageCommand = new DelegateCommand(NavigateToLoginAsync);
+            LeaveFeedbackCommand = new DelegateCommand(OpenAppStoreRate);
+        }
 
         async void NavigateToLoginAsync() {
             // Clear login 
@@ -32,5 +39,7 @@ namespace LiveCapture.ViewModels {
         void OpenAppStoreRate() {
             LeaveFeedbackAsync();
         }
+
+        System.Threading.Tasks.Task LeaveFeedbackAsync() => CrossLatestVersion.Current.OpenAppInStore();
     }
 }

@@ -13,6 +13,9 @@ using System;
 namespace LiveCapture.ViewModels {
     public class MainViewModel : ViewModelBase, IPageLifecycleAware {
 
+        public MainViewModel(INavigationService navigationService) : base(navigationService) {
+        }
+
         private async void CheckWorkingGroup() {
             var workingGroup = await connectionService.UserGroupService.GetLocalFirstAsync(x => x.Id == settings.CurrentWorkingUserGroupId &&
                                                                                                     x.UserId == settings.CurrentUsername &&

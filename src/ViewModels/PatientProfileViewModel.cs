@@ -6,20 +6,35 @@ using System;
 using Acr.UserDialogs;
 using Prism.Commands;
 using Prism.Navigation;
-using LiveCapture.Properties;
-using LiveCapture.Services;
 using LiveCapture.Views;
 using LiveCaptureCommons.Domain;
-using LiveCaptureCommons.Domain.ApiResponse;
-using LiveCaptureCommons.Interfaces;
+using LiveCapture.Services;
 
 namespace LiveCapture.ViewModels
 {
-    public class PatientProfileViewModel : ViewModelBase
+    public class PatientProfileViewModel : ViewModelBase, INavigatedAware
     {
-        public User Patient { get; } = null;
+        public User Patient { get; private set; } = null;
 
         public DelegateCommand EditCommand { get; }
+
+        public PatientProfileViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            EditCommand = new DelegateCommand(NavigateToEditPageAsync);
+        }
+
+        public void OnNavigatedFrom(INavigationParameters parameters)
+        {
+        }
+
+        public void OnNavigatedTo(INavigationParameters parameters)
+        {
+            if (parameters.ContainsKey(AppConstants.User))
+            {
+                Patient = (User)parameters[AppConstants.User];
+                RaisePropertyChanged(nameof(Patient));
+            }
+        }
 
         private async void NavigateToEditPageAsync()
         {

@@ -7,10 +7,6 @@ using Prism.Commands;
 using Prism.Navigation;
 using LiveCapture.Services;
 using LiveCaptureCommons.Domain;
-using LiveCaptureCommons.Interfaces;
-using LiveCaptureCommons.Domain.Temp;
-using LiveCapture.Properties;
-using LiveCaptureCommons.Domain.ApiResponse;
 using System;
 
 namespace LiveCapture.ViewModels
@@ -38,6 +34,13 @@ namespace LiveCapture.ViewModels
         private CityType mCityType;
 
         public DelegateCommand<string> SearchCityCommand { get; }
+
+        public SearchCityViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            SearchCityCommand = new DelegateCommand<string>(SearchCityAsync);
+        }
+
+        private System.Threading.Tasks.Task<System.Collections.Generic.List<City>> FindCitiesAsync(string text, CityType cityType) => LocationService.FindCitiesAsync(text);
 
         /// <summary>
         /// A null text ends the search without touching the current results. Otherwise the text is
@@ -68,6 +71,8 @@ namespace LiveCapture.ViewModels
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
+            if (parameters.ContainsKey(NavigationParametersKeys.PARAM_CITY_TYPE))
+                mCityType = (CityType)parameters[NavigationParametersKeys.PARAM_CITY_TYPE];
         }
     }
 }

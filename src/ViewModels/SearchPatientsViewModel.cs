@@ -17,6 +17,7 @@ using LiveCaptureCommons.API.Services;
 using System.Net.Http;
 using LiveCaptureCommons.API.Errors.HttpErrors;
 using LiveCaptureCommons.API.Errors.ServiceErrors;
+using Xamarin.Forms;
 
 namespace LiveCapture.ViewModels
 {
@@ -32,6 +33,13 @@ namespace LiveCapture.ViewModels
         public string TaxCode { set => SetProperty(ref taxCode, value); }
 
         public DelegateCommand SearchCommand { get; }
+
+        public SearchPatientsViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            SearchCommand = new DelegateCommand(SearchPatientAsync);
+            ScanTaxCodeCommand = new DelegateCommand(ScanTaxCodeBarCodeAsync);
+            AddPatientCommand = new DelegateCommand(NavigateToSingupPatientPage);
+        }
         /// <summary>
         /// Because this is async void, exceptions cannot reach the caller, so every failure has to
         /// be handled by the catch blocks here. Only taxCode is sent; the first and last name are
@@ -39,7 +47,7 @@ namespace LiveCapture.ViewModels
         /// </summary>
         async void SearchPatientAsync()
         {
-            PatientService patientService = DependencyService.Retrieve<PatientService>();
+            PatientService patientService = DependencyService.Get<PatientService>();
 
             try
             {
@@ -76,7 +84,7 @@ namespace LiveCapture.ViewModels
                     // These errors are treated as an invalid session. The stored tokens are
                     // cleared, and the absolute path "/WelcomePage" resets the navigation stack.
                     await this.dialogService.AlertAsync(Translator.Instance.Translate("generic_error"), Translator.Instance.Translate("error_request"), "Ok");
-                    DependencyService.Retrieve<IUserSettingsService>().ClearUserTokens();
+                    DependencyService.Get<IUserSettingsService>().ClearUserTokens();
                     await navigationService.NavigateAsync("/WelcomePage");
                 }
                 else

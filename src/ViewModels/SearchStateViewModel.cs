@@ -16,16 +16,22 @@ namespace LiveCapture.ViewModels
     public class SearchStateViewModel : ViewModelBase, IPageLifecycleAware
     {
         private ObservableCollection<State> states;
-        public ObservableCollection<State> States { private set => SetProperty(ref states, value); }
+        public ObservableCollection<State> States { get => states; private set => SetProperty(ref states, value); }
 
         private ObservableCollection<State> filteredStates;
-        public ObservableCollection<State> FilteredStates { private set => SetProperty(ref filteredStates, value); }
+        public ObservableCollection<State> FilteredStates { get => filteredStates; private set => SetProperty(ref filteredStates, value); }
         
 
         private State selectedState;
         public State SelectedState { set => SetProperty(ref selectedState, value); }
 
         public DelegateCommand<string> SearchStateCommand { get; }
+
+        public SearchStateViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            SearchStateCommand = new DelegateCommand<string>(SearchState);
+            Init();
+        }
 
         async void Init()
         {

@@ -26,7 +26,7 @@ namespace LiveCapture.ViewModels
     public class SignUpPatientViewModel : ViewModelBase, INavigatedAware
     {
         private User patient;
-        public User Patient { set => SetProperty(ref patient, value); }
+        public User Patient { get => patient; set => SetProperty(ref patient, value); }
 
         public string[] Sexes { get; }
 
@@ -34,7 +34,7 @@ namespace LiveCapture.ViewModels
         public DateTime SelectedBirthDate { set => SetProperty(ref selectedBirthDate, value); }
 
         private string selectedBirthDateText;
-        public string SelectedBirthDateText { set => SetProperty(ref selectedBirthDateText, value); }
+        public string SelectedBirthDateText { get => selectedBirthDateText; set => SetProperty(ref selectedBirthDateText, value); }
 
         private bool isBirthPlaceVisible;
         public bool IsBirthPlaceVisible { set => SetProperty(ref isBirthPlaceVisible, value); }
@@ -49,6 +49,15 @@ namespace LiveCapture.ViewModels
         bool mIsEdit;
         
         public Command<CityType> SearchCityCommand { get; }
+
+        public SignUpPatientViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            Sexes = Enum.GetNames(typeof(Sex));
+            SearchCityCommand = new Command<CityType>(SearchCity);
+            SearchStateCommand = new DelegateCommand(SearchState);
+            ScanTaxCodeCommand = new DelegateCommand(ScanTaxCodeAsync);
+            SignUpCommand = new DelegateCommand(SignUpAsync);
+        }
         /// <summary>
         /// Passes the requested CityType to the city search page under PARAM_CITY_TYPE.
         /// </summary>
@@ -84,7 +93,7 @@ namespace LiveCapture.ViewModels
             {
                 try
                 {
-                    PatientService patientService = DependencyService.Retrieve<PatientService>();
+                    PatientService patientService = DependencyService.Get<PatientService>();
 
                     // Progress is set inside the try, so the finally below always clears it. The
                     // invalid tax code path never shows the indicator.
@@ -96,7 +105,7 @@ namespace LiveCapture.ViewModels
                     User user = await patientService.GetPatientAsync(patient.TaxCode);
                     // Il nome dell'utente va inserito così perché con il plugin SharedPreferences assegnare un 
                     // oggetto al valore della preferenza comporta errori (l'oggetto viene assegnato a null).
-                    IUserSettingsService preferences = DependencyService.Retrieve<IUserSettingsService>();
+                    IUserSettingsService preferences = DependencyService.Get<IUserSettingsService>();
                     preferences.Username = uname;
                     preferences.UserId = user.Id;
                     preferences.UserTaxCode = user.TaxCode;
@@ -138,7 +147,7 @@ namespace LiveCapture.ViewModels
                         // As on the search page, these errors clear the stored tokens and restart
                         // the app at the welcome page.
                         await this.userDialogs.AlertAsync(Translator.Instance.Translate("generic_error"), Translator.Instance.Translate("error_request"), "Ok");
-                        DependencyService.Retrieve<IUserSettingsService>().ClearUserTokens();
+                        DependencyService.Get<IUserSettingsService>().ClearUserTokens();
                         await this.navigationService.NavigateAsync("/WelcomePage");
                     }
                     else
@@ -172,7 +181,7 @@ namespace LiveCapture.ViewModels
                 // Patient is set through the property so the bound form refreshes. The date field
                 // below is written directly, so its text is formatted explicitly on the next line.
                 Patient = (User) parameters[NavigationParametersKeys.PATIENT];
-                selectedBirthDate = patient.BirthDate;
+                selectedBirthDate = patient.BirthDate.GetValueOrDefault();
                 SelectedBirthDateText = selectedBirthDate.ToString("dd/MM/yyyy");
                 mIsEdit = true;
             }

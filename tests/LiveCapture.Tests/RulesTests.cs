@@ -9,6 +9,19 @@ namespace LiveCapture.Tests;
 [Collection("server")]
 public class RulesTests
 {
+    [Theory]
+    [InlineData("RSSMRA80A01H501U", true)]
+    [InlineData("rssmra80a01h501u", true)]
+    [InlineData("VRDLCU85M10F2LSR", true)]
+    [InlineData("RSSMRA80A01H501X", false)]
+    [InlineData("RSSMRA80Z01H501U", false)]
+    [InlineData("RSSMRA80A01H501", false)]
+    [InlineData(null, false)]
+    public void TaxCodeNeedsItsLayoutAndControlLetter(string taxCode, bool valid)
+    {
+        Assert.Equal(valid, new TaxCodeUtils.TaxCodeVerify().IsValidTaxCode(taxCode));
+    }
+
     [Fact]
     public void NullQueryArgumentsAreDroppedAndLiteralsKept()
     {

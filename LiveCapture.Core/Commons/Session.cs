@@ -1,0 +1,180 @@
+using LiveCapture.Domain;
+using LiveCapture.Network;
+using LiveCaptureCommons.API.Services;
+using LiveCaptureCommons.Domain;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace LiveCapture.Domain
+{
+    /// <summary>The phone app's names for the patient's places, kept in UserDetail.</summary>
+    public partial class User
+    {
+        [JsonIgnore]
+        public City City { get => Detail.BirthCity; set => Detail.BirthCity = value; }
+
+        [JsonIgnore]
+        public City ResidenceCity { get => Detail.City; set => Detail.City = value; }
+
+        [JsonIgnore]
+        public State State { get => Detail.BirthState; set => Detail.BirthState = value; }
+
+        /// <summary>The state of residence is asked on the phone only; the server keeps no such field.</summary>
+        [JsonIgnore]
+        public State ResidenceState { get; set; }
+
+        private UserDetail Detail => UserDetail ?? (UserDetail = new UserDetail());
+    }
+
+    public partial class City
+    {
+        /// <summary>The city of a form where none is chosen yet.</summary>
+        public static readonly City NullCityInstance = new City();
+    }
+
+    public partial class State
+    {
+        /// <summary>The state of a form where none is chosen yet.</summary>
+        public static readonly State NullStateInstance = new State();
+    }
+
+    public partial class UserGroup
+    {
+        /// <summary>Username of the user the group was stored for on this phone.</summary>
+        [JsonIgnore]
+        public string UserId { get; set; }
+
+        [JsonIgnore]
+        public bool IsActive { get; set; }
+    }
+}
+
+namespace LiveCaptureCommons.Domain
+{
+    public enum CityType
+    {
+        Birth,
+        Residence
+    }
+
+    /// <summary>The measurement the phone app is taking now, and whose patient it is for.</summary>
+    public class CurrentMeasurement
+    {
+        public int Id { get; set; }
+        public string Device { get; set; }
+        public int PatientEntityId { get; set; }
+        public string PatientTemporaryId { get; set; }
+        public User Patient { get; set; }
+    }
+}
+
+namespace LiveCaptureCommons.Services
+{
+    /// <summary>
+    /// What the phone app remembers about its user between screens: the signed-in account, its
+    /// working group, the patient registered on this phone and the measurement being taken.
+    /// </summary>
+    public class UserSettings : IUserSettingsService
+    {
+        public string CurrentUsername { get; set; }
+        public string CurrentWorkingUserGroupId { get; set; }
+        public bool IsSignedIn { get; set; }
+        public string CurrentDevice { get; set; }
+        public CurrentMeasurement CurrentMeasurement { get; set; } = new CurrentMeasurement();
+
+        public string Username { get; set; }
+        public string UserId { get; set; }
+        public string UserTaxCode { get; set; }
+        public bool UserRegistered { get; set; }
+
+        /// <summary>Forgets the server session; the stored patient details stay.</summary>
+        public void ClearUserTokens()
+        {
+            HttpServices.Instance.Token = null;
+        }
+
+        public void Logout()
+        {
+            ClearUserTokens();
+            IsSignedIn = false;
+            CurrentUsername = null;
+            CurrentWorkingUserGroupId = null;
+            CurrentMeasurement = new CurrentMeasurement();
+        }
+    }
+
+    /// <summary>The working groups stored on this phone for the users who signed in on it.</summary>
+    public class UserGroupService
+    {
+        private readonly List<UserGroup> localGroups = new List<UserGroup>();
+
+        public Task<UserGroup> GetLocalFirstAsync(Func<UserGroup, bool> predicate)
+        {
+            lock (localGroups) return Task.FromResult(localGroups.FirstOrDefault(predicate));
+        }
+
+        public List<UserGroup> GetLocal(string username)
+        {
+            lock (localGroups) return localGroups.Where(g => g.UserId == username).ToList();
+        }
+
+        public void SaveLocal(string username, IEnumerable<UserGroup> groups)
+        {
+            lock (localGroups)
+            {
+                localGroups.RemoveAll(g => g.UserId == username);
+                foreach (var group in groups)
+                {
+                    group.UserId = username;
+                    group.IsActive = true;
+                    localGroups.Add(group);
+                }
+            }
+        }
+    }
+
+    public class ConnectionService
+    {
+        public UserGroupService UserGroupService { get; } = new UserGroupService();
+    }
+}
+
+namespace LiveCaptureCommons
+{
+    using LiveCaptureCommons.Services;
+
+    /// <summary>Signs a phone user in against the REST server and stores their working groups.</summary>
+    public class LoginService
+    {
+        private readonly UserSettings settings;
+        private readonly ConnectionService connectionService;
+
+        public LoginService(UserSettings settings, ConnectionService connectionService)
+        {
+            this.settings = settings;
+            this.connectionService = connectionService;
+        }
+
+        /// <summary>False when the server refuses the credentials or cannot be reached.</summary>
+        public async Task<bool> CheckLoginAsync(string username, string password, bool keepMeLoggedIn)
+        {
+            try
+            {
+                var jwt = await HttpServices.Instance.PostObjectAsync<JwtResponse>("authenticate", new JwtRequest { Username = username, Password = password });
+                HttpServices.Instance.Token = jwt.Token;
+                var user = (await HttpServices.Instance.GetObjectAsync<HateoasUser>("user")).Principal;
+                connectionService.UserGroupService.SaveLocal(username, user.UserGroups ?? new List<UserGroup>());
+                settings.IsSignedIn = keepMeLoggedIn;
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LiveCapture.Logger.Error(ex);
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using LiveCapture.Services;
+using LiveCapture.ViewModels;
+using LiveCapture.Views;
+using LiveCaptureCommons;
+using LiveCaptureCommons.API.Services;
+using LiveCaptureCommons.Services;
+using Prism.Ioc;
+using Prism.Unity;
+using Xamarin.Forms;
+using ZXing.Net.Mobile.Forms;
+
+namespace LiveCapture
+{
+    /// <summary>
+    /// The phone app: registers the services and, under the names the view models navigate to,
+    /// each page with its view model, then starts at the welcome (login) page.
+    /// </summary>
+    public class App : PrismApplication
+    {
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            var settings = new UserSettings();
+            containerRegistry.RegisterInstance(settings);
+            containerRegistry.RegisterInstance(new ConnectionService());
+            containerRegistry.RegisterInstance(new DialogService());
+            containerRegistry.RegisterSingleton<LoginService, LoginService>();
+            DependencyService.RegisterSingleton<IUserSettingsService>(settings);
+            DependencyService.Register<PatientService>();
+
+            containerRegistry.RegisterForNavigation<WelcomePage, LoginViewModel>();
+            containerRegistry.RegisterForNavigation<WelcomePage, LoginViewModel>("LoginPage");
+            containerRegistry.RegisterForNavigation<MainPage, MainViewModel>();
+            containerRegistry.RegisterForNavigation<MainMasterPage>();
+            containerRegistry.RegisterForNavigation<UserGroupsPage>();
+            containerRegistry.RegisterForNavigation<MasterDetailNavigationPage>("PatientDataNavigationPage");
+            containerRegistry.RegisterForNavigation<SearchPatientsPage, SearchPatientsViewModel>();
+            containerRegistry.RegisterForNavigation<PatientProfilePage, PatientProfileViewModel>();
+            containerRegistry.RegisterForNavigation<PatientProfilePage, PatientProfileViewModel>("PatientDataPage");
+            containerRegistry.RegisterForNavigation<SignUpPatientPage, SignUpPatientViewModel>();
+            containerRegistry.RegisterForNavigation<SignUpPatientPage, SignUpPatientViewModel>("PatientProfileEditingPage");
+            containerRegistry.RegisterForNavigation<SearchStatePage, SearchStateViewModel>();
+            containerRegistry.RegisterForNavigation<SearchCityPage, SearchCityViewModel>();
+            containerRegistry.RegisterForNavigation<InfoPage, InfoViewModel>();
+            containerRegistry.RegisterForNavigation<LogoutPage, LogoutViewModel>();
+            containerRegistry.RegisterForNavigation<ZXingScannerPage>();
+        }
+
+        protected override async void OnInitialized()
+        {
+            await NavigationService.NavigateAsync(nameof(WelcomePage));
+        }
+    }
+}

@@ -1,0 +1,184 @@
+using LiveCapture.Network;
+using LiveCapture.StandIns;
+using LiveCapture.ViewModels;
+using LiveCapture.Views;
+using LiveCaptureCommons.API.Services;
+using LiveCaptureCommons.Services;
+using Prism.Navigation;
+using Xamarin.Forms;
+using Xunit;
+using ZXing.Net.Mobile.Forms;
+
+namespace LiveCapture.Tests;
+
+/// <summary>The phone app's jobs, run through its App, pages and view models on the stand-in phone.</summary>
+[Collection("server")]
+public class PhoneJobsTests
+{
+    private readonly App app;
+
+    public PhoneJobsTests()
+    {
+        PhonePlatform.Start();
+        PhonePlatform.Alerts.Clear();
+        PhonePlatform.Answers.Clear();
+        HttpServices.Instance.Token = null;
+        app = new App();
+    }
+
+    private Page Page => app.MainPage;
+    private UserSettings Settings => app.Container.Resolve<UserSettings>();
+
+    private T ViewModel<T>() => Assert.IsType<T>(Page.BindingContext);
+
+    private static async Task Until(Func<bool> done)
+    {
+        for (var i = 0; i < 200 && !done(); i++) await Task.Delay(25);
+        Assert.True(done(), string.Join("|", PhonePlatform.Alerts));
+    }
+
+    private async Task<T> NavigateAsync<T>(string path, INavigationParameters parameters = null)
+    {
+        var result = await app.Container.Resolve<INavigationService>().NavigateAsync(path, parameters);
+        Assert.True(result.Success, result.Exception?.ToString());
+        return ViewModel<T>();
+    }
+
+    private async Task LoginAsync(string username, string password)
+    {
+        var login = ViewModel<LoginViewModel>();
+        login.Username = username;
+        login.Password = password;
+        var alerts = PhonePlatform.Alerts.Count;
+        login.LoginAsyncCommand.Execute();
+        await Until(() => Page is not WelcomePage || PhonePlatform.Alerts.Count > alerts);
+    }
+
+    [Fact]
+    public async Task LoginStartsAtWelcomeAndSendsANewUserToChooseAWorkingGroup()
+    {
+        Assert.IsType<WelcomePage>(Page);
+        await LoginAsync("doctor", "doctor");
+
+        Assert.IsType<UserGroupsPage>(Page);
+        Assert.Equal("doctor", Settings.CurrentUsername);
+        Assert.Equal(2, app.Container.Resolve<ConnectionService>().UserGroupService.GetLocal("doctor").Count);
+    }
+
+    [Fact]
+    public async Task LoginRefusesShortInputAndWrongPasswordsOnTheSamePage()
+    {
+        await LoginAsync("doc", "doctor");
+        await LoginAsync("doctor", "wrongpassword");
+
+        Assert.IsType<WelcomePage>(Page);
+        Assert.Equal(2, PhonePlatform.Alerts.Count);
+        Assert.Contains("Kullanıcı adı çok kısa.", PhonePlatform.Alerts[0]);
+        Assert.Contains("Kullanıcı adı ve şifrenizi kontrol edin.", PhonePlatform.Alerts[1]);
+        Assert.Null(Settings.CurrentUsername);
+    }
+
+    [Fact]
+    public async Task LogoutAsksFirstAndThenReturnsToLogin()
+    {
+        await LoginAsync("doctor", "doctor");
+        var logout = await NavigateAsync<LogoutViewModel>("LogoutPage");
+
+        PhonePlatform.Answers.Enqueue(false);
+        logout.ShowLoginPageCommand.Execute();
+        await Until(() => PhonePlatform.Alerts.Count == 1);
+        Assert.IsType<LogoutPage>(Page);
+
+        PhonePlatform.Answers.Enqueue(true);
+        logout.ShowLoginPageCommand.Execute();
+        await Until(() => Page is WelcomePage);
+        Assert.Null(Settings.CurrentUsername);
+        Assert.Null(HttpServices.Instance.Token);
+    }
+
+    [Fact]
+    public async Task SignUpRegistersAPatientWithAValidTaxCodeOnly()
+    {
+        await LoginAsync("doctor", "doctor");
+        Settings.CurrentWorkingUserGroupId = "g1";
+        var signUp = await NavigateAsync<SignUpPatientViewModel>("SignUpPatientPage");
+        signUp.Patient.FirstName = "Luca";
+        signUp.Patient.LastName = "Verdi";
+
+        signUp.Patient.TaxCode = "VRDLCU85M10F205X";
+        signUp.SignUpCommand.Execute();
+        await Until(() => PhonePlatform.Alerts.Count == 1);
+        Assert.Contains("TAX CODE ERROR", PhonePlatform.Alerts[0]);
+
+        signUp.Patient.TaxCode = "VRDLCU85M10F205H";
+        signUp.SignUpCommand.Execute();
+        await Until(() => Page is MainPage);
+        Assert.True(Settings.UserRegistered);
+        Assert.Equal("VRDLCU85M10F205H", Settings.UserTaxCode);
+        var saved = await new PatientService().GetPatientAsync("VRDLCU85M10F205H");
+        Assert.Equal(saved.Id, Settings.UserId);
+        Assert.Equal("Verdi", saved.LastName);
+
+        var again = await NavigateAsync<SignUpPatientViewModel>("SignUpPatientPage");
+        again.Patient.TaxCode = "VRDLCU85M10F205H";
+        again.SignUpCommand.Execute();
+        await Until(() => PhonePlatform.Alerts.Count == 2);
+        Assert.Contains("already exists", string.Join("|", PhonePlatform.Alerts));
+    }
+
+    [Fact]
+    public async Task ScannedTaxCodeFindsThePatientWhoseProfileCanBeEdited()
+    {
+        await LoginAsync("doctor", "doctor");
+        var search = await NavigateAsync<SearchPatientsViewModel>("SearchPatientsPage");
+
+        search.ScanTaxCodeCommand.Execute();
+        var scanner = Assert.IsType<ZXingScannerPage>(Page);
+        var code = new ZXing.BarcodeWriterPixelData { Format = ZXing.BarcodeFormat.QR_CODE, Options = { Width = 200, Height = 200 } }.Write("RSSMRA80A01H501U");
+        Assert.NotNull(scanner.ScanFrame(code.Pixels, code.Width, code.Height));
+        await Until(() => Page is SearchPatientsPage);
+
+        search.SearchCommand.Execute();
+        await Until(() => Page is PatientProfilePage);
+        var profile = ViewModel<PatientProfileViewModel>();
+        Assert.Equal("RSSMRA80A01H501U", profile.Patient.TaxCode);
+
+        profile.EditCommand.Execute();
+        await Until(() => Page is SignUpPatientPage);
+        var edit = ViewModel<SignUpPatientViewModel>();
+        edit.Patient.Email = "mario@example.org";
+        edit.SignUpCommand.Execute();
+        await Until(() => Page is PatientProfilePage && PhonePlatform.Alerts.Count == 0);
+        Assert.Equal("mario@example.org", (await new PatientService().GetPatientAsync("RSSMRA80A01H501U")).Email);
+    }
+
+    [Fact]
+    public async Task SearchForAnUnknownTaxCodeOffersToAddThePatient()
+    {
+        await LoginAsync("doctor", "doctor");
+        var search = await NavigateAsync<SearchPatientsViewModel>("SearchPatientsPage");
+        search.TaxCode = "BNCGPP75C15L219R";
+        search.SearchCommand.Execute();
+        await Until(() => PhonePlatform.Alerts.Count == 1);
+        Assert.Contains("Do you want to add one?", PhonePlatform.Alerts[0]);
+        Assert.IsType<SearchPatientsPage>(Page);
+        Assert.False(search.Progress);
+    }
+
+    [Fact]
+    public async Task StatesAreFilteredOnThePhoneAndCitiesAskedOfTheServer()
+    {
+        await LoginAsync("doctor", "doctor");
+        var states = await NavigateAsync<SearchStateViewModel>("SearchStatePage");
+        await Until(() => states.States?.Count == 1);
+        states.SearchStateCommand.Execute("ITA");
+        Assert.Equal("Italia", Assert.Single(states.FilteredStates).Name);
+        states.SearchStateCommand.Execute("Fra");
+        Assert.Empty(states.FilteredStates);
+
+        var cities = await NavigateAsync<SearchCityViewModel>("SearchCityPage");
+        cities.SearchCityCommand.Execute(" Mil ");
+        await Until(() => cities.Cities != null);
+        Assert.Equal("Milano", Assert.Single(cities.Cities).Name);
+    }
+}
