@@ -42,6 +42,9 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<SearchCityPage, SearchCityViewModel>();
             containerRegistry.RegisterForNavigation<InfoPage, InfoViewModel>();
             containerRegistry.RegisterForNavigation<LogoutPage, LogoutViewModel>();
+            containerRegistry.RegisterForNavigation<ChangeUserPasswordPage, ChangeUserPasswordPageViewModel>();
+            containerRegistry.RegisterForNavigation<ChangeUserPasswordPage, ChangeUserPasswordPageViewModel>("CreateChangePasswordWizardWizardPage");
+            containerRegistry.RegisterForNavigation<TabbedPage>();
             containerRegistry.RegisterForNavigation<ZXingScannerPage>();
         }
 

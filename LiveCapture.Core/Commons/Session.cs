@@ -82,6 +82,9 @@ namespace LiveCaptureCommons.Services
         public string CurrentUsername { get; set; }
         public string CurrentWorkingUserGroupId { get; set; }
         public bool IsSignedIn { get; set; }
+
+        /// <summary>The password of a phone that works alone, without the server.</summary>
+        public string LocalPassword { get; set; }
         public string CurrentDevice { get; set; }
         public CurrentMeasurement CurrentMeasurement { get; set; } = new CurrentMeasurement();
 

@@ -40,6 +40,11 @@ namespace LiveCapture.ViewModels
 
         public DelegateCommand ChangePasswordCommand { get; }
 
+        public ChangeUserPasswordPageViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            ChangePasswordCommand = new DelegateCommand(InitChangePasswordCommand);
+        }
+
         private async void InitChangePasswordCommand()
         {
             // The null test comes first so Length is never read on null. An empty string is

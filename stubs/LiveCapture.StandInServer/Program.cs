@@ -41,6 +41,13 @@ public static class StandInApp
         app.MapGet("/patients/inter-groups", (string taxCode, string firstName, string lastName, int? page) =>
             Json(store.Page(store.Patients(taxCode, firstName, lastName), page ?? 0)));
         app.MapPost("/patients", async (HttpRequest request) => Json(store.AddPatient(await Body(request))));
+        app.MapPut("/users/{id}/password", async (HttpRequest request, string id) =>
+            store.ChangePassword(request.Headers.Authorization, id, (string)(await Body(request))["password"]) switch
+            {
+                null => Results.NotFound(),
+                false => Results.Unauthorized(),
+                true => Results.Ok()
+            });
         app.MapPut("/patients", async (HttpRequest request) =>
         {
             var saved = store.UpdatePatient(await Body(request));

@@ -39,6 +39,19 @@ public class Store
         return token;
     }
 
+    /// <summary>Null when no user has the id; false when the signed-in user is another one.</summary>
+    public bool? ChangePassword(string authorization, string id, string password)
+    {
+        lock (sync)
+        {
+            var user = users.FirstOrDefault(u => (string)u["id"] == id);
+            if (user == null) return null;
+            if (UserOf(authorization) != user) return false;
+            user["password"] = password;
+            return true;
+        }
+    }
+
     public JsonNode UserOf(string authorization)
     {
         const string prefix = "Bearer ";

@@ -181,4 +181,32 @@ public class PhoneJobsTests
         await Until(() => cities.Cities != null);
         Assert.Equal("Milano", Assert.Single(cities.Cities).Name);
     }
+
+    [Fact]
+    public async Task PasswordChangeChecksTheFormAndTheCurrentPasswordBeforeTheServerChangesIt()
+    {
+        await LoginAsync("operator", "operator");
+        var change = await NavigateAsync<ChangeUserPasswordPageViewModel>("CreateChangePasswordWizardWizardPage");
+        async Task Submit(string old, string next, string repeat, int alerts)
+        {
+            change.OldPassword = old;
+            change.NewPassword = next;
+            change.ConfirmNewPassword = repeat;
+            change.ChangePasswordCommand.Execute();
+            await Until(() => PhonePlatform.Alerts.Count == alerts);
+        }
+
+        await Submit("", "secret1", "secret1", 1);
+        await Submit("operator", "secret1", "secret2", 2);
+        await Submit("wrong-one", "secret1", "secret1", 3);
+        Assert.Contains("current password cannot be empty", PhonePlatform.Alerts[0]);
+        Assert.Contains("does not match", PhonePlatform.Alerts[1]);
+        Assert.Contains("current password is not correct", PhonePlatform.Alerts[2]);
+
+        await Submit("operator", "secret1", "secret1", 4);
+        Assert.Contains("has been changed", PhonePlatform.Alerts[3]);
+        await Until(() => Page is TabbedPage);
+        Assert.Equal("Unauthorized", await new LiveCaptureCommons.WebApiServices.WebApiService(Domain.Constants.DEFAULT_REST_URL, "operator", "operator").ChangePasswordAsync("o1", "x"));
+        Assert.Equal("OK", await new LiveCaptureCommons.WebApiServices.WebApiService(Domain.Constants.DEFAULT_REST_URL, "operator", "secret1").ChangePasswordAsync("o1", "operator"));
+    }
 }
