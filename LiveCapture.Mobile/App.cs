@@ -1,5 +1,6 @@
 using LiveCapture.Services;
 using LiveCapture.ViewModels;
+using LiveCapture.ViewModels.Popups;
 using LiveCapture.Views;
 using LiveCaptureCommons;
 using LiveCaptureCommons.API.Services;
@@ -31,7 +32,8 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<WelcomePage, LoginViewModel>("LoginPage");
             containerRegistry.RegisterForNavigation<MainPage, MainViewModel>();
             containerRegistry.RegisterForNavigation<MainMasterPage>();
-            containerRegistry.RegisterForNavigation<UserGroupsPage>();
+            containerRegistry.RegisterForNavigation<UserGroupsPage, UserGroupsViewModel>();
+            containerRegistry.RegisterForNavigation<ChooseWorkingGroupPopupPage, ChooseWorkingGroupPopupViewModel>();
             containerRegistry.RegisterForNavigation<MasterDetailNavigationPage>("PatientDataNavigationPage");
             containerRegistry.RegisterForNavigation<SearchPatientsPage, SearchPatientsViewModel>();
             containerRegistry.RegisterForNavigation<PatientProfilePage, PatientProfileViewModel>();

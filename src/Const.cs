@@ -97,5 +97,19 @@ namespace LiveCapture
             CommonUsersGroups,
             Login
         }
+
+        public static class Texts
+        {
+            public const string CHOOSE_WORKING_GROUP_MESSAGE = "Válassza ki a munkacsoportot.";
+            public const string CHOOSE_MULTIGROUP_SAVE_WORKING_GROUP_MESSAGE = "Válassza ki, melyik munkacsoportba mentse a mérést.";
+        }
+
+        public static class MessagingCenter
+        {
+            public static class Keys
+            {
+                public const string USER_GROUP_CHANGED = "USER_GROUP_CHANGED";
+            }
+        }
     }
 }

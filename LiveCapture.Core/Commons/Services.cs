@@ -87,11 +87,6 @@ namespace LiveCaptureCommons.API.Services
 
 namespace LiveCaptureCommons
 {
-    public static class Constants
-    {
-        public const string AlertOK = "OK";
-    }
-
     public static class NetworkService
     {
         public static Task<bool> CheckForInternetConnectionAsync()

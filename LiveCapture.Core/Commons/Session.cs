@@ -1,4 +1,5 @@
 using LiveCapture.Domain;
+using LiveCapture.Helpers;
 using LiveCapture.Network;
 using LiveCaptureCommons.API.Services;
 using LiveCaptureCommons.Domain;
@@ -41,6 +42,17 @@ namespace LiveCapture.Domain
         public static readonly State NullStateInstance = new State();
     }
 
+    public partial class UserInfo
+    {
+        /// <summary>The account signed in on this phone.</summary>
+        public static AccountInfo CreateAccountInfo { get; set; } = new AccountInfo();
+    }
+
+    public class AccountInfo
+    {
+        public string UserName { get; set; }
+    }
+
     public partial class UserGroup
     {
         /// <summary>Username of the user the group was stored for on this phone.</summary>
@@ -80,7 +92,12 @@ namespace LiveCaptureCommons.Services
     public class UserSettings : IUserSettingsService
     {
         public string CurrentUsername { get; set; }
-        public string CurrentWorkingUserGroupId { get; set; }
+        /// <summary>The working group chosen on the phone, which is also the group new patients join.</summary>
+        public string CurrentWorkingUserGroupId
+        {
+            get => DoctorHelper.CurrentWorkingGroup?.Id;
+            set => DoctorHelper.CurrentWorkingGroup = value == null ? null : new UserGroup { Id = value };
+        }
         public bool IsSignedIn { get; set; }
 
         /// <summary>The password of a phone that works alone, without the server.</summary>
@@ -170,6 +187,7 @@ namespace LiveCaptureCommons
                 HttpServices.Instance.Token = jwt.Token;
                 var user = (await HttpServices.Instance.GetObjectAsync<HateoasUser>("user")).Principal;
                 connectionService.UserGroupService.SaveLocal(username, user.UserGroups ?? new List<UserGroup>());
+                UserInfo.CreateAccountInfo = new AccountInfo { UserName = username };
                 settings.IsSignedIn = keepMeLoggedIn;
                 return true;
             }

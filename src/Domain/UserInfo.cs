@@ -8,7 +8,7 @@ namespace LiveCapture.Domain
     /// LiveCapture.Domain.UserInfo
     /// </summary>
     [Serializable]
-    public class UserInfo : DomainBase
+    public partial class UserInfo : DomainBase
     {
         #region JSON Serialized fields
 

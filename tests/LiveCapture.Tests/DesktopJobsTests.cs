@@ -17,7 +17,7 @@ public class DesktopJobsTests
     public async Task StartWithoutUpdateFileAsksTheServerForTheLatestBuild()
     {
         var ex = await Assert.ThrowsAsync<HttpWebException>(() =>
-            HttpServices.Instance.GetContentStringAsync(Constants.DEFAULT_REST_URL + "updates_info.xml"));
+            HttpServices.Instance.GetContentStringAsync(Domain.Constants.DEFAULT_REST_URL + "updates_info.xml"));
         Assert.Equal(HttpStatusCode.NotFound, ex.HttpStatusCode);
 
         var update = await HttpServices.Instance.GetObjectAsync<AppUpdate>(string.Format("version/app?build={0}&platform={1}", 0, "WINDOWS"));
@@ -65,14 +65,14 @@ public class DesktopJobsTests
     {
         Directory.CreateDirectory(".\\temp\\");
         var saved = Path.Combine(".\\temp\\", Guid.NewGuid() + ".obj");
-        SerializationHelper.SerializeObject(saved, new HolterFile { PatientId = "p5", FilePath = saved.Replace(".obj", ".zip"), State = Constants.UploadState.UploadError });
+        SerializationHelper.SerializeObject(saved, new HolterFile { PatientId = "p5", FilePath = saved.Replace(".obj", ".zip"), State = Domain.Constants.UploadState.UploadError });
         var manager = FileUploaderManager.Instance;
         manager.Clear();
         try
         {
             await manager.AddFilesUnfinished();
             var file = Assert.Single(manager.Files, f => f.PatientId == "p5");
-            Assert.Equal(Constants.UploadState.Queue, file.State);
+            Assert.Equal(Domain.Constants.UploadState.Queue, file.State);
         }
         finally
         {

@@ -1,6 +1,7 @@
 using LiveCapture.Network;
 using LiveCapture.StandIns;
 using LiveCapture.ViewModels;
+using LiveCapture.ViewModels.Popups;
 using LiveCapture.Views;
 using LiveCaptureCommons.API.Services;
 using LiveCaptureCommons.Services;
@@ -55,14 +56,29 @@ public class PhoneJobsTests
     }
 
     [Fact]
-    public async Task LoginStartsAtWelcomeAndSendsANewUserToChooseAWorkingGroup()
+    public async Task LoginStartsAtWelcomeAndAsksANewUserForTheWorkingGroup()
     {
         Assert.IsType<WelcomePage>(Page);
         await LoginAsync("doctor", "doctor");
 
-        Assert.IsType<UserGroupsPage>(Page);
+        var popup = ViewModel<ChooseWorkingGroupPopupViewModel>();
+        Assert.Contains("doctor", popup.TitleText);
+        Assert.Equal(new[] { "Cardiologia", "Ambulatorio" }, popup.UserGroups.Select(g => g.Name));
+        popup.CancelCommand.Execute();
+        await Until(() => Page is UserGroupsPage);
+        Assert.Null(Settings.CurrentWorkingUserGroupId);
+
+        var userGroups = ViewModel<UserGroupsViewModel>();
+        await Until(() =>
+        {
+            userGroups.ChooseWorkingGroupCommand.Execute();
+            return Page is ChooseWorkingGroupPopupPage;
+        });
+        popup = ViewModel<ChooseWorkingGroupPopupViewModel>();
+        popup.SelectedGroupCommand.Execute(popup.UserGroups[1]);
+        await Until(() => Page is MainMasterPage);
+        Assert.Equal("g2", Settings.CurrentWorkingUserGroupId);
         Assert.Equal("doctor", Settings.CurrentUsername);
-        Assert.Equal(2, app.Container.Resolve<ConnectionService>().UserGroupService.GetLocal("doctor").Count);
     }
 
     [Fact]

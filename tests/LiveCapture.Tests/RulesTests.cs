@@ -66,9 +66,9 @@ public class RulesTests
         var manager = FileUploaderManager.Instance;
         manager.Clear();
         Assert.False(manager.AreFilesInProgress());
-        manager.AddFile(new HolterFile { State = Constants.UploadState.UploadCompleted });
+        manager.AddFile(new HolterFile { State = Domain.Constants.UploadState.UploadCompleted });
         Assert.False(manager.AreFilesInProgress());
-        manager.AddFile(new HolterFile { State = Constants.UploadState.Queue });
+        manager.AddFile(new HolterFile { State = Domain.Constants.UploadState.Queue });
         Assert.True(manager.AreFilesInProgress());
         manager.Clear();
     }

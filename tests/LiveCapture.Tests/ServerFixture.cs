@@ -21,7 +21,7 @@ public sealed class ServerFixture : IAsyncLifetime
         File.WriteAllText(IniPath, "[LC]\nEnvironment=Local\n");
         app = StandInApp.Create(new[] { "--urls", "http://127.0.0.1:0" });
         await app.StartAsync();
-        Constants.DEFAULT_REST_URL = app.Urls.First() + "/";
+        Domain.Constants.DEFAULT_REST_URL = app.Urls.First() + "/";
     }
 
     public async Task DisposeAsync() => await app.DisposeAsync();

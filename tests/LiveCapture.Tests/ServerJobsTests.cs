@@ -57,7 +57,7 @@ public class ServerJobsTests
 
         await FileUploaderManager.Instance.StartFile(FileUploaderManager.Instance.Files.IndexOf(file));
 
-        Assert.Equal(Constants.UploadState.UploadCompleted, file.State);
+        Assert.Equal(Domain.Constants.UploadState.UploadCompleted, file.State);
         Assert.False(File.Exists(zip.Replace(".zip", ".obj")));
         var from = Uri.EscapeDataString(DateTime.Now.AddMonths(-6).ToString("yyyy-MM-dd'T'HH:mm:ss.fffK"));
         var to = Uri.EscapeDataString(DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss.fffK"));
@@ -83,7 +83,7 @@ public class ServerJobsTests
 
         await file.Uploader.Start();
 
-        Assert.Equal(Constants.UploadState.UploadError, file.State);
+        Assert.Equal(Domain.Constants.UploadState.UploadError, file.State);
         Assert.True(File.Exists(zip));
     }
 

@@ -22,6 +22,7 @@ namespace LiveCapture.ViewModels.Popups
 
         public string TitleText
         {
+            get => titleText;
             set { SetProperty(ref titleText, value); }
         }
 
@@ -29,6 +30,7 @@ namespace LiveCapture.ViewModels.Popups
 
         public string MessageText
         {
+            get => messageText;
             set { SetProperty(ref messageText, value); }
         }
 
@@ -36,14 +38,18 @@ namespace LiveCapture.ViewModels.Popups
 
         public string SecondMessageText
         {
+            get => secondMessageText;
             set { SetProperty(ref secondMessageText, value); }
         }
 
         /// <summary>
         /// The colour of the second message. Only CHOOSE mode sets it, to red.
         /// </summary>
+        private Color secondMessageTextColor;
+
         public Color SecondMessageTextColor
         {
+            get => secondMessageTextColor;
             set { SetProperty(ref secondMessageTextColor, value); }
         }
 
@@ -51,6 +57,7 @@ namespace LiveCapture.ViewModels.Popups
 
         public List<UserGroup> UserGroups
         {
+            get => userGroups;
             set { SetProperty(ref userGroups, value); }
         }
 
@@ -58,6 +65,7 @@ namespace LiveCapture.ViewModels.Popups
 
         public bool MultiGroupSessionVisibile
         {
+            get => multiGroupSessionVisibile;
             set { SetProperty(ref multiGroupSessionVisibile, value); }
         }
 
@@ -65,6 +73,7 @@ namespace LiveCapture.ViewModels.Popups
 
         public bool CancelButtonIsVisible
         {
+            get => cancelButtonIsVisible;
             set { SetProperty(ref cancelButtonIsVisible, value); }
         }
 
@@ -72,6 +81,7 @@ namespace LiveCapture.ViewModels.Popups
 
         public bool ImportToAnotherGroupIsVisible
         {
+            get => importToAnotherGroupIsVisible;
             set { SetProperty(ref importToAnotherGroupIsVisible, value); }
         }
         
@@ -85,10 +95,17 @@ namespace LiveCapture.ViewModels.Popups
         /// receive the chosen group.
         /// </summary>
         private TaskCompletionSource<UserGroup> mTaskCompletation;
-        private Const.ChooseWorkingGroupMode mChooseMode;
+        private ChooseWorkingGroupMode mChooseMode;
 
         public ChooseWorkingGroupPopupViewModel(INavigationService navigationService) : base(navigationService)
         {
+            SelectedGroupCommand = new DelegateCommand<UserGroup>(OnSelectedGroup);
+            SelectedNullGroup = new DelegateCommand(() => OnSelectedGroup(null));
+            CancelCommand = new DelegateCommand(() =>
+            {
+                mTaskCompletation.TrySetResult(null);
+                NavigationService.GoBackAsync();
+            });
         }
 
         /// <summary>
