@@ -18,6 +18,8 @@ namespace LiveCapture
     /// </summary>
     public class App : PrismApplication
     {
+        public static IContainerProvider UnityContainer => ((App)Current).Container;
+
         protected override void RegisterTypes(IContainerRegistry containerRegistry)
         {
             var settings = new UserSettings();
@@ -32,6 +34,10 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<WelcomePage, LoginViewModel>("LoginPage");
             containerRegistry.RegisterForNavigation<MainPage, MainViewModel>();
             containerRegistry.RegisterForNavigation<MainMasterPage>();
+            containerRegistry.RegisterForNavigation<MainMasterPage>("HamburguerMenuPage");
+            containerRegistry.RegisterForNavigation<NavigationPage>();
+            containerRegistry.RegisterForNavigation<HomePage>();
+            containerRegistry.RegisterForNavigation<SearchPatientResultPage, SearchPatientResultViewModel>();
             containerRegistry.RegisterForNavigation<UserGroupsPage, UserGroupsViewModel>();
             containerRegistry.RegisterForNavigation<ChooseWorkingGroupPopupPage, ChooseWorkingGroupPopupViewModel>();
             containerRegistry.RegisterForNavigation<MasterDetailNavigationPage>("PatientDataNavigationPage");
@@ -40,6 +46,7 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<PatientProfilePage, PatientProfileViewModel>("PatientDataPage");
             containerRegistry.RegisterForNavigation<SignUpPatientPage, SignUpPatientViewModel>();
             containerRegistry.RegisterForNavigation<SignUpPatientPage, SignUpPatientViewModel>("PatientProfileEditingPage");
+            containerRegistry.RegisterForNavigation<SignUpPatientPage, SignUpPatientViewModel>("SignUpPatientFirstPage");
             containerRegistry.RegisterForNavigation<SearchStatePage, SearchStateViewModel>();
             containerRegistry.RegisterForNavigation<SearchCityPage, SearchCityViewModel>();
             containerRegistry.RegisterForNavigation<InfoPage, InfoViewModel>();

@@ -105,6 +105,9 @@ namespace LiveCaptureCommons.Services
         public string CurrentDevice { get; set; }
         public CurrentMeasurement CurrentMeasurement { get; set; } = new CurrentMeasurement();
 
+        /// <summary>The patient the clinician works on now.</summary>
+        public User CurrentPatient { get; set; }
+
         public string Username { get; set; }
         public string UserId { get; set; }
         public string UserTaxCode { get; set; }

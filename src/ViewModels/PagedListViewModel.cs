@@ -5,9 +5,7 @@
  */
 using LiveCapture.Utility;
 using LiveCaptureCommons;
-using LiveCaptureCommons.Service.Patient;
 using Prism.Commands;
-using Prism.Logging;
 using Prism.Navigation;
 using Xamarin.Forms;
 
@@ -32,6 +30,9 @@ namespace LiveCapture.ViewModels
         public PagedObservableCollection<T> Items {get => items; set => SetProperty(ref items, value); }
         public bool IsRefreshing { get => isRefreshing; set => SetProperty(ref isRefreshing, value); }
 
+        /// <summary>The page of the list last asked of the server, from 0.</summary>
+        public int PageNumber { get; set; }
+
 
         #endregion
 
@@ -48,6 +49,9 @@ namespace LiveCapture.ViewModels
 
         #endregion 
 
-
+        protected PagedListViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            Items = new PagedObservableCollection<T>();
+        }
     }
 }

@@ -5,12 +5,12 @@
  */
 using System;
 using Acr.UserDialogs;
-using LiveCapture.Properties;
+using LiveCapture.Network;
 using LiveCapture.Services;
+using LiveCapture.Utility;
+using System.Threading.Tasks;
 using LiveCapture.Views;
 using LiveCaptureCommons.Domain;
-using LiveCaptureCommons.Domain.ApiResponse;
-using LiveCaptureCommons.Interfaces;
 using Prism.Commands;
 using Prism.Navigation;
 
@@ -21,7 +21,7 @@ namespace LiveCapture.ViewModels
         private User selectedUser;
         public User SelectedUser { set { _ = SetProperty(ref selectedUser, value); } }
         private bool patientNotFound = false;
-        public bool PatientNotFound { set { _ = SetProperty(ref patientNotFound, value); } }
+        public bool PatientNotFound { get => patientNotFound; set { _ = SetProperty(ref patientNotFound, value); } }
         public DelegateCommand<User> PatientDetailCommand { get; }
         public DelegateCommand RegisterNewPatientCommand { get; }
         public override DelegateCommand LoadMoreItemsCommand { get; }
@@ -33,6 +33,49 @@ namespace LiveCapture.ViewModels
         private string mLastName;
         private string mFirstName;
         private string mTaxCode;
+
+        public SearchPatientResultViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            PatientDetailCommand = new DelegateCommand<User>(ShowPatientInfo);
+            RegisterNewPatientCommand = new DelegateCommand(ShowSignUpPatientPage);
+            LoadMoreItemsCommand = new DelegateCommand(async () =>
+            {
+                if (!Items.Last) await GetPatientsUsingNameTaxCodeAsync(mLastName, mFirstName, mTaxCode, PageNumber + 1);
+            });
+            RefreshCommand = new DelegateCommand(async () =>
+            {
+                await GetPatientsUsingNameTaxCodeAsync(mLastName, mFirstName, mTaxCode, 0, false);
+                IsRefreshing = false;
+            });
+        }
+
+        /// <summary>
+        /// Asks the server for one page of the patients that match; page 0 starts the list again,
+        /// other pages are added to it.
+        /// </summary>
+        private async Task GetPatientsUsingNameTaxCodeAsync(string lastName, string firstName, string taxCode, int page, bool showLoading = true)
+        {
+            if (showLoading) UserDialogs.Instance.ShowLoading();
+            try
+            {
+                var patients = await HttpServices.Instance.GetPagedListAsync<User>(HttpServicesHelper.RemoveNullsFromGetApi(
+                    "patients/inter-groups?taxCode={0}&firstName={1}&lastName={2}&page={3}", taxCode, firstName, lastName, page));
+                if (page == 0) Items.ClearAll();
+                Items.AddRange(patients);
+                Items.SetPaging(patients);
+                PageNumber = page;
+                PatientNotFound = Items.Count == 0;
+            }
+            catch (Exception ex)
+            {
+                logger.Error(ex);
+                await userDialogs.AlertAsync(Translator.Instance.Translate("activity_searchpatient_server_inaccessible"), Translator.Instance.Translate("error_request"), "OK");
+            }
+            finally
+            {
+                if (showLoading) UserDialogs.Instance.HideLoading();
+            }
+        }
 
         public async void Init()
         {

@@ -225,4 +225,31 @@ public class PhoneJobsTests
         Assert.Equal("Unauthorized", await new LiveCaptureCommons.WebApiServices.WebApiService(Domain.Constants.DEFAULT_REST_URL, "operator", "operator").ChangePasswordAsync("o1", "x"));
         Assert.Equal("OK", await new LiveCaptureCommons.WebApiServices.WebApiService(Domain.Constants.DEFAULT_REST_URL, "operator", "secret1").ChangePasswordAsync("o1", "operator"));
     }
+
+    [Fact]
+    public async Task PatientResultsComePageByPageAndOpenTheChosenProfile()
+    {
+        await LoginAsync("doctor", "doctor");
+        for (var i = 0; i < 21; i++)
+            await HttpServices.Instance.PostObjectAsync<Domain.User>("patients", new Domain.User { FirstName = $"P{i}", LastName = "Paginato" });
+        NavigationParameters Search(string lastName) => new() { { "lastName", lastName }, { "firstName", null }, { "taxCode", null } };
+
+        var results = await NavigateAsync<SearchPatientResultViewModel>("SearchPatientResultPage", Search("Paginato"));
+        await Until(() => results.Items.Count == 20);
+        results.LoadMoreItemsCommand.Execute();
+        await Until(() => results.Items.Count == 21);
+        Assert.True(results.Items.Last);
+        results.LoadMoreItemsCommand.Execute();
+        results.RefreshCommand.Execute();
+        await Until(() => results.Items.Count == 20 && results.PageNumber == 0);
+        Assert.False(results.PatientNotFound);
+
+        results.PatientDetailCommand.Execute(results.Items[3]);
+        await Until(() => Page is PatientProfilePage);
+        Assert.Equal("P3", ViewModel<PatientProfileViewModel>().Patient.FirstName);
+
+        var none = await NavigateAsync<SearchPatientResultViewModel>("SearchPatientResultPage", Search("Nessuno"));
+        await Until(() => none.PatientNotFound);
+        Assert.Empty(none.Items);
+    }
 }
