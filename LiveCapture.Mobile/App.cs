@@ -4,7 +4,9 @@ using LiveCapture.ViewModels.Popups;
 using LiveCapture.Views;
 using LiveCaptureCommons;
 using LiveCaptureCommons.API.Services;
+using LiveCaptureCommons.Interfaces;
 using LiveCaptureCommons.Services;
+using Prism.Plugin.Popups;
 using Prism.Ioc;
 using Prism.Unity;
 using Xamarin.Forms;
@@ -29,6 +31,9 @@ namespace LiveCapture
             containerRegistry.RegisterSingleton<LoginService, LoginService>();
             DependencyService.RegisterSingleton<IUserSettingsService>(settings);
             DependencyService.Register<PatientService>();
+            containerRegistry.RegisterSingleton<ISettingsService, SettingsService>();
+            containerRegistry.RegisterInstance(DependencyService.Get<IDeviceControlService>());
+            containerRegistry.RegisterPopupNavigationService();
 
             containerRegistry.RegisterForNavigation<WelcomePage, LoginViewModel>();
             containerRegistry.RegisterForNavigation<WelcomePage, LoginViewModel>("LoginPage");
@@ -50,6 +55,7 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<SearchStatePage, SearchStateViewModel>();
             containerRegistry.RegisterForNavigation<SearchCityPage, SearchCityViewModel>();
             containerRegistry.RegisterForNavigation<InfoPage, InfoViewModel>();
+            containerRegistry.RegisterForNavigation<PreferencesPage, PreferencesViewModel>();
             containerRegistry.RegisterForNavigation<LogoutPage, LogoutViewModel>();
             containerRegistry.RegisterForNavigation<ChangeUserPasswordPage, ChangeUserPasswordPageViewModel>();
             containerRegistry.RegisterForNavigation<ChangeUserPasswordPage, ChangeUserPasswordPageViewModel>("CreateChangePasswordWizardWizardPage");

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace LiveCapture
 {
@@ -14,9 +15,43 @@ namespace LiveCapture
         public const string IS_FIRST = "IsFirst";
     }
 
+    /// <summary>Keys and values of the stored preferences.</summary>
     public static class AppConstants
     {
         public const string User = "User";
+
+        public const string Yes = "yes";
+        public const string No = "no";
+        public const string EcgType = "ecgType";
+        public const string Conventional = "conventional";
+        public const string Three = "three";
+        public const string ShowRealTimeEcg = "showRealTimeEcg";
+        public const string ShowInitialEcgWarning = "showInitialEcgWarning";
+        public const string WeightScaleType = "weightScaleType";
+        public const string Bluetooth = "bluetooth";
+        public const string Manual = "manual";
+        public const string Language = "language";
+        public const string English = "en";
+        public const string German = "de";
+        public const string PreferredTemperatureUnit = "preferredTemperatureUnit";
+        public const string Celsius = "celsius";
+        public const string Fahrenheit = "fahrenheit";
+        public const string PreferredGlucoseAndCholesterolUnit = "preferredGlucoseAndCholesterolUnit";
+        public const string PreferredGlucoseAndCholesterolConversion = "preferredGlucoseAndCholesterolConversion";
+        public const string MilligramPerDecilitre = "mg/dL";
+        public const string KilogramPerLitre = "kg/L";
+        public const string MmolPerLitre = "mmol/L";
+        public const string ToOtherUnit = "toOtherUnit";
+        public const string ToMgPerdL = "toMgPerdL";
+        public const string PreferredWeightUnit = "preferredWeightUnit";
+        public const string Kilogram = "kg";
+        public const string Lbs = "lbs";
+        public const string BloodPreferredType = "bloodPreferredType";
+        public const string MillimeterOfMercury = "mmHg";
+        public const string KilopascalPreference = "kPa";
+
+        public static readonly CultureInfo DefaultLanguageCulture = new CultureInfo(English);
+        public static readonly CultureInfo GermanLanguageCulture = new CultureInfo(German);
     }
 
     /// <summary>The texts the view models show under a key; an unknown key shows itself.</summary>

@@ -30,6 +30,18 @@ namespace LiveCapture.Resx {
             }
         }
         
+        public static string SelectedLanguage {
+            get {
+                return ResourceManager.GetString("SelectedLanguage", resourceCulture);
+            }
+        }
+        
+        public static string RestartApp {
+            get {
+                return ResourceManager.GetString("RestartApp", resourceCulture);
+            }
+        }
+        
         public static string GalmetixWebSite {
             get {
                 return ResourceManager.GetString("GalmetixWebSite", resourceCulture);

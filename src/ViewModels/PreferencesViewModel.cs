@@ -7,7 +7,7 @@
  */
 using System.Collections.ObjectModel;
 using Acr.UserDialogs;
-using LiveCapture.Properties;
+using LiveCapture.Resx;
 using LiveCapture.Services;
 using LiveCaptureCommons.Domain;
 using LiveCaptureCommons.Interfaces;
@@ -29,6 +29,7 @@ namespace LiveCapture.ViewModels
         private ObservableCollection<CheckableMeasurementCategory> checkableMeasurementCategories;
         public ObservableCollection<CheckableMeasurementCategory> CheckableMeasurementCategories
         {
+            get => checkableMeasurementCategories;
             set
             {
                 _ = SetProperty(ref checkableMeasurementCategories, value);
@@ -37,6 +38,12 @@ namespace LiveCapture.ViewModels
 
         public DelegateCommand SaveCommand { get; }
 
+        public PreferencesViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            CheckableMeasurementCategories = new ObservableCollection<CheckableMeasurementCategory>();
+            SaveCommand = new DelegateCommand(SaveClickedAsync);
+        }
+
         /// <summary>
         /// Each selected index field below holds 0 or 1, the position in a two-option picker. The
         /// save method reads the fields directly rather than through the setters.
@@ -44,6 +51,7 @@ namespace LiveCapture.ViewModels
         private int selectedEcgType;
         public int SelectedEcgType
         {
+            get => selectedEcgType;
             set
             {
                 _ = SetProperty(ref selectedEcgType, value);
@@ -53,6 +61,7 @@ namespace LiveCapture.ViewModels
         private int selectedShowRealTimeEcg;
         public int SelectedShowRealTimeEcg
         {
+            get => selectedShowRealTimeEcg;
             set
             {
                 _ = SetProperty(ref selectedShowRealTimeEcg, value);
@@ -62,6 +71,7 @@ namespace LiveCapture.ViewModels
         private int selectedShowInitialEcgWarning;
         public int SelectedShowInitialEcgWarning
         {
+            get => selectedShowInitialEcgWarning;
             set
             {
                 _ = SetProperty(ref selectedShowInitialEcgWarning, value);
@@ -71,6 +81,7 @@ namespace LiveCapture.ViewModels
         private int selectedLanguage;
         public int SelectedLanguage
         {
+            get => selectedLanguage;
             set
             {
                 _ = SetProperty(ref selectedLanguage, value);
@@ -80,6 +91,7 @@ namespace LiveCapture.ViewModels
         private int selectedTemperatureUnit;
         public int SelectedTemperatureUnit
         {
+            get => selectedTemperatureUnit;
             set
             {
                 _ = SetProperty(ref selectedTemperatureUnit, value);
@@ -89,6 +101,7 @@ namespace LiveCapture.ViewModels
         private int selectedGlucoseAndCholesterolUnit;
         public int SelectedGlucoseAndCholesterolUnit
         {
+            get => selectedGlucoseAndCholesterolUnit;
             set
             {
                 _ = SetProperty(ref selectedGlucoseAndCholesterolUnit, value);
@@ -98,6 +111,7 @@ namespace LiveCapture.ViewModels
         private int selectedWeightUnit;
         public int SelectedWeightUnit
         {
+            get => selectedWeightUnit;
             set
             {
                 _ = SetProperty(ref selectedWeightUnit, value);
@@ -107,6 +121,7 @@ namespace LiveCapture.ViewModels
         private int selectedBloodPressureType;
         public int SelectedBloodPressureType
         {
+            get => selectedBloodPressureType;
             set
             {
                 _ = SetProperty(ref selectedBloodPressureType, value);
@@ -116,6 +131,7 @@ namespace LiveCapture.ViewModels
         private int selectedWeightScaleType;
         public int SelectedWeightScaleType
         {
+            get => selectedWeightScaleType;
             set
             {
                 _ = SetProperty(ref selectedWeightScaleType, value);

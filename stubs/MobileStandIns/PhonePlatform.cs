@@ -1,7 +1,8 @@
 // Stand-in for the phone that Xamarin.Forms runs on: the platform services a device's
 // Forms.Init would set (main-thread calls run at once, timers run on the thread pool), the
-// system resources, and the alert and action sheet answers a user would tap, which a host or a
-// test sets in Answers.
+// system resources, the storage of the application's properties (kept in memory), the phone's
+// sensors (opening one is recorded), and the alert and action sheet answers a user would tap,
+// which a host or a test sets in Answers.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,11 +11,12 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using LiveCaptureCommons.Interfaces;
 using Xamarin.Forms.Internals;
 
 namespace LiveCapture.StandIns
 {
-    public class PhonePlatform : IPlatformServices, ISystemResourcesProvider
+    public class PhonePlatform : IPlatformServices, ISystemResourcesProvider, IDeserializer, IDeviceControlService
     {
         /// <summary>The alerts shown, as "title: message".</summary>
         public static List<string> Alerts { get; } = new List<string>();
@@ -31,6 +33,8 @@ namespace LiveCapture.StandIns
             var platform = new PhonePlatform();
             Device.PlatformServices = platform;
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(platform);
+            DependencyService.RegisterSingleton<IDeserializer>(platform);
+            DependencyService.RegisterSingleton<IDeviceControlService>(platform);
             MessagingCenter.Subscribe<Page, AlertArguments>(platform, Page.AlertSignalName, (page, alert) =>
             {
                 Alerts.Add($"{alert.Title}: {alert.Message}");
@@ -50,6 +54,22 @@ namespace LiveCapture.StandIns
         public static void Render(Page page)
         {
             typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(page, true);
+        }
+
+        private IDictionary<string, object> storedProperties = new Dictionary<string, object>();
+
+        public Task<IDictionary<string, object>> DeserializePropertiesAsync() => Task.FromResult<IDictionary<string, object>>(new Dictionary<string, object>(storedProperties));
+
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+        {
+            storedProperties = new Dictionary<string, object>(properties);
+            return Task.CompletedTask;
+        }
+
+        public Task OpenWeightScaleSensor()
+        {
+            Alerts.Add("sensor: weight scale");
+            return Task.CompletedTask;
         }
 
         public IResourceDictionary GetSystemResources() => new ResourceDictionary();

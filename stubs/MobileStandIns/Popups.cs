@@ -47,3 +47,19 @@ namespace Rg.Plugins.Popup.Services
         }
     }
 }
+
+namespace Prism.Plugin.Popups
+{
+    using Prism.Ioc;
+    using Rg.Plugins.Popup.Contracts;
+    using Rg.Plugins.Popup.Services;
+
+    public static class PopupRegistrationExtensions
+    {
+        /// <summary>Makes the popup stack available from the container.</summary>
+        public static IContainerRegistry RegisterPopupNavigationService(this IContainerRegistry containerRegistry)
+        {
+            return containerRegistry.RegisterInstance<IPopupNavigation>(PopupNavigation.Instance);
+        }
+    }
+}

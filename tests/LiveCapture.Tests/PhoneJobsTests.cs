@@ -252,4 +252,31 @@ public class PhoneJobsTests
         await Until(() => none.PatientNotFound);
         Assert.Empty(none.Items);
     }
+
+    [Fact]
+    public async Task PreferencesAreStoredAsTheirValuesAndReadBackIntoThePickers()
+    {
+        var preferences = await NavigateAsync<PreferencesViewModel>("PreferencesPage");
+        Assert.Equal(0, preferences.SelectedLanguage);
+        Assert.Equal(1, preferences.SelectedEcgType);
+        preferences.SelectedLanguage = 1;
+        preferences.SelectedEcgType = 0;
+        preferences.SelectedGlucoseAndCholesterolUnit = 1;
+        preferences.SelectedWeightScaleType = 1;
+        preferences.SaveCommand.Execute();
+        await Until(() => Page is HomePage);
+
+        var stored = app.Container.Resolve<LiveCaptureCommons.Interfaces.ISettingsService>();
+        Assert.Equal("de", stored.GetPreference(AppConstants.Language));
+        Assert.Equal("conventional", stored.GetPreference(AppConstants.EcgType));
+        Assert.Equal("mmol/L", stored.GetPreference(AppConstants.PreferredGlucoseAndCholesterolUnit));
+        Assert.Equal("toMgPerdL", stored.GetPreference(AppConstants.PreferredGlucoseAndCholesterolConversion));
+        Assert.Contains("sensor: weight scale", PhonePlatform.Alerts);
+        Assert.Contains(": Language changed Please restart the app.", PhonePlatform.Alerts);
+
+        var again = await NavigateAsync<PreferencesViewModel>("PreferencesPage");
+        Assert.Equal(1, again.SelectedLanguage);
+        Assert.Equal(0, again.SelectedEcgType);
+        Assert.Equal(1, again.SelectedGlucoseAndCholesterolUnit);
+    }
 }
