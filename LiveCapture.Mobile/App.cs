@@ -38,8 +38,15 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<WelcomePage, LoginViewModel>();
             containerRegistry.RegisterForNavigation<WelcomePage, LoginViewModel>("LoginPage");
             containerRegistry.RegisterForNavigation<MainPage, MainViewModel>();
-            containerRegistry.RegisterForNavigation<MainMasterPage>();
-            containerRegistry.RegisterForNavigation<MainMasterPage>("HamburguerMenuPage");
+            containerRegistry.RegisterForNavigation<MainMasterPage, MainMasterPageViewModel>();
+            containerRegistry.RegisterForNavigation<MainMasterPage, MainMasterPageViewModel>("HamburguerMenuPage");
+            containerRegistry.RegisterForNavigation<AddPatientPage, SearchPatientsViewModel>();
+            containerRegistry.RegisterForNavigation<FollowMeasurementPage>();
+            containerRegistry.RegisterForNavigation<MeasurementCategoriesPage, MeasurementCategoriesViewModel>();
+            containerRegistry.RegisterForNavigation<MeasurementCategoryPage>();
+            containerRegistry.RegisterForNavigation<ReportInformationPage>();
+            containerRegistry.RegisterForNavigation<NotificationsPage>();
+            containerRegistry.RegisterForNavigation<QrCodePage>();
             containerRegistry.RegisterForNavigation<NavigationPage>();
             containerRegistry.RegisterForNavigation<HomePage>();
             containerRegistry.RegisterForNavigation<SearchPatientResultPage, SearchPatientResultViewModel>();

@@ -28,6 +28,9 @@ namespace LiveCapture.Domain
         public State ResidenceState { get; set; }
 
         private UserDetail Detail => UserDetail ?? (UserDetail = new UserDetail());
+
+        [JsonIgnore]
+        public EmployeeProfile Profile => IsDoctor ? EmployeeProfile.Doctor : IsOperator ? EmployeeProfile.Operator : EmployeeProfile.Patient;
     }
 
     public partial class City
@@ -66,6 +69,13 @@ namespace LiveCapture.Domain
 
 namespace LiveCaptureCommons.Domain
 {
+    public enum EmployeeProfile
+    {
+        Doctor,
+        Operator,
+        Patient
+    }
+
     public enum CityType
     {
         Birth,
@@ -92,6 +102,9 @@ namespace LiveCaptureCommons.Services
     public class UserSettings : IUserSettingsService
     {
         public string CurrentUsername { get; set; }
+
+        /// <summary>The signed-in user as the server describes them.</summary>
+        public User ServerCurrentUser { get; set; }
         /// <summary>The working group chosen on the phone, which is also the group new patients join.</summary>
         public string CurrentWorkingUserGroupId
         {
@@ -124,6 +137,7 @@ namespace LiveCaptureCommons.Services
             ClearUserTokens();
             IsSignedIn = false;
             CurrentUsername = null;
+            ServerCurrentUser = null;
             CurrentWorkingUserGroupId = null;
             CurrentMeasurement = new CurrentMeasurement();
         }
@@ -191,6 +205,7 @@ namespace LiveCaptureCommons
                 var user = (await HttpServices.Instance.GetObjectAsync<HateoasUser>("user")).Principal;
                 connectionService.UserGroupService.SaveLocal(username, user.UserGroups ?? new List<UserGroup>());
                 UserInfo.CreateAccountInfo = new AccountInfo { UserName = username };
+                settings.ServerCurrentUser = user;
                 settings.IsSignedIn = keepMeLoggedIn;
                 return true;
             }

@@ -36,11 +36,12 @@ namespace LiveCapture.ViewModels {
         public DelegateCommand<object> UpdateMenuItemsCommand { get; private set; }
 
         public string AppVersion { get => $"Versiyon {AppInfo.VersionString}.{AppInfo.BuildString}"; }
-        public ObservableCollection<MyMenuItem> MenuItems { set => SetProperty(ref menuItems, value); }
+        public ObservableCollection<MyMenuItem> MenuItems { get => menuItems; set => SetProperty(ref menuItems, value); }
         /// <summary>
         /// Navigation only fires for a non-null value, so clearing the selection does not navigate.
         /// </summary>
         public MyMenuItem SelectedMenuItem {
+            get => selectedMenuItem;
             set {
                 SetProperty(ref selectedMenuItem, value);
 
@@ -53,6 +54,12 @@ namespace LiveCapture.ViewModels {
         /// <summary>
         /// Called last by AddDoctorMenuItems, so the logout entry ends the list.
         /// </summary>
+        public MainMasterPageViewModel(INavigationService navigationService) : base(navigationService) {
+            MenuItems = new ObservableCollection<MyMenuItem>();
+            UpdateMenuItemsCommand = new DelegateCommand<object>(UpdateMenuItems);
+            UpdateMenuItems(null);
+        }
+
         private void AddCommonsMenuItems() {
             var logoutElement = new MyMenuItem {
                 MenuIconSource = "logout.png",

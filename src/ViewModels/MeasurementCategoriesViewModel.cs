@@ -20,8 +20,13 @@ namespace LiveCapture.ViewModels {
         private const int RequestedColumnCount = 2;
         private ObservableCollection<MeasurementCategory> measurementCategories;
 
-        public ObservableCollection<MeasurementCategory> MeasurementCategories { set => SetProperty(ref measurementCategories, value); }
+        public ObservableCollection<MeasurementCategory> MeasurementCategories { get => measurementCategories; set => SetProperty(ref measurementCategories, value); }
         public DelegateCommand<MeasurementCategory> SelectMeasurementCategoryCommand { get; private set; }
+
+        public MeasurementCategoriesViewModel(INavigationService navigationService) : base(navigationService) {
+            SelectMeasurementCategoryCommand = new DelegateCommand<MeasurementCategory>(OpenMeasurementCategoryPage);
+            Init();
+        }
 
         private void Init() {
             MeasurementCategories = new ObservableCollection<MeasurementCategory>

@@ -79,6 +79,12 @@ public class PhoneJobsTests
         await Until(() => Page is MainMasterPage);
         Assert.Equal("g2", Settings.CurrentWorkingUserGroupId);
         Assert.Equal("doctor", Settings.CurrentUsername);
+
+        var menu = ViewModel<MainMasterPageViewModel>();
+        Assert.Equal(7, menu.MenuItems.Count);
+        menu.SelectedMenuItem = menu.MenuItems.Single(i => i.NavigateTo == nameof(LogoutPage));
+        await Until(() => Page is LogoutPage);
+        Assert.Equal(3, ((Prism.Navigation.PageNavigationService)app.Container.Resolve<INavigationService>()).Stack.Count);
     }
 
     [Fact]
