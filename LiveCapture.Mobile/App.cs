@@ -63,6 +63,7 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<SearchCityPage, SearchCityViewModel>();
             containerRegistry.RegisterForNavigation<InfoPage, InfoViewModel>();
             containerRegistry.RegisterForNavigation<PreferencesPage, PreferencesViewModel>();
+            containerRegistry.RegisterForNavigation<InstructionsPage, EcgInstructionsPageViewModel>();
             containerRegistry.RegisterForNavigation<LogoutPage, LogoutViewModel>();
             containerRegistry.RegisterForNavigation<ChangeUserPasswordPage, ChangeUserPasswordPageViewModel>();
             containerRegistry.RegisterForNavigation<ChangeUserPasswordPage, ChangeUserPasswordPageViewModel>("CreateChangePasswordWizardWizardPage");

@@ -5,7 +5,7 @@
  * holder for those three strings.
  */
 using System.Collections.Generic;
-using LiveCaptureCommons.Localization;
+using Prism.Navigation;
 
 namespace LiveCapture.ViewModels
 {
@@ -15,7 +15,13 @@ namespace LiveCapture.ViewModels
 
         public List<InstructionModel> Items
         {
+            get => items;
             set => SetProperty(ref items, value);
+        }
+
+        public EcgInstructionsPageViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            InitItems();
         }
 
         private void InitItems()
@@ -61,16 +67,19 @@ namespace LiveCapture.ViewModels
 
         public string ImageSource
         {
+            get => imageSource;
             set => imageSource = value;
         }
 
         public string StepTitle
         {
+            get => stepTitle;
             set => stepTitle = value;
         }
 
         public string Text
         {
+            get => text;
             set => text = value;
         }
     }

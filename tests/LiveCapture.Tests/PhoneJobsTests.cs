@@ -285,4 +285,14 @@ public class PhoneJobsTests
         Assert.Equal(0, again.SelectedEcgType);
         Assert.Equal(1, again.SelectedGlucoseAndCholesterolUnit);
     }
+
+    [Fact]
+    public async Task EcgInstructionsShowTheThreeStepsWithTheirTexts()
+    {
+        var instructions = await NavigateAsync<EcgInstructionsPageViewModel>("InstructionsPage");
+        Assert.Equal(new[] { "Step1.png", "Step2.png", "Step3.png" }, instructions.Items.Select(i => i.ImageSource));
+        Assert.Equal("Choose the ECG device", instructions.Items[0].StepTitle);
+        Assert.Equal(instructions.Items[1].StepTitle, instructions.Items[2].StepTitle);
+        Assert.All(instructions.Items, i => Assert.False(string.IsNullOrEmpty(i.Text)));
+    }
 }
