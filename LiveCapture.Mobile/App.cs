@@ -64,6 +64,7 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<InfoPage, InfoViewModel>();
             containerRegistry.RegisterForNavigation<PreferencesPage, PreferencesViewModel>();
             containerRegistry.RegisterForNavigation<InstructionsPage, EcgInstructionsPageViewModel>();
+            containerRegistry.RegisterForNavigation<SpirometryMeasurementPage, SpirometryMeasurementPageViewModel>();
             containerRegistry.RegisterForNavigation<LogoutPage, LogoutViewModel>();
             containerRegistry.RegisterForNavigation<ChangeUserPasswordPage, ChangeUserPasswordPageViewModel>();
             containerRegistry.RegisterForNavigation<ChangeUserPasswordPage, ChangeUserPasswordPageViewModel>("CreateChangePasswordWizardWizardPage");

@@ -17,11 +17,16 @@ namespace LiveCapture.ViewModels
         private readonly ISpirobankSmart mService;
 
         private ObservableCollection<MirDeviceInfo> devices;
-        public ObservableCollection<MirDeviceInfo> Devices { private set => SetProperty(ref devices, value); }
+        public ObservableCollection<MirDeviceInfo> Devices { get => devices; private set => SetProperty(ref devices, value); }
         
         private MirDeviceInfo selectedDevice;
-        public MirDeviceInfo SelectedDevice { set => SetProperty(ref selectedDevice, value); }
+        public MirDeviceInfo SelectedDevice { get => selectedDevice; set => SetProperty(ref selectedDevice, value); }
         
+        public SpirometryMeasurementPageViewModel(INavigationService navigationService) : base(navigationService)
+        {
+            Devices = new ObservableCollection<MirDeviceInfo>();
+        }
+
         public void DeviceDiscovered(MirDeviceInfo deviceInfo)
         {
             Debug.WriteLine("");

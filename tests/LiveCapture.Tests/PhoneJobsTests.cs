@@ -295,4 +295,16 @@ public class PhoneJobsTests
         Assert.Equal(instructions.Items[1].StepTitle, instructions.Items[2].StepTitle);
         Assert.All(instructions.Items, i => Assert.False(string.IsNullOrEmpty(i.Text)));
     }
+
+    [Theory]
+    [InlineData("MainPage"), InlineData("InfoPage"), InlineData("SpirometryMeasurementPage"), InlineData("MeasurementCategoriesPage"), InlineData("AddPatientPage")]
+    public async Task PagesWithoutAnInputOpenOnTheirViewModels(string page)
+    {
+        await LoginAsync("doctor", "doctor");
+        Settings.CurrentWorkingUserGroupId = "g1";
+        var result = await app.Container.Resolve<INavigationService>().NavigateAsync(page);
+        Assert.True(result.Success, result.Exception?.ToString());
+        Assert.Equal(page, Page.GetType().Name);
+        Assert.NotNull(Page.BindingContext);
+    }
 }
