@@ -7,12 +7,6 @@ namespace LiveCapture.Helpers
 {
     public static class ExtensionMethods
     {
-        public static void AddRange<T>(this ObservableCollection<T> collection, IEnumerable<T> items)
-        {
-            foreach (var item in items)
-                collection.Add(item);
-        }
-
         /// <summary>Cuts the text to at most maxLength characters; null stays null.</summary>
         public static string Truncate(this string value, int maxLength)
         {

@@ -5,7 +5,6 @@
  */
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Plugin.LatestVersion.Abstractions;
 
 namespace LiveCapture.Utility
 {

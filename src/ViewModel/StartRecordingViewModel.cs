@@ -1,4 +1,5 @@
 using LiveCapture.Helpers;
+using LiveCapture.Utility;
 using System;
 using System.Collections.ObjectModel;
 using System.Text;
