@@ -15,6 +15,7 @@ namespace LiveCapture.ViewModels
     {
         private readonly PopupNavigationService popupNavigationService;
         private bool choosing;
+        private bool asked;
 
         public DelegateCommand ChooseWorkingGroupCommand { get; }
 
@@ -49,8 +50,11 @@ namespace LiveCapture.ViewModels
         {
         }
 
+        /// <summary>Asks once when the page opens; coming back from the popup does not ask again.</summary>
         public void OnNavigatedTo(INavigationParameters parameters)
         {
+            if (asked) return;
+            asked = true;
             ChooseWorkingGroup();
         }
     }

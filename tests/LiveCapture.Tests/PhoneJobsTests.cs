@@ -188,6 +188,38 @@ public class PhoneJobsTests
     }
 
     [Fact]
+    public async Task SearchTellsAnUnreachableServerFromAnEndedSession()
+    {
+        await LoginAsync("doctor", "doctor");
+        var search = await NavigateAsync<SearchPatientsViewModel>("SearchPatientsPage");
+        search.TaxCode = "RSSMRA80A01H501U";
+
+        var server = Domain.Constants.DEFAULT_REST_URL;
+        var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        closed.Start();
+        Domain.Constants.DEFAULT_REST_URL = $"http://127.0.0.1:{((System.Net.IPEndPoint)closed.LocalEndpoint).Port}/";
+        closed.Stop();
+        try
+        {
+            search.SearchCommand.Execute();
+            await Until(() => PhonePlatform.Alerts.Count == 1);
+        }
+        finally
+        {
+            Domain.Constants.DEFAULT_REST_URL = server;
+        }
+        Assert.Contains("The server cannot be reached.", PhonePlatform.Alerts[0]);
+        Assert.IsType<SearchPatientsPage>(Page);
+
+        HttpServices.Instance.Token = "ended";
+        search.TaxCode = "RSSMRA80A01H501U";
+        search.SearchCommand.Execute();
+        await Until(() => Page is WelcomePage);
+        Assert.Contains("please sign in again", PhonePlatform.Alerts[1]);
+        Assert.Null(HttpServices.Instance.Token);
+    }
+
+    [Fact]
     public async Task StatesAreFilteredOnThePhoneAndCitiesAskedOfTheServer()
     {
         await LoginAsync("doctor", "doctor");
