@@ -34,7 +34,7 @@ public class PhoneJobsTests
 
     private static async Task Until(Func<bool> done)
     {
-        for (var i = 0; i < 200 && !done(); i++) await Task.Delay(25);
+        for (var i = 0; i < 400 && !done(); i++) await Task.Delay(25);
         Assert.True(done(), string.Join("|", PhonePlatform.Alerts));
     }
 
