@@ -52,6 +52,7 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<SearchPatientResultPage, SearchPatientResultViewModel>();
             containerRegistry.RegisterForNavigation<UserGroupsPage, UserGroupsViewModel>();
             containerRegistry.RegisterForNavigation<ChooseWorkingGroupPopupPage, ChooseWorkingGroupPopupViewModel>();
+            containerRegistry.RegisterForNavigation<EcgSettingsPopupPage, EcgSettingsPopupViewModel>();
             containerRegistry.RegisterForNavigation<MasterDetailNavigationPage>("PatientDataNavigationPage");
             containerRegistry.RegisterForNavigation<SearchPatientsPage, SearchPatientsViewModel>();
             containerRegistry.RegisterForNavigation<PatientProfilePage, PatientProfileViewModel>();

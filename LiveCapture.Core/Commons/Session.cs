@@ -217,3 +217,16 @@ namespace LiveCaptureCommons
         }
     }
 }
+
+namespace LiveCaptureCommons.Domain
+{
+    /// <summary>How an ECG is drawn and filtered; IsDirty marks settings the user changed.</summary>
+    public class EcgSettings
+    {
+        public double MmSec { get; set; }
+        public int MmMv { get; set; }
+        public string Filter { get; set; }
+        public string LineFilter { get; set; }
+        public bool IsDirty { get; set; }
+    }
+}

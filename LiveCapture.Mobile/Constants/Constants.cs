@@ -22,6 +22,15 @@ namespace LiveCapture.Constants
 
     public static class Navigation
     {
+        public static class EcgSettingsPopup
+        {
+            public const string PARAMETER_TASK_COMPLETION = PopupNavigationService.PARAMETER_TASK_COMPLETION;
+            public const string PARAMETER_MM_SEC = "mmSec";
+            public const string PARAMETER_MM_MV = "mmMv";
+            public const string PARAMETER_FILTER = "filter";
+            public const string PARAMETER_LINE_FILTER = "lineFilter";
+        }
+
         public static class ChooseWorkingGroupPopup
         {
             public const string PARAMETER_MODE = LiveCapture.Const.NavChooseWorkingGroupMode;

@@ -339,4 +339,31 @@ public class PhoneJobsTests
         Assert.Equal(page, Page.GetType().Name);
         Assert.NotNull(Page.BindingContext);
     }
+
+    [Fact]
+    public async Task EcgSettingsPopupStartsFromTheCallersValuesAndReturnsTheChoice()
+    {
+        var popups = app.Container.Resolve<PopupNavigationService>();
+        Task<LiveCaptureCommons.Domain.EcgSettings> Show() => popups.ShowAsync<LiveCaptureCommons.Domain.EcgSettings>("EcgSettingsPopupPage", new NavigationParameters
+        {
+            { LiveCapture.Constants.Navigation.EcgSettingsPopup.PARAMETER_MM_SEC, 25 },
+            { LiveCapture.Constants.Navigation.EcgSettingsPopup.PARAMETER_MM_MV, 10 },
+            { LiveCapture.Constants.Navigation.EcgSettingsPopup.PARAMETER_FILTER, "0.15 Hz" },
+            { LiveCapture.Constants.Navigation.EcgSettingsPopup.PARAMETER_LINE_FILTER, "60 Hz" }
+        });
+
+        var unchanged = Show();
+        var popup = ViewModel<EcgSettingsPopupViewModel>();
+        Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { popup.SelectedMmSecIndex, popup.SelectedMmMvIndex, popup.SelectedFilterIndex, popup.SelectedLineFilterIndex });
+        popup.SetTaskCompletedCommand.Execute();
+        Assert.False((await unchanged).IsDirty);
+        Assert.IsType<WelcomePage>(Page);
+
+        var changed = Show();
+        ViewModel<EcgSettingsPopupViewModel>().SelectedFilterIndex = 2;
+        ViewModel<EcgSettingsPopupViewModel>().SetTaskCompletedCommand.Execute();
+        var settings = await changed;
+        Assert.True(settings.IsDirty);
+        Assert.Equal((25d, 10, "Off", "60 Hz"), (settings.MmSec, settings.MmMv, settings.Filter, settings.LineFilter));
+    }
 }

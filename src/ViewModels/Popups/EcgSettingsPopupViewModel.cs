@@ -19,6 +19,7 @@ namespace LiveCapture.ViewModels.Popups
         private EcgSettings ecgSettings;
         public EcgSettings EcgSettings
         {
+            get => ecgSettings;
             set { SetProperty(ref ecgSettings, value); }
         }
         public DelegateCommand SetTaskCompletedCommand { get; }
@@ -34,10 +35,31 @@ namespace LiveCapture.ViewModels.Popups
 
         public EcgSettingsPopupViewModel(INavigationService navigationService) : base(navigationService)
         {
+            InitData();
+            SetTaskCompletedCommand = new DelegateCommand(SetTaskCompleted);
         }
+
+        /// <summary>Hands the chosen settings to the caller, marked dirty when they differ from those it sent, and closes.</summary>
+        private void SetTaskCompleted()
+        {
+            var chosen = Chosen();
+            chosen.IsDirty = ecgSettings == null || chosen.MmSec != ecgSettings.MmSec || chosen.MmMv != ecgSettings.MmMv
+                || chosen.Filter != ecgSettings.Filter || chosen.LineFilter != ecgSettings.LineFilter;
+            mTaskCompletation?.TrySetResult(chosen);
+            NavigationService.GoBackAsync();
+        }
+
+        private EcgSettings Chosen() => new EcgSettings
+        {
+            MmSec = double.Parse(MmSecItems[Math.Max(selectedMmSecIndex, 0)], System.Globalization.CultureInfo.InvariantCulture),
+            MmMv = int.Parse(MmMvItems[Math.Max(selectedMmMvIndex, 0)]),
+            Filter = FilterItems[selectedFilterIndex],
+            LineFilter = LineFilterItems[selectedLineFilterIndex]
+        };
 
         public int SelectedMmSecIndex
         {
+            get => selectedMmSecIndex;
             set
             {
                 SetProperty(ref selectedMmSecIndex, value);
@@ -46,6 +68,7 @@ namespace LiveCapture.ViewModels.Popups
 
         public int SelectedMmMvIndex
         {
+            get => selectedMmMvIndex;
             set
             {
                 SetProperty(ref selectedMmMvIndex, value);
@@ -54,6 +77,7 @@ namespace LiveCapture.ViewModels.Popups
 
         public int SelectedFilterIndex
         {
+            get => selectedFilterIndex;
             set
             {
                 SetProperty(ref selectedFilterIndex, value);
@@ -62,6 +86,7 @@ namespace LiveCapture.ViewModels.Popups
 
         public int SelectedLineFilterIndex
         {
+            get => selectedLineFilterIndex;
             set
             {
                 SetProperty(ref selectedLineFilterIndex, value);
@@ -172,6 +197,7 @@ namespace LiveCapture.ViewModels.Popups
                     SelectedLineFilterIndex = LineFilterItems.Count - 1;
                 }
             }
+            EcgSettings = Chosen();
         }
     }
 }
