@@ -53,6 +53,7 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<UserGroupsPage, UserGroupsViewModel>();
             containerRegistry.RegisterForNavigation<ChooseWorkingGroupPopupPage, ChooseWorkingGroupPopupViewModel>();
             containerRegistry.RegisterForNavigation<EcgSettingsPopupPage, EcgSettingsPopupViewModel>();
+            containerRegistry.RegisterForNavigation<SelectBluetoothDevicePopupPage, SelectBluetoothDevicePopupViewModel>();
             containerRegistry.RegisterForNavigation<MasterDetailNavigationPage>("PatientDataNavigationPage");
             containerRegistry.RegisterForNavigation<SearchPatientsPage, SearchPatientsViewModel>();
             containerRegistry.RegisterForNavigation<PatientProfilePage, PatientProfileViewModel>();

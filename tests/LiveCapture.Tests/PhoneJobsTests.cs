@@ -366,4 +366,18 @@ public class PhoneJobsTests
         Assert.True(settings.IsDirty);
         Assert.Equal((25d, 10, "Off", "60 Hz"), (settings.MmSec, settings.MmMv, settings.Filter, settings.LineFilter));
     }
+
+    [Fact]
+    public async Task BluetoothDevicePopupListsTheDevicesGivenAndReturnsTheOnePicked()
+    {
+        var found = new List<LiveCaptureCommons.Bluetooth.BTDevice> { new() { Name = "PC-60NW" }, new() { Name = "805A0" } };
+        var picked = app.Container.Resolve<PopupNavigationService>().ShowAsync<LiveCaptureCommons.Bluetooth.BTDevice>(
+            "SelectBluetoothDevicePopupPage", new NavigationParameters { { Const.NavBluetoothDevices, found } });
+        var popup = ViewModel<SelectBluetoothDevicePopupViewModel>();
+        Assert.Same(found, popup.Devices);
+
+        popup.SetTaskCompletedCommand.Execute(found[1]);
+        Assert.Same(found[1], await picked);
+        Assert.IsType<WelcomePage>(Page);
+    }
 }

@@ -17,12 +17,14 @@ namespace LiveCapture.ViewModels.Popups
         private List<BTDevice> devices;
         public List<BTDevice> Devices
         {
+            get => devices;
             set { SetProperty(ref devices, value); }
         }
         private BTDevice selectedDevice;
 
         public BTDevice SelectedDevice
         {
+            get => selectedDevice;
             set
             {
                 SetProperty(ref selectedDevice, value);
@@ -37,6 +39,11 @@ namespace LiveCapture.ViewModels.Popups
 
         public SelectBluetoothDevicePopupViewModel(INavigationService navigationService) : base(navigationService)
         {
+            SetTaskCompletedCommand = new DelegateCommand<BTDevice>(device =>
+            {
+                mTaskCompletation?.TrySetResult(device);
+                NavigationService.GoBackAsync();
+            });
         }
 
         public void OnNavigatedFrom(INavigationParameters parameters)
@@ -46,7 +53,8 @@ namespace LiveCapture.ViewModels.Popups
 
         public void OnNavigatedTo(INavigationParameters parameters)
         {
-            
+            mTaskCompletation = parameters[PopupNavigationService.PARAMETER_TASK_COMPLETION] as TaskCompletionSource<BTDevice>;
+            Devices = parameters[Const.NavBluetoothDevices] as List<BTDevice>;
         }
     }
 }

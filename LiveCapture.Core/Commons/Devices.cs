@@ -25,3 +25,13 @@ namespace LiveCaptureCommons.MIR
     {
     }
 }
+
+namespace LiveCaptureCommons.Bluetooth
+{
+    /// <summary>A Bluetooth device found near the phone.</summary>
+    public class BTDevice
+    {
+        public string Name { get; set; }
+        public string Address { get; set; }
+    }
+}
