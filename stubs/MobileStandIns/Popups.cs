@@ -1,5 +1,5 @@
 // Stand-in for Rg.Plugins.Popup (not served here): a popup page type and the stack of popups
-// shown over the current page.
+// shown over the current page; and for Prism.Plugin.Popups' registration of that stack.
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Pages;
