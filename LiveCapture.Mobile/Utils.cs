@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using LiveCapture.Helpers;
 using LiveCapture.Network;
 using LiveCaptureCommons.Services;
-using Prism;
 using Xamarin.Forms;
 
 namespace LiveCapture
@@ -24,7 +23,7 @@ namespace LiveCapture
 
         public static string UrlServerAddress => LiveCapture.Domain.Constants.DEFAULT_REST_URL;
 
-        private static UserSettings Settings => ((PrismApplicationBase)Application.Current).Container.Resolve<UserSettings>();
+        private static UserSettings Settings => App.UnityContainer.Resolve<UserSettings>();
 
         public static Task ShowAlert(string message, string title = "LiveCapture")
         {
@@ -46,8 +45,7 @@ namespace LiveCapture
             {
                 try
                 {
-                    await HttpServices.Instance.PostObjectAsync<JwtResponse>("authenticate", new JwtRequest { Username = settings.CurrentUsername, Password = password });
-                    var user = (await HttpServices.Instance.GetObjectAsync<HateoasUser>("user")).Principal;
+                    var user = await DoctorHelper.AuthenticateAsync(settings.CurrentUsername, password);
                     return new LoggedInUser { Id = user.Id, UserName = user.Username, PasswordHash = password };
                 }
                 catch (HttpWebException ex) when (HttpServicesHelper.IsUnauthorizedException(ex))

@@ -45,8 +45,6 @@ namespace LiveCaptureCommons.API.Errors.ServiceErrors
         public UserNotFoundError(string taxCode) : base($"No patient has the tax code {taxCode}.") { }
     }
 
-
-
     /// <summary>The signed-in user has no working group (area) to act in.</summary>
     public class UserAreaIDNotFoundError : LcError
     {

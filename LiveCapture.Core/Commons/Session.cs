@@ -200,9 +200,7 @@ namespace LiveCaptureCommons
         {
             try
             {
-                var jwt = await HttpServices.Instance.PostObjectAsync<JwtResponse>("authenticate", new JwtRequest { Username = username, Password = password });
-                HttpServices.Instance.Token = jwt.Token;
-                var user = (await HttpServices.Instance.GetObjectAsync<HateoasUser>("user")).Principal;
+                var user = await DoctorHelper.AuthenticateAsync(username, password);
                 connectionService.UserGroupService.SaveLocal(username, user.UserGroups ?? new List<UserGroup>());
                 UserInfo.CreateAccountInfo = new AccountInfo { UserName = username };
                 settings.ServerCurrentUser = user;

@@ -23,6 +23,17 @@ namespace LiveCapture.Helpers
         public static bool ChooseWorkingGroupAfter { get; set; }
 
         /// <summary>
+        /// Gets a token for the credentials, keeps it for the calls that follow, and returns the
+        /// user it belongs to. A refusal throws HttpWebException with its status.
+        /// </summary>
+        public static async Task<User> AuthenticateAsync(string username, string password)
+        {
+            var jwt = await HttpServices.Instance.PostObjectAsync<JwtResponse>("authenticate", new JwtRequest { Username = username, Password = password });
+            HttpServices.Instance.Token = jwt.Token;
+            return (await HttpServices.Instance.GetObjectAsync<HateoasUser>("user")).Principal;
+        }
+
+        /// <summary>
         /// Gets a token for the credentials, then the user; only doctors and operators may use the
         /// program. Kept credentials are saved only after a successful login.
         /// </summary>
@@ -31,9 +42,7 @@ namespace LiveCapture.Helpers
             Logger.Info("Enter");
             try
             {
-                var jwt = await HttpServices.Instance.PostObjectAsync<JwtResponse>("authenticate", new JwtRequest { Username = username, Password = password });
-                HttpServices.Instance.Token = jwt.Token;
-                var user = (await HttpServices.Instance.GetObjectAsync<HateoasUser>("user")).Principal;
+                var user = await AuthenticateAsync(username, password);
                 if (!user.IsDoctor && !user.IsOperator)
                 {
                     HttpServices.Instance.Token = null;

@@ -35,7 +35,7 @@ namespace LiveCapture.Utility
 
         public static void Handle(this System.Exception exception)
         {
-            NLog.LogManager.GetCurrentClassLogger().Error(exception);
+            Logger.Error(exception);
         }
     }
 }

@@ -54,7 +54,7 @@ namespace LiveCapture.ViewModels
             NavigationService = navigationService;
         }
 
-        private static T Resolve<T>() => ((Prism.PrismApplicationBase)Xamarin.Forms.Application.Current).Container.Resolve<T>();
+        private static T Resolve<T>() => App.UnityContainer.Resolve<T>();
 
         /// <summary>Runs the action and logs what it throws, so a command's failure does not end the app.</summary>
         protected async void InvokeSafely(Func<Task> action)
