@@ -43,7 +43,9 @@ namespace LiveCapture
             containerRegistry.RegisterForNavigation<AddPatientPage, SearchPatientsViewModel>();
             containerRegistry.RegisterForNavigation<FollowMeasurementPage>();
             containerRegistry.RegisterForNavigation<MeasurementCategoriesPage, MeasurementCategoriesViewModel>();
-            containerRegistry.RegisterForNavigation<MeasurementCategoryPage>();
+            containerRegistry.RegisterForNavigation<MeasurementCategoryPage, MeasurementCategoryViewModel>();
+            containerRegistry.RegisterForNavigation<ManualMeasurementCategoryPage, ManualMeasurementCategoryViewModel>();
+            containerRegistry.RegisterForNavigation<MeasurementProgressPage>();
             containerRegistry.RegisterForNavigation<ReportInformationPage>();
             containerRegistry.RegisterForNavigation<NotificationsPage>();
             containerRegistry.RegisterForNavigation<QrCodePage>();

@@ -1,6 +1,7 @@
 using LiveCapture.Domain;
 using LiveCapture.Helpers;
 using LiveCapture.Network;
+using LiveCaptureCommons.API.Errors.HttpErrors;
 using LiveCaptureCommons.API.Services;
 using LiveCaptureCommons.Domain;
 using Newtonsoft.Json;
@@ -82,11 +83,44 @@ namespace LiveCaptureCommons.Domain
         Residence
     }
 
+    /// <summary>How a device's readings reach the phone.</summary>
+    public enum DeviceType
+    {
+        /// <summary>The values are typed in by hand.</summary>
+        Manuel,
+        /// <summary>The device measures by itself and sends its reading over Bluetooth.</summary>
+        Autonomous
+    }
+
+    /// <summary>The device the phone measures with.</summary>
+    public class MeasurementDevice
+    {
+        public string Name { get; set; }
+        public DeviceType DeviceType { get; set; }
+    }
+
+    /// <summary>The normal range of a measurement type.</summary>
+    public class Threshold
+    {
+    }
+
+    /// <summary>The value a measurement typed in by hand is checked for while it is saved.</summary>
+    public enum MandatoryMeasurementField
+    {
+        None,
+        Diastolik
+    }
+
     /// <summary>The measurement the phone app is taking now, and whose patient it is for.</summary>
     public class CurrentMeasurement
     {
+        /// <summary>0 until the measurement is stored.</summary>
         public int Id { get; set; }
-        public string Device { get; set; }
+        public MeasurementDevice Device { get; set; }
+        public DateTime CreationDate { get; set; }
+        public DateTime LastUpdateDate { get; set; }
+        public MeasurementCategory MeasurementCategory { get; set; }
+        public List<MeasurementValue> MeasurementValues { get; set; }
         public int PatientEntityId { get; set; }
         public string PatientTemporaryId { get; set; }
         public User Patient { get; set; }
@@ -115,7 +149,8 @@ namespace LiveCaptureCommons.Services
 
         /// <summary>The password of a phone that works alone, without the server.</summary>
         public string LocalPassword { get; set; }
-        public string CurrentDevice { get; set; }
+        /// <summary>The device measured with; a phone with no device paired measures by hand.</summary>
+        public MeasurementDevice CurrentDevice { get; set; } = new MeasurementDevice { DeviceType = DeviceType.Manuel };
         public CurrentMeasurement CurrentMeasurement { get; set; } = new CurrentMeasurement();
 
         /// <summary>The patient the clinician works on now.</summary>
@@ -176,6 +211,7 @@ namespace LiveCaptureCommons.Services
     public class ConnectionService
     {
         public UserGroupService UserGroupService { get; } = new UserGroupService();
+        public LiveCaptureLegacy.Services.ConnectionManager Manager { get; } = new LiveCaptureLegacy.Services.ConnectionManager();
     }
 }
 
@@ -226,5 +262,40 @@ namespace LiveCaptureCommons.Domain
         public string Filter { get; set; }
         public string LineFilter { get; set; }
         public bool IsDirty { get; set; }
+    }
+}
+
+namespace LiveCaptureLegacy.Services
+{
+    using LiveCaptureCommons;
+    using LiveCaptureCommons.Domain;
+
+    /// <summary>Sends the phone's measurements to the server.</summary>
+    public class ConnectionManager
+    {
+        /// <summary>Fails with ServerInaccessibleError when the phone has no network.</summary>
+        public async Task PerformOperationAsync()
+        {
+            if (!await NetworkService.CheckForInternetConnectionAsync())
+                throw new ServerInaccessibleError(new System.Net.Http.HttpRequestException("The phone has no network."));
+        }
+
+        /// <summary>True when the server took the measurement.</summary>
+        public async Task<bool> LibrarySaveOrDeleteDataAsync(CurrentMeasurement measurement)
+        {
+            return await UploadAsync(measurement) != null;
+        }
+
+        private static Task<Measurement> UploadAsync(CurrentMeasurement measurement)
+        {
+            return PatientService.CallAsync(() => HttpServices.Instance.PostObjectAsync<Measurement>("measurements", new Measurement
+            {
+                Date = measurement.CreationDate,
+                MeasurementCategory = measurement.MeasurementCategory,
+                MeasurementValues = measurement.MeasurementValues,
+                Patient = measurement.Patient,
+                UserGroup = DoctorHelper.CurrentWorkingGroup
+            }));
+        }
     }
 }

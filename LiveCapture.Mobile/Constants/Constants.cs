@@ -3,6 +3,9 @@ namespace LiveCapture.ViewModels
     public static class Constants
     {
         public const string AlertOK = "OK";
+        public const string ArePatientMeasurementNavigationParameter = "ArePatientMeasurement";
+        public const string LoadLastReadingNavigationParameter = "LoadLastReading";
+        public const string ConnectDeviceNavigationParameter = "ConnectDevice";
     }
 }
 

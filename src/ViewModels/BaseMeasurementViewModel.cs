@@ -4,7 +4,6 @@
  * through the two abstract methods.
  */
 using LiveCapture.Services;
-using LiveCapture.Services.Infrastructure;
 using LiveCaptureCommons;
 using LiveCaptureCommons.Domain;
 using LiveCaptureCommons.Services;

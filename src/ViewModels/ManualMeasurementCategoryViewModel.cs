@@ -10,9 +10,10 @@ using LiveCaptureCommons;
 using LiveCaptureCommons.Domain;
 using Prism.Commands;
 using Prism.Navigation;
-using Prism.Services;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace LiveCapture.ViewModels {
     public class ManualMeasurementCategoryViewModel : BaseMeasurementViewModel, INavigationAware {
@@ -25,9 +26,13 @@ namespace LiveCapture.ViewModels {
         /// </summary>
         protected MandatoryMeasurementField mMandatoryField;
 
-        public ObservableCollection<MeasurementValue> MeasurementValues { set => SetProperty(ref measurementValues, value); }
+        public ObservableCollection<MeasurementValue> MeasurementValues { get => measurementValues; set => SetProperty(ref measurementValues, value); }
 
         public DelegateCommand SaveCommand { get; private set; }
+
+        public ManualMeasurementCategoryViewModel(INavigationService navigationService) : base(navigationService) {
+            SaveCommand = new DelegateCommand(Save);
+        }
 
         private void Init() {
             PrepareMeasurementValues();
@@ -52,6 +57,7 @@ namespace LiveCapture.ViewModels {
                 } else {
                     measurement.LastUpdateDate = DateTime.Now;
                 }
+                measurement.MeasurementValues = GetMeasurementValues();
                 // PerformOperationAsync is awaited before the save call.
                 await connectionService.Manager.PerformOperationAsync();
 
@@ -78,7 +84,12 @@ namespace LiveCapture.ViewModels {
         public void OnNavigatedFrom(INavigationParameters parameters) {
         }
         public void OnNavigatedTo(INavigationParameters parameters) {
+            MeasurementCategory = parameters.GetValue<MeasurementCategory>(nameof(MeasurementCategory));
             Init();
         }
+
+        protected override List<MeasurementValue> GetMeasurementValues() => measurementValues.ToList();
+
+        protected override DateTime GetMeasurementDate() => DateTime.Now;
     }
 }

@@ -13,7 +13,6 @@ using Plugin.BLE.Abstractions.Contracts;
 using Prism.AppModel;
 using Prism.Commands;
 using Prism.Navigation;
-using Prism.Services;
 using System;
 
 namespace LiveCapture.ViewModels {
@@ -38,6 +37,10 @@ namespace LiveCapture.ViewModels {
         public DelegateCommand AddValueCommand { get; private set; }
         public DelegateCommand StartMeasureCommand { get; private set; }
 
+        public MeasurementCategoryViewModel(INavigationService navigationService) : base(navigationService) {
+            StartMeasureCommand = new DelegateCommand(StartMeasure);
+        }
+
         #region Private methods
 
         /// <summary>
@@ -47,7 +50,7 @@ namespace LiveCapture.ViewModels {
         /// </summary>
         async void Init() {
             if (settings.CurrentDevice.DeviceType == DeviceType.Manuel) {
-                await NavigationService.NavigateAsync($"{nameof(ManualMeasurementCategoryPage)}");
+                await NavigationService.NavigateAsync($"{nameof(ManualMeasurementCategoryPage)}", new NavigationParameters { { nameof(MeasurementCategory), measurementCategory } });
 
                 return;
             }
@@ -85,6 +88,7 @@ namespace LiveCapture.ViewModels {
         /// page is reached.
         /// </summary>
         public void OnNavigatedTo(INavigationParameters parameters) {
+            MeasurementCategory = parameters.GetValue<MeasurementCategory>(nameof(MeasurementCategory)) ?? measurementCategory;
             Init();
         }
         public void OnAppearing() {

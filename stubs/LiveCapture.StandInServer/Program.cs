@@ -64,6 +64,7 @@ public static class StandInApp
             var categories = (await Body(request)).AsArray().Select(c => (string)c["id"]).ToHashSet();
             return Json(store.Page(store.Measurements(categories, from, to, userGroupId), page ?? 0));
         });
+        app.MapPost("/measurements", async (HttpRequest request) => Json(store.AddMeasurement(await Body(request))));
         app.MapPost("/holtermeasurements/upload", async (HttpRequest request) =>
         {
             var form = await request.ReadFormAsync();

@@ -129,10 +129,17 @@ public class Store
     public IEnumerable<JsonNode> Measurements(ISet<string> categories, DateTimeOffset from, DateTimeOffset to, string userGroupId)
     {
         lock (sync)
-            return measurements.Where(m => categories.Contains((string)m["measurementCategory"]["id"])
+            return measurements.Where(m => categories.Contains((string)m["measurementCategory"]?["id"])
                     && (userGroupId == null || (string)m["userGroup"]?["id"] == userGroupId)
                     && DateTimeOffset.Parse((string)m["date"]) >= from && DateTimeOffset.Parse((string)m["date"]) <= to)
                 .OrderByDescending(m => DateTimeOffset.Parse((string)m["date"])).ToList();
+    }
+
+    public JsonNode AddMeasurement(JsonNode measurement)
+    {
+        measurement["id"] = Guid.NewGuid().ToString();
+        lock (sync) measurements.Add(measurement);
+        return measurement.DeepClone();
     }
 
     public JsonNode AddMeasurement(JsonNode metadata, string categoryId, byte[] file)

@@ -306,6 +306,7 @@ namespace Prism.Navigation
             var top = Top;
             if (top == null) return;
             if (navigatedTo) (top.BindingContext as INavigatedAware)?.OnNavigatedTo(parameters);
+            if (Top != top) return; // the page navigated on by itself
             _application.MainPage = top;
             LiveCapture.StandIns.PhonePlatform.Render(top);
             (top.BindingContext as Prism.AppModel.IPageLifecycleAware)?.OnAppearing();

@@ -24,6 +24,7 @@ public class PhoneJobsTests
         PhonePlatform.Alerts.Clear();
         PhonePlatform.Answers.Clear();
         HttpServices.Instance.Token = null;
+        Helpers.DoctorHelper.CurrentWorkingGroup = null;
         app = new App();
     }
 
@@ -43,6 +44,15 @@ public class PhoneJobsTests
         var result = await app.Container.Resolve<INavigationService>().NavigateAsync(path, parameters);
         Assert.True(result.Success, result.Exception?.ToString());
         return ViewModel<T>();
+    }
+
+    /// <summary>An address on this machine where nothing listens.</summary>
+    private static string ClosedServerUrl()
+    {
+        var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        closed.Start();
+        closed.Stop();
+        return $"http://127.0.0.1:{((System.Net.IPEndPoint)closed.LocalEndpoint).Port}/";
     }
 
     private async Task LoginAsync(string username, string password)
@@ -195,10 +205,7 @@ public class PhoneJobsTests
         search.TaxCode = "RSSMRA80A01H501U";
 
         var server = Domain.Constants.DEFAULT_REST_URL;
-        var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        closed.Start();
-        Domain.Constants.DEFAULT_REST_URL = $"http://127.0.0.1:{((System.Net.IPEndPoint)closed.LocalEndpoint).Port}/";
-        closed.Stop();
+        Domain.Constants.DEFAULT_REST_URL = ClosedServerUrl();
         try
         {
             search.SearchCommand.Execute();
@@ -338,6 +345,40 @@ public class PhoneJobsTests
         Assert.True(result.Success, result.Exception?.ToString());
         Assert.Equal(page, Page.GetType().Name);
         Assert.NotNull(Page.BindingContext);
+    }
+
+    [Fact]
+    public async Task MeasurementByHandIsSavedForThePatientOnceTheServerTakesIt()
+    {
+        await LoginAsync("doctor", "doctor");
+        Settings.CurrentWorkingUserGroupId = "g1";
+        Settings.CurrentPatient = new Domain.User { TaxCode = "RSSMRA80A01H501U" };
+        var category = new Domain.MeasurementCategory { Id = "blood-pressure" };
+        var categories = await NavigateAsync<MeasurementCategoriesViewModel>("MeasurementCategoriesPage");
+        categories.SelectMeasurementCategoryCommand.Execute(category);
+        await Until(() => Page is ManualMeasurementCategoryPage);
+
+        var server = Domain.Constants.DEFAULT_REST_URL;
+        Domain.Constants.DEFAULT_REST_URL = ClosedServerUrl();
+        var manual = ViewModel<ManualMeasurementCategoryViewModel>();
+        manual.MeasurementValues.Add(new Domain.MeasurementValue { MeasurementType = new Domain.MeasurementType { Id = "diastolic" }, Value = 80 });
+        manual.SaveCommand.Execute();
+        await Task.Delay(500);
+        Domain.Constants.DEFAULT_REST_URL = server;
+        Assert.Empty(PhonePlatform.Alerts);
+        Assert.Same(manual, Page.BindingContext);
+
+        manual.MeasurementValues.Add(new Domain.MeasurementValue { MeasurementType = new Domain.MeasurementType { Id = "systolic" }, Value = 120 });
+        manual.SaveCommand.Execute();
+        await Until(() => PhonePlatform.Alerts.Count == 1);
+        Assert.Contains("Kaydedildi", PhonePlatform.Alerts[0]);
+        await Until(() => Page is ManualMeasurementCategoryPage && Page.BindingContext != manual);
+
+        var url = HttpServicesHelper.RemoveNullsFromGetApi("measurements/by-categories?from={0}&to={1}&page={2}&userGroupId={3}&sort=date,desc", DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1), 0, "g1");
+        var saved = await HttpServices.Instance.GetPagedListWithPostAsync<Domain.Measurement>(url, Helpers.JsonHelper.ToJson(new[] { category }), -1);
+        var measurement = Assert.Single(saved);
+        Assert.Equal("RSSMRA80A01H501U", measurement.Patient.TaxCode);
+        Assert.Equal(new[] { 80m, 120m }, measurement.MeasurementValues.Select(v => v.Value));
     }
 
     [Fact]

@@ -1,0 +1,46 @@
+// Stand-in for Plugin.BLE (not served here): the phone's Bluetooth LE adapter, holding the devices
+// the phone is connected to. Tests and the example connect a device by adding it to the list.
+using System.Collections.Generic;
+using Plugin.BLE.Abstractions.Contracts;
+
+namespace Plugin.BLE.Abstractions.Contracts
+{
+    public interface IAdapter
+    {
+        IReadOnlyList<IDevice> ConnectedDevices { get; }
+    }
+
+    public interface IDevice
+    {
+        string Name { get; }
+    }
+}
+
+namespace Plugin.BLE
+{
+    public interface IBluetoothLE
+    {
+        IAdapter Adapter { get; }
+    }
+
+    public static class CrossBluetoothLE
+    {
+        public static IBluetoothLE Current { get; } = new StandInBluetoothLE();
+    }
+
+    public class StandInBluetoothLE : IBluetoothLE
+    {
+        public IAdapter Adapter { get; } = new StandInAdapter();
+    }
+
+    public class StandInAdapter : IAdapter
+    {
+        public List<IDevice> Devices { get; } = new List<IDevice>();
+        public IReadOnlyList<IDevice> ConnectedDevices => Devices;
+    }
+
+    public class StandInDevice : IDevice
+    {
+        public string Name { get; set; }
+    }
+}
