@@ -283,19 +283,14 @@ namespace LiveCaptureLegacy.Services
         /// <summary>True when the server took the measurement.</summary>
         public async Task<bool> LibrarySaveOrDeleteDataAsync(CurrentMeasurement measurement)
         {
-            return await UploadAsync(measurement) != null;
-        }
-
-        private static Task<Measurement> UploadAsync(CurrentMeasurement measurement)
-        {
-            return PatientService.CallAsync(() => HttpServices.Instance.PostObjectAsync<Measurement>("measurements", new Measurement
+            return await PatientService.CallAsync(() => HttpServices.Instance.PostObjectAsync<Measurement>("measurements", new Measurement
             {
                 Date = measurement.CreationDate,
                 MeasurementCategory = measurement.MeasurementCategory,
                 MeasurementValues = measurement.MeasurementValues,
                 Patient = measurement.Patient,
                 UserGroup = DoctorHelper.CurrentWorkingGroup
-            }));
+            })) != null;
         }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Plugin.BLE (not served here): the phone's Bluetooth LE adapter, holding the devices
-// the phone is connected to. Tests and the example connect a device by adding it to the list.
+// the phone is connected to.
 using System.Collections.Generic;
 using Plugin.BLE.Abstractions.Contracts;
 
@@ -35,12 +35,6 @@ namespace Plugin.BLE
 
     public class StandInAdapter : IAdapter
     {
-        public List<IDevice> Devices { get; } = new List<IDevice>();
-        public IReadOnlyList<IDevice> ConnectedDevices => Devices;
-    }
-
-    public class StandInDevice : IDevice
-    {
-        public string Name { get; set; }
+        public IReadOnlyList<IDevice> ConnectedDevices { get; } = new List<IDevice>();
     }
 }
