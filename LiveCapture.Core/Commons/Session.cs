@@ -114,7 +114,7 @@ namespace LiveCaptureCommons.Domain
     /// <summary>The measurement the phone app is taking now, and whose patient it is for.</summary>
     public class CurrentMeasurement
     {
-        /// <summary>0 until the measurement is stored.</summary>
+        /// <summary>0 for a measurement the phone has not stored; the server's id for it is not kept here.</summary>
         public int Id { get; set; }
         public MeasurementDevice Device { get; set; }
         public DateTime CreationDate { get; set; }
