@@ -1,5 +1,6 @@
 /*
- * Signs a user in and routes them to their start page. The view binds the write-only properties.
+ * Signs a user in and routes them to their start page. The view binds the write-only properties,
+ * and reads IsPassword back to hide or show the password.
  * LoginAsync then checks the input and connectivity, calls the login service, and on success
  * resets the stored current measurement. CheckWorkingGroup decides the first page from the locally
  * stored working group, so a user who already has an active group skips group selection.
@@ -25,7 +26,7 @@ namespace LiveCapture.ViewModels {
         public string Username { set => SetProperty(ref username, value); }
         public string Password { set => SetProperty(ref password, value); }
         public bool KeepMeLoggedIn { set => SetProperty(ref keepMeLoggedIn, value); }
-        public bool IsPassword { set => SetProperty(ref isPassword, value); }
+        public bool IsPassword { get => isPassword; set => SetProperty(ref isPassword, value); }
 
         /// <summary>
         /// Joins the version and build strings with a dot, so version "1.2" and build "34" display

@@ -1,8 +1,9 @@
 /*
  * Looks up a patient by tax code, typed or filled in from a barcode scan, and opens the patient
- * data page when the lookup returns someone. The three input properties are write-only, and
- * ClearInputs resets all of them together after a successful search, after a not-found result and
- * after opening the sign-up page. Server and request failures become translated alerts.
+ * data page when the lookup returns someone. The name properties are write-only, TaxCode is read
+ * back by its field, and ClearInputs resets all three together after a successful search, after a
+ * not-found result and after opening the sign-up page. Server and request failures become
+ * translated alerts.
  * Session-type errors also wipe the stored tokens and restart the app at the welcome page.
  */
 using System;
@@ -30,7 +31,7 @@ namespace LiveCapture.ViewModels
         public string LastName { set => SetProperty(ref lastName, value); }
 
         private string taxCode;
-        public string TaxCode { set => SetProperty(ref taxCode, value); }
+        public string TaxCode { get => taxCode; set => SetProperty(ref taxCode, value); }
 
         public DelegateCommand SearchCommand { get; }
 

@@ -33,6 +33,12 @@ public class PhoneJobsTests
 
     private T ViewModel<T>() => Assert.IsType<T>(Page.BindingContext);
 
+    /// <summary>The shown page's control of type T that matches, as a user finds it on screen.</summary>
+    private T Control<T>(Func<T, bool> match) where T : Element => Descendants(Page).OfType<T>().Single(match);
+    private static IEnumerable<Element> Descendants(Element element) =>
+        ((IElementController)element).LogicalChildren.SelectMany(child => Descendants(child).Prepend(child));
+    private void Press(string button) => ((IButtonController)Control<Button>(b => b.Text == button)).SendClicked();
+
     private static async Task Until(Func<bool> done)
     {
         for (var i = 0; i < 400 && !done(); i++) await Task.Delay(25);
@@ -100,6 +106,11 @@ public class PhoneJobsTests
     [Fact]
     public async Task LoginRefusesShortInputAndWrongPasswordsOnTheSamePage()
     {
+        var password = Control<Entry>(e => e.Placeholder == "Password");
+        Assert.True(password.IsPassword);
+        Press("Show password");
+        Assert.False(password.IsPassword);
+
         await LoginAsync("doc", "doctor");
         await LoginAsync("doctor", "wrongpassword");
 
@@ -169,6 +180,7 @@ public class PhoneJobsTests
         var code = new ZXing.BarcodeWriterPixelData { Format = ZXing.BarcodeFormat.QR_CODE, Options = { Width = 200, Height = 200 } }.Write("RSSMRA80A01H501U");
         Assert.NotNull(scanner.ScanFrame(code.Pixels, code.Width, code.Height));
         await Until(() => Page is SearchPatientsPage);
+        Assert.Equal("RSSMRA80A01H501U", Control<Entry>(e => e.Placeholder == "Tax code").Text);
 
         search.SearchCommand.Execute();
         await Until(() => Page is PatientProfilePage);
@@ -237,7 +249,11 @@ public class PhoneJobsTests
         states.SearchStateCommand.Execute("Fra");
         Assert.Empty(states.FilteredStates);
 
-        var cities = await NavigateAsync<SearchCityViewModel>("SearchCityPage");
+        await NavigateAsync<SignUpPatientViewModel>("SignUpPatientPage");
+        Press("City of residence");
+        await Until(() => Page is SearchCityPage);
+        var cities = ViewModel<SearchCityViewModel>();
+        Assert.Equal(LiveCaptureCommons.Domain.CityType.Residence, typeof(SearchCityViewModel).GetField("mCityType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(cities));
         cities.SearchCityCommand.Execute(" Mil ");
         await Until(() => cities.Cities != null);
         Assert.Equal("Milano", Assert.Single(cities.Cities).Name);
