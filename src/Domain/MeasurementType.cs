@@ -9,6 +9,10 @@ namespace LiveCapture.Domain
     /// </summary>
     public class MeasurementType : DomainBase
     {
+        /// <summary>
+        /// A type not yet known, until a device says what it measures.
+        /// </summary>
+        public static readonly MeasurementType Unknown = new MeasurementType();
 
         #region JSON Serialized fields
 

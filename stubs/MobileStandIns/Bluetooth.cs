@@ -1,5 +1,5 @@
 // Stand-in for Plugin.BLE (not served here): the phone's Bluetooth LE adapter, holding the devices
-// the phone is connected to.
+// the phone is connected to, and the characteristic type its parsers are handed.
 using System.Collections.Generic;
 using Plugin.BLE.Abstractions.Contracts;
 
@@ -13,6 +13,11 @@ namespace Plugin.BLE.Abstractions.Contracts
     public interface IDevice
     {
         string Name { get; }
+    }
+
+    /// <summary>A value the device offers, which the app's Bluetooth parsers are handed.</summary>
+    public interface ICharacteristic
+    {
     }
 }
 
