@@ -33,7 +33,7 @@ namespace LiveCapture.Helpers
                         $"{Properties.Resources.FirstName}: {patient?.FirstName}",
                         $"{Properties.Resources.BirthDate}: {patient?.BirthDate:dd/MM/yyyy}",
                         $"{Properties.Resources.TaxCode}: {patient?.TaxCode}",
-                        $"{measurement.MeasurementCategory}: {measurement.Date:dd/MM/yyyy HH:mm}",
+                        $"{measurement.MeasurementCategory?.Name}: {measurement.Date:dd/MM/yyyy HH:mm}",
                         $"{doctor?.LastName} {doctor?.FirstName}"
                     };
                     for (int i = 0; i < lines.Length; i++)

@@ -1,12 +1,17 @@
 // Stand-in for the LiveCapture REST back end, for local runs and tests: it serves the routes the
 // desktop program calls, with the JSON shapes it reads, and keeps everything in memory. Accounts,
-// states, cities and the latest build come from appsettings.json (section StandIn).
+// states, cities, the recordings' categories, the latest build and its installer come from
+// appsettings.json (section StandIn).
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Mvc;
 
 namespace LiveCapture.StandInServer;
 
 public static class StandInApp
 {
+    /// <summary>The largest upload taken: Holter recordings run to tens of megabytes.</summary>
+    private const long UploadLimit = 128L * 1024 * 1024;
+
     public static void Main(string[] args) => Create(args).Run();
 
     public static WebApplication Create(string[] args)
@@ -18,7 +23,7 @@ public static class StandInApp
         app.Use(async (context, next) =>
         {
             var path = context.Request.Path.Value;
-            if (path == "/authenticate" || path == "/version/app" || path == "/updates_info.xml" || store.UserOf(context.Request.Headers.Authorization) != null)
+            if (path == "/authenticate" || path == "/version/app" || path == "/updates_info.xml" || path.StartsWith("/downloads/") || store.UserOf(context.Request.Headers.Authorization) != null)
                 await next();
             else
                 context.Response.StatusCode = StatusCodes.Status401Unauthorized;
@@ -32,11 +37,16 @@ public static class StandInApp
         });
         app.MapGet("/user", (HttpRequest request) =>
             Json(new JsonObject { ["principal"] = Store.Public(store.UserOf(request.Headers.Authorization)) }));
-        app.MapGet("/version/app", (int build, string platform) => Json(new JsonObject
+        app.MapGet("/version/app", (HttpRequest request, int build, string platform) => Json(new JsonObject
         {
             ["status"] = build < store.LatestBuild ? "AVAILABLE" : "NONE",
-            ["url"] = store.LatestBuild > 0 ? $"http://127.0.0.1:8080/downloads/{platform}/{store.LatestBuild}" : null
+            ["url"] = store.LatestBuild > 0 ? $"{request.Scheme}://{request.Host}/downloads/{platform}/{store.LatestBuild}/{Path.GetFileName(store.Installer)}" : null
         }));
+        app.MapGet("/downloads/{platform}/{build}/{name}", () =>
+        {
+            var installer = Path.Combine(builder.Environment.ContentRootPath, store.Installer ?? "");
+            return File.Exists(installer) ? Results.File(installer, "application/octet-stream") : Results.NotFound();
+        });
 
         app.MapGet("/patients/inter-groups", (string taxCode, string firstName, string lastName, int? page) =>
             Json(store.Page(store.Patients(taxCode, firstName, lastName), page ?? 0)));
@@ -69,10 +79,10 @@ public static class StandInApp
         {
             var form = await request.ReadFormAsync();
             var metadata = JsonNode.Parse(form["measurementMetadata"].ToString());
-            return Json(store.AddMeasurement(metadata, store.HolterCategoryId, await Bytes(form.Files["file"])));
-        }).DisableAntiforgery();
+            return Json(store.AddMeasurement(metadata, store.HolterCategory, await Bytes(form.Files["file"])));
+        }).DisableAntiforgery().WithMetadata(new RequestSizeLimitAttribute(UploadLimit));
         app.MapPost("/abpmholtermeasurements/upload", async (HttpRequest request) =>
-            Json(store.AddMeasurement(await Body(request), store.AbpmCategoryId, null)));
+            Json(store.AddMeasurement(await Body(request), store.AbpmCategory, null))).WithMetadata(new RequestSizeLimitAttribute(UploadLimit));
         app.MapGet("/holtermeasurements/download", (string measurementValueId) =>
             store.Files.TryGetValue(measurementValueId, out var data) ? Results.Bytes(data, "application/zip") : Results.NotFound());
         app.MapPost("/holtermedicalreports/upload", async (HttpRequest request) =>
@@ -80,7 +90,7 @@ public static class StandInApp
             var form = await request.ReadFormAsync();
             var report = store.AddMedicalReport(JsonNode.Parse(form["medicalReport"].ToString()), await Bytes(form.Files["file"]));
             return report == null ? Results.NotFound() : Json(report);
-        }).DisableAntiforgery();
+        }).DisableAntiforgery().WithMetadata(new RequestSizeLimitAttribute(UploadLimit));
         app.MapGet("/holtermedicalreports/download", (string medicalReportId) =>
             store.Files.TryGetValue(medicalReportId, out var data) ? Results.Bytes(data, "application/pdf") : Results.NotFound());
         return app;

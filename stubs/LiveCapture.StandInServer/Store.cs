@@ -18,16 +18,19 @@ public class Store
         States = Load(section.GetSection("States")).AsArray();
         Cities = Load(section.GetSection("Cities")).AsArray().ToList();
         LatestBuild = section.GetValue<int>("LatestBuild");
-        HolterCategoryId = section["HolterCategoryId"];
-        AbpmCategoryId = section["AbpmCategoryId"];
+        HolterCategory = Load(section.GetSection("HolterCategory"));
+        AbpmCategory = Load(section.GetSection("AbpmCategory"));
+        Installer = section["Installer"];
         pageSize = section.GetValue("PageSize", 20);
     }
 
     public JsonArray States { get; }
     public List<JsonNode> Cities { get; }
     public int LatestBuild { get; }
-    public string HolterCategoryId { get; }
-    public string AbpmCategoryId { get; }
+    public JsonNode HolterCategory { get; }
+    public JsonNode AbpmCategory { get; }
+    /// <summary>The installer file that the update link serves.</summary>
+    public string Installer { get; }
     public ConcurrentDictionary<string, byte[]> Files { get; } = new();
 
     public string Login(string username, string password)
@@ -142,9 +145,12 @@ public class Store
         return measurement.DeepClone();
     }
 
-    public JsonNode AddMeasurement(JsonNode metadata, string categoryId, byte[] file)
+    /// <summary>Stores an uploaded recording in the group its metadata names, keeping the metadata.</summary>
+    public JsonNode AddMeasurement(JsonNode metadata, JsonNode category, byte[] file)
     {
         var valueId = Guid.NewGuid().ToString();
+        var kept = metadata.DeepClone().AsObject();
+        kept.Remove("measurement");
         lock (sync)
         {
             var patient = users.FirstOrDefault(u => (string)u["id"] == (string)metadata["patientId"]);
@@ -152,9 +158,10 @@ public class Store
             {
                 ["id"] = Guid.NewGuid().ToString(),
                 ["date"] = metadata["recordingDateTime"]?.DeepClone(),
-                ["measurementCategory"] = new JsonObject { ["id"] = categoryId },
+                ["measurementCategory"] = category.DeepClone(),
                 ["patient"] = patient == null ? null : Public(patient),
-                ["userGroup"] = patient?["userGroups"]?.AsArray().FirstOrDefault()?.DeepClone(),
+                ["userGroup"] = metadata["measurement"]?["userGroup"]?.DeepClone() ?? patient?["userGroups"]?.AsArray().FirstOrDefault()?.DeepClone(),
+                ["metadata"] = kept,
                 ["notes"] = metadata["notes"]?.DeepClone(),
                 ["measurementValues"] = new JsonArray(new JsonObject { ["id"] = valueId }),
                 ["medicalReports"] = new JsonArray()

@@ -20,8 +20,14 @@ public class DesktopJobsTests
             HttpServices.Instance.GetContentStringAsync(Domain.Constants.DEFAULT_REST_URL + "updates_info.xml"));
         Assert.Equal(HttpStatusCode.NotFound, ex.HttpStatusCode);
 
-        var update = await HttpServices.Instance.GetObjectAsync<AppUpdate>(string.Format("version/app?build={0}&platform={1}", 0, "WINDOWS"));
+        var update = await HttpServices.Instance.GetObjectAsync<AppUpdate>(string.Format("version/app?build={0}&platform={1}", 1, "WINDOWS"));
         Assert.Equal(AppUpdateStatus.None, update.Status);
+
+        update = await HttpServices.Instance.GetObjectAsync<AppUpdate>(string.Format("version/app?build={0}&platform={1}", 0, "WINDOWS"));
+        Assert.Equal(AppUpdateStatus.Available, update.Status);
+        Assert.StartsWith(Domain.Constants.DEFAULT_REST_URL, update.Url);
+        using var download = new HttpClient();
+        Assert.Equal(File.ReadAllBytes(ServerFixture.InstallerPath), await download.GetByteArrayAsync(update.Url));
     }
 
     [Fact]
@@ -53,11 +59,16 @@ public class DesktopJobsTests
     public async Task AbpmRecordingIsUploadedAsAMeasurementOfItsPatient()
     {
         await LoginDoctorAsync();
-        var metadata = new AbpmMeasurementMetadata { DeviceId = "ABX_ABPM_HOLTER_DEVICE", PatientId = "p0", RecordingDateTime = DateTime.Now, Notes = "abpm" };
+        var patient = Assert.Single(await HttpServices.Instance.GetPagedListAsync<User>("patients/inter-groups?taxCode=RSSMRA80A01H501U"));
+        var group = DoctorHelper.CurrentDoctor.UserGroups[1];
+        var metadata = new AbpmMeasurementMetadata { DeviceId = "ABX_ABPM_HOLTER_DEVICE", PatientId = patient.Id, RecordingDateTime = DateTime.Now, Notes = "abpm", Measurement = new Measurement { UserGroup = group } };
 
         var measurement = await HttpServices.Instance.PostObjectAsync<Measurement>("abpmholtermeasurements/upload", metadata);
 
-        Assert.Equal("p0", measurement.Patient.Id);
+        Assert.Equal(patient, measurement.Patient);
+        Assert.Equal(group, measurement.UserGroup);
+        Assert.Equal("ABX_ABPM_HOLTER_DEVICE", measurement.Metadata.DeviceId);
+        Assert.Equal("Holter pressorio", measurement.MeasurementCategory.Name);
     }
 
     [Fact]

@@ -9,16 +9,18 @@ namespace LiveCapture.Tests;
 public class DesktopViewModelTests
 {
     [Fact]
-    public void PatientCanBeSavedOnlyWithEveryMandatoryFieldAndASixteenCharacterTaxCode()
+    public async Task PatientCanBeSavedOnlyWithEveryMandatoryFieldAndASixteenCharacterTaxCode()
     {
         Desktop.Domain.Constants.DEFAULT_REST_URL = Domain.Constants.DEFAULT_REST_URL;
+        await Desktop.Helpers.DoctorHelper.LoginAsync("doctor", "doctor", false);
         var model = new Desktop.ViewModel.RegistrationPatientViewModel();
+        for (var i = 0; i < 400 && model.States == null; i++) await Task.Delay(25);
         var patient = model.Patient;
         patient.FirstName = "Mario";
         patient.LastName = "Rossi";
         patient.BirthDate = new DateTime(1970, 1, 1);
         patient.TaxCode = "RSSMRA70A01H501";
-        var italy = new Desktop.Domain.State { Id = "100" };
+        var italy = model.States.Single(state => state.Name == "Italia");
         patient.UserDetail.BirthState = italy;
         Assert.False(model.SavePatientCommand.CanExecute(null));
 

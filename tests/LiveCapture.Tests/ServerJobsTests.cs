@@ -49,28 +49,42 @@ public class ServerJobsTests
     public async Task QueuedHolterFileIsUploadedAndListedAmongMeasurements()
     {
         await LoginDoctorAsync();
+        var patient = Assert.Single(await HttpServices.Instance.GetPagedListAsync<User>("patients/inter-groups?taxCode=RSSMRA80A01H501U"));
+        var recording = new byte[40 * 1024 * 1024];
+        recording[^1] = 7;
         var zip = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".zip");
-        File.WriteAllBytes(zip, new byte[] { 1, 2, 3 });
+        File.WriteAllBytes(zip, recording);
         File.WriteAllText(zip.Replace(".zip", ".obj"), "queued");
-        var file = new HolterFile { PatientId = "p0", FilePath = zip, RecordingDateTime = DateTime.Now.AddDays(-10), DeviceType = HolterDeviceType.LiveCaptureDirectHolterEcg };
+        var file = new HolterFile { PatientId = patient.Id, FilePath = zip, RecordingDateTime = DateTime.Now.AddDays(-10), DeviceType = HolterDeviceType.LiveCaptureDirectHolterEcg };
         FileUploaderManager.Instance.AddFile(file);
 
-        await FileUploaderManager.Instance.StartFile(FileUploaderManager.Instance.Files.IndexOf(file));
+        DoctorHelper.CurrentWorkingGroup = DoctorHelper.CurrentDoctor.UserGroups[1];
+        try
+        {
+            await FileUploaderManager.Instance.StartFile(FileUploaderManager.Instance.Files.IndexOf(file));
+        }
+        finally
+        {
+            DoctorHelper.CurrentWorkingGroup = null;
+        }
 
         Assert.Equal(Domain.Constants.UploadState.UploadCompleted, file.State);
         Assert.False(File.Exists(zip.Replace(".zip", ".obj")));
         var from = Uri.EscapeDataString(DateTime.Now.AddMonths(-6).ToString("yyyy-MM-dd'T'HH:mm:ss.fffK"));
         var to = Uri.EscapeDataString(DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:ss.fffK"));
-        var url = HttpServicesHelper.RemoveNullsFromGetApi("measurements/by-categories?from={0}&to={1}&page={2}&userGroupId={3}&sort=date,desc", from, to, 0, null);
+        var url = HttpServicesHelper.RemoveNullsFromGetApi("measurements/by-categories?from={0}&to={1}&page={2}&userGroupId={3}&sort=date,desc", from, to, 0, "g2");
         var list = await HttpServices.Instance.GetPagedListWithPostAsync<Measurement>(url, JsonHelper.ToJson(HolterCategories), -1);
         var measurement = Assert.Single(list, m => (DateTime.Now - m.Date.ToLocalTime()).TotalDays > 5);
-        Assert.Equal("p0", measurement.Patient.Id);
+        Assert.Equal(patient, measurement.Patient);
+        Assert.Equal(Sex.Male, measurement.Patient.UserInfo.Sex);
+        Assert.Equal(HolterDeviceType.LiveCaptureDirectHolterEcg.ToString(), measurement.Metadata.DeviceId);
+        Assert.Equal("Holter ECG", measurement.MeasurementCategory.Name);
 
         var valueId = measurement.MeasurementValues[0].Id;
         using var download = await HttpServices.Instance.GetStreamAsync($"holtermeasurements/download?measurementValueId={valueId}");
         using var copy = new MemoryStream();
         await download.CopyToAsync(copy);
-        Assert.Equal(new byte[] { 1, 2, 3 }, copy.ToArray());
+        Assert.Equal(recording, copy.ToArray());
     }
 
     [Fact]
