@@ -32,7 +32,7 @@ namespace LiveCapture
         /// Lock shared with WPF through EnableCollectionSynchronization so the upload list can be
         /// changed off the UI thread while it is bound.
         /// </summary>
-        private static readonly object lookObj = new object();
+        private static readonly object lookObj = FileUploaderManager.looker;
 
         public HomeWindow()
         {
@@ -87,9 +87,9 @@ namespace LiveCapture
 
         /// <summary>
         /// Loads every page of recordings from the last six months for the current working group.
-        /// On an authorization failure it logs out, tries an automatic login and loads again.
+        /// On an authorization failure it logs out, tries an automatic login and loads again, once.
         /// </summary>
-        private async Task LoadMeasurementsAsync()
+        private async Task LoadMeasurementsAsync(bool retry = true)
         {
             Logger.Info("Enter");
             try
@@ -130,9 +130,9 @@ namespace LiveCapture
             catch (Exception ex)
             {
                 Logger.Error(ex, nameof(LoadMeasurementsAsync));
-                // Each retry runs the whole method again, including this handler. Its inner
-                // finally clears the busy state before this one does.
-                if (DoctorHelper.IsUnauthorized(ex) || HttpServicesHelper.IsForbidenn(ex))
+                // The retry runs the whole method again, including this handler, and does not retry
+                // itself. Its inner finally clears the busy state before this one does.
+                if (retry && (DoctorHelper.IsUnauthorized(ex) || HttpServicesHelper.IsForbidenn(ex)))
                 {
                     // The session is cleared before AutoLoginAsync, so the login starts from a
                     // logged-out state.
@@ -140,7 +140,7 @@ namespace LiveCapture
                     var autologged = await DoctorHelper.AutoLoginAsync();
                     if (autologged == LoginResult.Ok)
                     {
-                        await LoadMeasurementsAsync();
+                        await LoadMeasurementsAsync(false);
                     }
                     else
                     {

@@ -49,7 +49,7 @@ namespace LiveCapture
         /// Pages are fetched one after another until the server marks a page as last, and all pages
         /// are merged into one list.
         /// </summary>
-        private async Task SearchPatientsAync(string lastName, string firstName, string taxCode = null)
+        private async Task SearchPatientsAync(string lastName, string firstName, string taxCode = null, bool retry = true)
         {
             Logger.Info("Enter");
             try
@@ -79,9 +79,9 @@ namespace LiveCapture
             {
                 SetLoading(false);
                 Logger.Error(e, "PatientListAync");
-                // On an authorization error the session is dropped and one silent login is tried;
-                // other errors are only logged and the window stays as it was.
-                if (DoctorHelper.IsUnauthorized(e) || HttpServicesHelper.IsForbidenn(e))
+                // On an authorization error the session is dropped and one silent login is tried,
+                // once; other errors are only logged and the window stays as it was.
+                if (retry && (DoctorHelper.IsUnauthorized(e) || HttpServicesHelper.IsForbidenn(e)))
                 {
                     DoctorHelper.Logout(false, false);
                     // A default result from the auto login is taken as success and the whole
@@ -89,7 +89,7 @@ namespace LiveCapture
                     // window closed.
                     if (await DoctorHelper.AutoLoginAsync() == default)
                     {
-                        await SearchPatientsAync(lastName, firstName, taxCode);
+                        await SearchPatientsAync(lastName, firstName, taxCode, false);
                     }
                     else
                     {

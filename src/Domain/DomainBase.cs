@@ -34,9 +34,8 @@ namespace LiveCapture.Domain
 
         public override int GetHashCode()
         {
-            // The hash stays reference-based, so objects equal by Id can hash differently;
-            // Dictionary and HashSet lookups by Id will not find them.
-            return base.GetHashCode();
+            // Hashed by Id when there is one, as Equals compares; otherwise by reference.
+            return string.IsNullOrEmpty(Id) ? base.GetHashCode() : Id.GetHashCode();
         }
     }
 }

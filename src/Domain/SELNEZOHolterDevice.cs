@@ -97,7 +97,7 @@ namespace LiveCapture.Domain
                 if (IsConnected())
                 {
                     var rootPath = GetRootPath();
-                    var br = BinaryHelper.GetReader(Path.Combine(rootPath, "PATIENT.0"));
+                    using var br = BinaryHelper.GetReader(Path.Combine(rootPath, "PATIENT.0"));
                     // Skips the 10 bytes of tag and version, then reads the two 40-byte name
                     // fields plus one byte each; the names are zero-padded, which is why the zeros
                     // are trimmed.
@@ -109,7 +109,7 @@ namespace LiveCapture.Domain
                     result.PatientId = BinaryHelper.ReadString(36, br, 183, SeekOrigin.Begin).Trim('\0');
                     // Date parts are read from offset 120, each read skipping one byte first. The
                     // day and time parts are parsed with int.Parse, so a blank or non-numeric
-                    // field throws.
+                    // field throws; the reader is closed all the same.
                     int year = int.Parse(BinaryHelper.ReadString(4, br, 120, SeekOrigin.Begin).Trim('\0'));
                     int month = int.Parse(BinaryHelper.ReadString(2, br, 1, SeekOrigin.Current).Trim('\0'));
                     int day = int.Parse(BinaryHelper.ReadString(2, br, 1, SeekOrigin.Current).Trim('\0'));
@@ -137,11 +137,11 @@ namespace LiveCapture.Domain
                     Directory.CreateDirectory(tempDirName);
                     foreach (var item in new DirectoryInfo(rootPath).GetFilesByExtensions(".DAT", ".INF", ".0").ToArray())
                     {
-                        // The attributes are set around the copy and removed afterwards; Refresh
-                        // then reloads the FileInfo state.
-                        item.AddAttributes(FileAttributes.System, FileAttributes.Hidden);
-                        item.CopyTo(Path.Combine(tempDirName, item.Name), true);
+                        // The attributes are removed for the copy and set back on the device file
+                        // afterwards; Refresh then reloads the FileInfo state.
                         item.RemoveAttributes(FileAttributes.System, FileAttributes.Hidden);
+                        item.CopyTo(Path.Combine(tempDirName, item.Name), true);
+                        item.AddAttributes(FileAttributes.System, FileAttributes.Hidden);
                         item.Refresh();
                     }
                     // Integer division, so the time is logged in whole seconds and anything under
@@ -229,7 +229,7 @@ namespace LiveCapture.Domain
         private void WritePatientInfoFile(string rootPath, User patient)
         {
             Logger.Info("Enter");
-            var writer = BinaryHelper.GetWriter(Path.Combine(rootPath, "PATIENT.0"));            
+            using var writer = BinaryHelper.GetWriter(Path.Combine(rootPath, "PATIENT.0"));            
             BinaryHelper.WriteStringFilled(PATINET_0_FILE_TAG, 4, writer);
             BinaryHelper.WriteStringFilled(PATIENT_0_FILE_VER, 4, writer);
             // Fixed-width layout that GetHolterFileAsync reads back by offset; changing any width
@@ -270,7 +270,7 @@ namespace LiveCapture.Domain
         private void WriteRecInfoFile(string rootPath, User patient)
         {
             Logger.Info("Enter");
-            var writer = BinaryHelper.GetWriter(Path.Combine(rootPath, "REC.INF"));            
+            using var writer = BinaryHelper.GetWriter(Path.Combine(rootPath, "REC.INF"));            
             BinaryHelper.WriteStringFilled(patient.LastName, 40, writer, false);
             BinaryHelper.WriteStringFilled(patient.FirstName, 40, writer, false);
             BinaryHelper.WriteStringFilled(patient.Id.Substring(0,14), 14, writer, false);

@@ -47,13 +47,14 @@ namespace LiveCapture.Helpers
                     DayEndTime = DateHelper.MinutesToUtcTime(sysInfo.cDayTimeEnd)
                 };
 
-                // The upload is posted to the UI thread and not awaited, so this method returns
-                // SUCCESS before the dialogs run; exceptions thrown inside UploadMeasurement do
-                // not reach the catch blocks below.
-                UiHelper.RunOnUiThread(async () =>
+                // The dialogs run on the UI thread; the upload is awaited, so its exceptions reach
+                // the catch blocks below.
+                Task<UploadMeasurementStatus> upload = null;
+                UiHelper.RunOnUiThread(() =>
                 {
-                    await UploadMeasurement(data, patient.Id);
+                    upload = UploadMeasurement(data, patient.Id);
                 });
+                if (await upload == UploadMeasurementStatus.CANCEL) return ReadDataStatus.CANCEL;
             }
             catch (CannotOpenDeviceException)
             {
@@ -523,10 +524,10 @@ namespace LiveCapture.Helpers
 
         /// <summary>
         /// On a 401 or 403 the session is dropped and an auto login is tried. On success the upload
-        /// is retried once per recursion, and its result is discarded. If login fails, the
+        /// is retried once, and its result is returned. If login fails, the
         /// application restarts itself and kills the current process.
         /// </summary>
-        private static async Task<UploadMeasurementStatus> UploadStart(AbpmMeasurementMetadata measurementMetadata)
+        private static async Task<UploadMeasurementStatus> UploadStart(AbpmMeasurementMetadata measurementMetadata, bool retry = true)
         {
             try
             {
@@ -546,13 +547,13 @@ namespace LiveCapture.Helpers
             catch (Exception ex)
             {
                 Logger.Error(ex, "Upload error");
-                if (DoctorHelper.IsUnauthorized(ex) || Network.HttpServicesHelper.IsForbidenn(ex))
+                if (retry && (DoctorHelper.IsUnauthorized(ex) || Network.HttpServicesHelper.IsForbidenn(ex)))
                 {
                     DoctorHelper.Logout(false, false);
                     var result = await DoctorHelper.AutoLoginAsync();
                     if (result == LoginResult.Ok)
                     {
-                        await UploadStart(measurementMetadata);
+                        return await UploadStart(measurementMetadata, false);
                     }
                     else
                     {
@@ -567,8 +568,7 @@ namespace LiveCapture.Helpers
                     throw new MeasurementUploadFailedException("An error occurred while uploading the ABPM measurement");
                 }
             }
-            // This is reached only after the re-login branch. It reports SUCCESS whatever the
-            // retried upload returned.
+            // This is reached only after the re-login branch failed and the process restart began.
             return UploadMeasurementStatus.SUCCESS;
         }
 

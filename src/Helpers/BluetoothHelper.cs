@@ -140,8 +140,8 @@ namespace LiveCapture.Helpers
         public void CloseAndClean()
         {
             Logger.Info("Enter");
-            // The stream is closed before the client that owns it.
-            mClient.GetStream().Close();
+            // The stream, which exists only once connected, is closed before the client that owns it.
+            if (mClient.Connected) mClient.GetStream().Close();
             mClient.Close();
         }
     }

@@ -5,13 +5,14 @@ namespace LiveCapture.Helpers
     class DateHelper
     {
         /// <summary>
-        /// Treats the time of day as a local time on the first day of year 1 and shifts it by the
-        /// local UTC offset.
+        /// Treats the time of day as a local time on the second day of year 1, shifts it by the
+        /// local UTC offset and keeps the time of day, so an early time becomes the previous
+        /// evening's.
         /// </summary>
         public static TimeSpan LocalTimeToUtcTime(TimeSpan localTime)
         {
-            DateTime time = new DateTime(localTime.Ticks);
-            return new TimeSpan(time.ToUniversalTime().Ticks);
+            DateTime time = new DateTime(localTime.Ticks).AddDays(1);
+            return new TimeSpan(time.ToUniversalTime().Ticks % TimeSpan.TicksPerDay);
         }
 
         /// <summary>

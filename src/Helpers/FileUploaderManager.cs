@@ -37,10 +37,10 @@ namespace LiveCapture.Helpers
         }
 
         /// <summary>
-        /// AddFile takes this lock because AddFilesUnfinished adds files from a Task.Run background
-        /// thread.
+        /// Every change and enumeration of Files takes this lock, because AddFilesUnfinished adds
+        /// files from a Task.Run background thread; the window binds Files under the same lock.
         /// </summary>
-        private static object looker = new object();
+        internal static readonly object looker = new object();
         public TrulyObservableCollection<HolterFile> Files { get; private set; } = new TrulyObservableCollection<HolterFile>();
 
         private FileUploaderManager()
@@ -70,19 +70,28 @@ namespace LiveCapture.Helpers
         /// </summary>
         public void DeleteFile(int index)
         {
-            Files[index].Uploader.Delete();
-            Files.RemoveAt(index);
+            lock (looker)
+            {
+                Files[index].Uploader.Delete();
+                Files.RemoveAt(index);
+            }
         }
 
         public void DeleteFile(HolterFile file)
         {
-            file.Uploader.Delete();
-            Files.Remove(file);
+            lock (looker)
+            {
+                file.Uploader.Delete();
+                Files.Remove(file);
+            }
         }
 
         public void Clear()
         {
-            Files.Clear();
+            lock (looker)
+            {
+                Files.Clear();
+            }
         }
 
         public async Task AddFilesUnfinished()
@@ -111,7 +120,10 @@ namespace LiveCapture.Helpers
         {
             // An empty list gives false; files in Queue and UploadCompleted give a count of 1, so
             // true.
-            return Files.Where(i => i.State != Constants.UploadState.UploadCompleted).Count() > 0;
+            lock (looker)
+            {
+                return Files.Where(i => i.State != Constants.UploadState.UploadCompleted).Count() > 0;
+            }
         }
 
     }

@@ -14,8 +14,9 @@ namespace LiveCapture.Helpers
             // Uses the runtime type, so a subclass is written with its own contract rather than
             // the declared one.
             var serializer = new DataContractSerializer(obj.GetType());
-            // FileMode.Create truncates an existing file, so a failed write can leave it partial.
-            Stream stream = new FileStream(path, FileMode.Create, FileAccess.Write);
+            // FileMode.Create truncates an existing file, so a failed write can leave it partial;
+            // the stream is closed all the same.
+            using Stream stream = new FileStream(path, FileMode.Create, FileAccess.Write);
 
             serializer.WriteObject(stream, obj);
             stream.Close();
@@ -24,7 +25,7 @@ namespace LiveCapture.Helpers
         public static T DeserializeObject<T>(string path)
         {
             var serializer = new DataContractSerializer(typeof(T));
-            Stream stream = new FileStream(path, FileMode.Open, FileAccess.Read);
+            using Stream stream = new FileStream(path, FileMode.Open, FileAccess.Read);
 
             object obj = serializer.ReadObject(stream);
             stream.Close();

@@ -29,7 +29,7 @@ namespace LiveCapture.Helpers
 
             // Needs both redirects: commands go in through standard input and the output is read
             // back for the log.
-            var p = new Process
+            using var p = new Process
             {
                 StartInfo =
                 {

@@ -50,6 +50,18 @@ namespace LiveCapture.Utility
 			}
 		}
 
+		/// <summary>
+		/// Clear raises a Reset with no old items, so the items are unhooked here first.
+		/// </summary>
+		protected override void ClearItems()
+		{
+			foreach (var item in this)
+			{
+				item.PropertyChanged -= ItemPropertyChanged;
+			}
+			base.ClearItems();
+		}
+
 		private void ItemPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			// A change to an item is reported as a Replace of that item with itself at its current

@@ -34,6 +34,7 @@ public class RulesTests
     {
         Assert.Equal(new User { Id = "x" }, new User { Id = "x" });
         Assert.NotEqual(new User(), new User());
+        Assert.Single(new HashSet<User> { new User { Id = "x" }, new User { Id = "x" } });
     }
 
     [Fact]
@@ -70,7 +71,22 @@ public class RulesTests
         Assert.False(manager.AreFilesInProgress());
         manager.AddFile(new HolterFile { State = Domain.Constants.UploadState.Queue });
         Assert.True(manager.AreFilesInProgress());
+        var cleared = manager.Files[0];
         manager.Clear();
+        var events = 0;
+        manager.Files.CollectionChanged += (sender, e) => events++;
+        cleared.State = Domain.Constants.UploadState.Uploading;
+        Assert.Equal(0, events);
+    }
+
+    [Fact]
+    public void CorruptSavedUploadThrowsAndLeavesTheFileUnlocked()
+    {
+        var path = Path.GetTempFileName();
+        File.WriteAllText(path, "<HolterFile");
+        Assert.ThrowsAny<Exception>(() => SerializationHelper.DeserializeObject<HolterFile>(path));
+        using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+        File.Delete(path);
     }
 
     [Fact]

@@ -164,10 +164,8 @@ namespace LiveCapture.Vendor.Beneware.Abpm
             if (BeneABPDevice.BeneABP_GetSystemInfo_json(sysInfoData, sysInfoData.Length) == 0)
                 Console.WriteLine("BeneABP_GetSystemInfo failed");
 
-            BeneABPSystemInfo sysInfo = BeneABPSystemInfo.ConvertFromByte(sysInfoData, 0, Marshal.SizeOf(typeof(BeneABPSystemInfo)));
-            Console.WriteLine(string.Format("RecordNum:{0}\nInitTime: {1:D4}-{2:D2}-{3:D2} {4:D2}:{5:D2}:{6:D2}",
-                sysInfo.nRecordNum, (int)sysInfo.cYear + 2000, (int)sysInfo.cMonth, (int)sysInfo.cDate, (int)sysInfo.cHour, (int)sysInfo.cMin, (int)sysInfo.cSec));
-            Console.WriteLine(sysInfo);
+            // The system info comes back as JSON text, not as the binary structure.
+            Console.WriteLine(System.Text.Encoding.UTF8.GetString(sysInfoData).TrimEnd('\0'));
         }
     }
 }
