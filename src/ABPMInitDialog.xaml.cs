@@ -140,8 +140,8 @@ namespace LiveCapture
             if ((inputText == null) || (inputText == ""))
                 inputText = "00";
 
-            // Ottiene il valore misurato convertendo la string in unsigned short e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
-            InitInfo.DayStartHour = UInt16.Parse(inputText);
+            // Ottiene il valore misurato convertendo la string in unsigned short (0 se non è un numero) e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
+            InitInfo.DayStartHour = UInt16.TryParse(inputText, out var value) ? value : (ushort)0;
 
             // Imposta il contenuto del launcher che permette l'inserimento dell'ora di fine della notte in relazione a quello inserito per il giorno
             if (NightEndHour_TextBox != null)
@@ -158,8 +158,8 @@ namespace LiveCapture
             if ((inputText == null) || (inputText == ""))
                 inputText = "00";
 
-            // Ottiene il valore misurato convertendo la string in unsigned short e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
-            InitInfo.DayStartMinute = UInt16.Parse(inputText);
+            // Ottiene il valore misurato convertendo la string in unsigned short (0 se non è un numero) e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
+            InitInfo.DayStartMinute = UInt16.TryParse(inputText, out var value) ? value : (ushort)0;
 
             // Imposta il contenuto del launcher che permette l'inserimento dei minuti di fine della notte in relazione a quello inserito per il giorno
             if (NightEndMinute_TextBox != null)
@@ -176,8 +176,8 @@ namespace LiveCapture
             if ((inputText == null) || (inputText == ""))
                 inputText = "00";
 
-            // Ottiene il valore misurato convertendo la string in unsigned short e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
-            InitInfo.DayEndHour = UInt16.Parse(inputText);
+            // Ottiene il valore misurato convertendo la string in unsigned short (0 se non è un numero) e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
+            InitInfo.DayEndHour = UInt16.TryParse(inputText, out var value) ? value : (ushort)0;
 
             // Imposta il contenuto del launcher che permette l'inserimento dell'ora di inizio della notte in relazione a quello inserito per il giorno
             if (NightStartHour_TextBox != null)
@@ -194,8 +194,8 @@ namespace LiveCapture
             if ((inputText == null) || (inputText == ""))
                 inputText = "00";
 
-            // Ottiene il valore misurato convertendo la string in unsigned short e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
-            InitInfo.DayEndMinute = UInt16.Parse(inputText);
+            // Ottiene il valore misurato convertendo la string in unsigned short (0 se non è un numero) e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
+            InitInfo.DayEndMinute = UInt16.TryParse(inputText, out var value) ? value : (ushort)0;
 
             // Imposta il contenuto del launcher che permette l'inserimento dei minuti di inizio della notte in relazione a quello inserito per il giorno
             if (NightStartMinute_TextBox != null)
@@ -218,8 +218,9 @@ namespace LiveCapture
                 inputText = "0" + inputText;
 
             // Controlla se il testo immesso ha valore superiore a 23 e gli imposta il max possibile di 23 ore
-            if (UInt16.Parse(inputText) > 23)
-                inputText = "23";
+            // (un testo non numerico diventa "00", un numero troppo grande il massimo)
+            if (!UInt16.TryParse(inputText, out var value) || value > 23)
+                inputText = IsNumeric(inputText) ? "23" : "00";
 
             // Imposta nel textbox il valore inserito
             (sender as TextBox).Text = inputText;
@@ -241,8 +242,9 @@ namespace LiveCapture
                 inputText = "0" + inputText;
 
             // Controlla se il testo immesso ha valore superiore a 59 e gli imposta il max possibile di 59 minuti
-            if (UInt16.Parse(inputText) > 59)
-                inputText = "59";
+            // (un testo non numerico diventa "00", un numero troppo grande il massimo)
+            if (!UInt16.TryParse(inputText, out var value) || value > 59)
+                inputText = IsNumeric(inputText) ? "59" : "00";
 
             // Imposta nel textbox il valore inserito
             (sender as TextBox).Text = inputText;       

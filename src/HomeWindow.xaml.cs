@@ -355,7 +355,7 @@ namespace LiveCapture
                     string url = $"holtermeasurements/download?measurementValueId={measurementValueId}";
                     // The download timeout comes from the ini file, with 10 as the fallback
                     // argument.
-                    Stream holterZipStream = await HttpServices.Instance.GetStreamAsync(url, LcIniHelper.ReadDownloadTimeoutInMilliseconds(10));
+                    using Stream holterZipStream = await HttpServices.Instance.GetStreamAsync(url, LcIniHelper.ReadDownloadTimeoutInMilliseconds(10));
                     // For example, "Rossi_Mario_2024-01-15 10.30.00.zip"; characters not allowed
                     // in file names become '_'.
                     string fileName = ToValidFileName($"{measurement.Patient.LastName}_{measurement.Patient.FirstName}_{measurement.Date:yyyy-MM-dd HH.mm.ss}.zip");
@@ -367,7 +367,8 @@ namespace LiveCapture
                         Directory.CreateDirectory(".\\temp\\holterAnalysis");
                     }
 
-                    FileStream fs = new FileStream(filePath, FileMode.Create);
+                    // Both streams are also closed when the copy fails.
+                    using FileStream fs = new FileStream(filePath, FileMode.Create);
                     await holterZipStream.CopyToAsync(fs);
                     fs.Close();
                     holterZipStream.Close();
@@ -500,9 +501,9 @@ namespace LiveCapture
             }
             catch (Exception ex)
             {
-                // Errors here are only logged. No message is shown, and callers do not see the
-                // exception.
+                // The caller shows the error and keeps the archive.
                 Logger.Error(ex, "StartAnalysisAsync");
+                throw;
             }
             finally
             {
@@ -510,7 +511,7 @@ namespace LiveCapture
             }
         }
 
-        private void DownloadMedicalReportItem(object sender, RoutedEventArgs e)
+        private async void DownloadMedicalReportItem(object sender, RoutedEventArgs e)
         {
             Logger.Info("Enter");
             try
@@ -518,9 +519,8 @@ namespace LiveCapture
                 if (sender is MenuItem)
                 {
                     Measurement measurement = (sender as MenuItem).DataContext as Measurement;
-                    // Not awaited. Exceptions thrown after the first await inside the task do not
-                    // reach this catch.
-                    DoDownloadMedicalReportAsync(measurement);
+                    // Awaited, so every failure of the download reaches this catch.
+                    await DoDownloadMedicalReportAsync(measurement);
                 }
             }
             catch (Exception ex)
@@ -617,7 +617,7 @@ namespace LiveCapture
                 // Sorted newest first, so index 0 is the latest report. An empty list throws here.
                 measurement.MedicalReports = measurement.MedicalReports.OrderByDescending(i => i.Date).ToList();
                 string url = $"holtermedicalreports/download?medicalReportId={measurement.MedicalReports[0].Id}";
-                Stream stream = await HttpServices.Instance.GetStreamAsync(url, -1);
+                using Stream stream = await HttpServices.Instance.GetStreamAsync(url, -1);
                 string fileName = ToValidFileName(
                     $"{measurement.Patient.LastName}_{measurement.Patient.FirstName}_{measurement.Date:yyyy-MM-dd HH.mm.ss}");
                 SaveFileDialog saveFileDialog = new SaveFileDialog
@@ -630,8 +630,9 @@ namespace LiveCapture
                 bool? saved = saveFileDialog.ShowDialog();
                 if (saved == true && !string.IsNullOrEmpty(saveFileDialog.FileName))
                 {
-                    // The dialog's OpenFile creates or overwrites the chosen file.
-                    FileStream fs = (FileStream)saveFileDialog.OpenFile();
+                    // The dialog's OpenFile creates or overwrites the chosen file; both streams are
+                    // also closed when the copy fails.
+                    using FileStream fs = (FileStream)saveFileDialog.OpenFile();
                     stream.CopyTo(fs);
                     fs.Close();
                     stream.Close();

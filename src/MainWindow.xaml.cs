@@ -51,7 +51,10 @@ namespace LiveCapture
             catch (Network.HttpWebException httpEx)
             {
                 if (httpEx.HttpStatusCode != HttpStatusCode.NotFound)
+                {
+                    StartWindows();
                     return;
+                }
 
                 var build = Assembly.GetExecutingAssembly().GetName().Version.Build;
                 Logger.Debug("Current build: {0}", build);
@@ -94,18 +97,31 @@ namespace LiveCapture
                     StartWindows();
                 }
             }
-
+            catch (Exception ex)
+            {
+                Logger.Warn(ex, "Error during check update, skip and go on");
+                StartWindows();
+            }
         }
 
         private async Task DownloadAndInstallUpdateAsync(string url)
         {
             Logger.Info("Enter");
-            string fileName = GetFileNameFromUrl(url);
-            string localFilePath = Path.Combine(".\\temp\\", fileName);
-            WebClient c = new WebClient();
-            await c.DownloadFileTaskAsync(url, localFilePath);
-            System.Diagnostics.Process.Start(localFilePath);
-            Application.Current.Shutdown();
+            try
+            {
+                string fileName = GetFileNameFromUrl(url);
+                Directory.CreateDirectory(".\\temp\\");
+                string localFilePath = Path.Combine(".\\temp\\", fileName);
+                WebClient c = new WebClient();
+                await c.DownloadFileTaskAsync(url, localFilePath);
+                System.Diagnostics.Process.Start(localFilePath);
+                Application.Current.Shutdown();
+            }
+            catch (Exception ex)
+            {
+                Logger.Warn(ex, "Error during update download, skip and go on");
+                StartWindows();
+            }
         }
 
         private static string GetFileNameFromUrl(string url)
@@ -199,8 +215,8 @@ namespace LiveCapture
                 {
                     Logger.Warn("CryptographicException, remove current credentials and show login window");
                     CredentialsHelper.RemoveCredentials("LiveCapture");
-                    ShowLoginWindow();
                 }
+                ShowLoginWindow();
             }
         }
 

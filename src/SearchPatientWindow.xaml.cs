@@ -61,9 +61,9 @@ namespace LiveCapture
                 // Number + 1; after that each request follows the page just received.
                 while (!result.Last)
                 {
-                    // Names go into the query string as typed, and a null taxCode is sent as an
-                    // empty value.
-                    var url = $"patients/inter-groups?taxCode={taxCode}&firstName={firstName}&lastName={lastName}&page={result.Number + 1}";
+                    // Names go into the query string escaped, and a null value is sent as an
+                    // empty one.
+                    var url = $"patients/inter-groups?taxCode={Uri.EscapeDataString(taxCode ?? "")}&firstName={Uri.EscapeDataString(firstName ?? "")}&lastName={Uri.EscapeDataString(lastName ?? "")}&page={result.Number + 1}";
                     result = await Network.HttpServices.Instance.GetPagedListAsync<User>(url);
 
                     patients.AddRange(result);
@@ -147,7 +147,16 @@ namespace LiveCapture
                     {
                         // The patient is saved with the working group added, and the server's
                         // returned copy becomes the selection.
-                        SelectedPatient = await UpdatePatientGroupAsync(SelectedPatient, DoctorHelper.CurrentWorkingGroup);
+                        try
+                        {
+                            SelectedPatient = await UpdatePatientGroupAsync(SelectedPatient, DoctorHelper.CurrentWorkingGroup);
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.Error(ex, "UpdatePatientGroupAsync");
+                            UiHelper.ShowErrorMessage(Properties.Resources.GenericError);
+                            return;
+                        }
                         Finish(SelectedPatient);
                     }
                 }
@@ -160,14 +169,22 @@ namespace LiveCapture
         }
 
         /// <summary>
-        /// This adds the group to the caller's patient object before the PUT, so that object keeps
-        /// the group even when the request fails.
+        /// This adds the group to the caller's patient object before the PUT, and takes it out
+        /// again when the request fails.
         /// </summary>
         private async Task<User> UpdatePatientGroupAsync(User patient, UserGroup userGroup)
         {
             Logger.Info("Enter - Group Name: {0}", userGroup.Name);                
             patient.UserGroups.Add(userGroup);
-            return await HttpServices.Instance.PutObjectAsync<User>("patients", patient);
+            try
+            {
+                return await HttpServices.Instance.PutObjectAsync<User>("patients", patient);
+            }
+            catch
+            {
+                patient.UserGroups.Remove(userGroup);
+                throw;
+            }
         }
 
         private void NewPatient_Click(object sender, RoutedEventArgs e)

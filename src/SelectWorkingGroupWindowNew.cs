@@ -64,8 +64,8 @@ namespace LiveCapture
                 {
                     Logger.Info("Doctor user group is only one");
                     DialogResult = true;
-                    // Index 0 assumes the doctor has at least one group.
-                    SelectedUserGroup = DoctorHelper.CurrentDoctor.UserGroups[0];
+                    // A doctor with no group selects none.
+                    SelectedUserGroup = DoctorHelper.CurrentDoctor.UserGroups.FirstOrDefault();
                     Close();
                 }
             }
@@ -145,8 +145,17 @@ namespace LiveCapture
             {
                 if (MessageBox.Show(string.Format(Properties.Resources.ThePatientInNotPresentOnGroupX, group.Name), "", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                 {
-                    // The working group changes only after the patient update has been awaited.
-                    await UpdatePatientGroupAsync(mPatient, group);  
+                    // The working group changes only after the patient update has succeeded.
+                    try
+                    {
+                        await UpdatePatientGroupAsync(mPatient, group);
+                    }
+                    catch (Exception ex)
+                    {
+                        Logger.Error(ex, "UpdatePatientGroupAsync");
+                        UiHelper.ShowErrorMessage(Properties.Resources.GenericError);
+                        return;
+                    }
                     DoctorHelper.CurrentWorkingGroup = group;
                     DialogResult = true;
                     SelectedUserGroup = group;
@@ -172,7 +181,16 @@ namespace LiveCapture
         {
             Logger.Info("Enter - Group name: {0}", userGroup.Name);
             patient.UserGroups.Add(userGroup);
-            return await HttpServices.Instance.PutObjectAsync<User>("patients", patient);
+            try
+            {
+                return await HttpServices.Instance.PutObjectAsync<User>("patients", patient);
+            }
+            catch
+            {
+                // The patient keeps only the groups the server saved.
+                patient.UserGroups.Remove(userGroup);
+                throw;
+            }
         }
     }
 }

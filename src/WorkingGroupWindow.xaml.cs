@@ -28,12 +28,16 @@ namespace LiveCapture
         private void Initialize()
         {
             // With a single group there is nothing to choose, so it is taken as the current group
-            // and the window closes without showing the list.
+            // and the window closes without showing the list, once it is shown as a dialog (only
+            // then can DialogResult be set).
             if (DoctorHelper.CurrentDoctor.UserGroups.Count == 1)
             {
                 DoctorHelper.CurrentWorkingGroup = DoctorHelper.CurrentDoctor.UserGroups[0];
-                DialogResult = true;
-                Close();
+                Loaded += (sender, e) =>
+                {
+                    DialogResult = true;
+                    Close();
+                };
                 return;
             }
 

@@ -72,8 +72,11 @@ namespace LiveCapture.Controls
         {
             if (autoTextBox.Text.Length > MinLength)
             {
-                var url = $"cities/by-name-starts-with?name={autoTextBox.Text}";
+                var text = autoTextBox.Text;
+                var url = $"cities/by-name-starts-with?name={System.Uri.EscapeDataString(text)}";
                 var result = await HttpServices.Instance.GetListAsync<City>(url, -1);
+                // A lookup that finishes after the text changed again is outdated.
+                if (text != autoTextBox.Text) return;
                 // On an empty result, clear ItemsSource as well as hiding the list, so GotFocus
                 // does not reshow stale suggestions.
                 if (result.Count > 0)
@@ -97,7 +100,7 @@ namespace LiveCapture.Controls
 
         private void AutoTextBox_PreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Down && suggestionListBox.SelectedIndex < suggestionListBox.Items.Count)
+            if (e.Key == Key.Down && suggestionListBox.SelectedIndex < suggestionListBox.Items.Count - 1)
             {
                 suggestionListBox.SelectedIndex++;
             }

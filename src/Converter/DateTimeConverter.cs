@@ -37,9 +37,9 @@ namespace LiveCapture.Converter
         {
             if (value is string stringValue)
             {
-                // Needs exactly two-digit day and month, so text in the short form that Convert
-                // produces, such as 5/3/2024, is not accepted and throws.
-                return DateTime.ParseExact(stringValue, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                // Takes one- or two-digit day and month, so both the short form that Convert
+                // produces, such as 5/3/2024, and 05/03/2024 are accepted.
+                return DateTime.ParseExact(stringValue, "d/M/yyyy", System.Globalization.CultureInfo.InvariantCulture);
             }
             return null;
         }

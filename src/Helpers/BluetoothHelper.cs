@@ -143,6 +143,8 @@ namespace LiveCapture.Helpers
             // The stream, which exists only once connected, is closed before the client that owns it.
             if (mClient.Connected) mClient.GetStream().Close();
             mClient.Close();
+            // A new client, so the same device can be picked again.
+            Init();
         }
     }
 }

@@ -46,8 +46,8 @@ namespace LiveCapture.ViewModel
             // Detail and info objects are created up front so bindings and validation can read
             // their fields without null checks.
             Patient = new User { UserDetail = new UserDetail(), UserInfo = new UserInfo() };
-            // Not awaited: States stays null until the service answers, and a failure there
-            // surfaces nowhere in this class.
+            // Not awaited: States stays null until the service answers; a failure shows the
+            // generic error.
             LoadStatesAsync();
         }
 
@@ -97,7 +97,15 @@ namespace LiveCapture.ViewModel
         {
             Logger.Info($"Enter");
 
-            States = await HttpServices.Instance.GetListAsync<State>("states");
+            try
+            {
+                States = await HttpServices.Instance.GetListAsync<State>("states");
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex, "LoadStates error");
+                UiHelper.ShowErrorMessage(Resources.GenericError);
+            }
         }
 
         private bool ValidateMandatoryField()
@@ -123,9 +131,9 @@ namespace LiveCapture.ViewModel
             {
                 IsLoading = true;
 
-                // The duplicate lookup filters only on tax code across groups; the null names
-                // interpolate as empty values and the page is the first one.
-                var path = $"patients/inter-groups?taxCode={patient.TaxCode}&firstName={null}&lastName={null}&page={0}";
+                // The duplicate lookup filters only on tax code (escaped) across groups; the null
+                // names interpolate as empty values and the page is the first one.
+                var path = $"patients/inter-groups?taxCode={Uri.EscapeDataString(patient.TaxCode)}&firstName={null}&lastName={null}&page={0}";
                 var existingUser = await HttpServices.Instance.GetPagedListAsync<User>(path);
                 // Any hit stops the save, and only the first match's name is shown to the user.
                 if (existingUser is object && existingUser.Count > 0)
@@ -188,7 +196,7 @@ namespace LiveCapture.ViewModel
 
         private async Task<string> GetSuggestUsernameAsync(User patient)
         {
-            var path = $"systemUsers/available-username?firstName={patient.FirstName}&lastName={patient.LastName}&year={patient.BirthDate?.Year}";
+            var path = $"systemUsers/available-username?firstName={Uri.EscapeDataString(patient.FirstName)}&lastName={Uri.EscapeDataString(patient.LastName)}&year={patient.BirthDate?.Year}";
             return await HttpServices.Instance.GetObjectAsync<string>(path);
         }
 

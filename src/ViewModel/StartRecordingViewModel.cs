@@ -71,18 +71,18 @@ namespace LiveCapture.ViewModel
                 BluetoothDevices = new ObservableCollection<BluetoothDevice>();
 
                 // Only devices whose name contains "ABX", case-insensitively, are listed; a device
-                // with a null name would throw here.
-                var devices = await mBluetoothHelper.GetDevicesAsync(device => device.Name.ToUpperInvariant().Contains("ABX"));
+                // with no name is skipped.
+                var devices = await mBluetoothHelper.GetDevicesAsync(device => device.Name?.ToUpperInvariant().Contains("ABX") == true);
                 BluetoothDevices.AddRange(devices);
-
-                // Unlike the connect path, this has no finally, so after an error IsLoading stays
-                // true.
-                IsLoading = false;
             }
             catch (Exception ex)
             {
                 Logger.Error(ex);
                 ShowMessageBoxOnUiThread(Properties.Resources.GenericError, Properties.Resources.Attention);
+            }
+            finally
+            {
+                IsLoading = false;
             }
         }
 
@@ -146,9 +146,6 @@ namespace LiveCapture.ViewModel
 
                         ShowMessageBoxOnUiThread(Properties.Resources.StartRecordingFailed, Properties.Resources.Attention);
                     }
-
-                    // Not reached when the connection failed or when something above throws.
-                    mBluetoothHelper.CloseAndClean();
                 });
             }
             catch (Exception ex)
@@ -158,6 +155,8 @@ namespace LiveCapture.ViewModel
             }
             finally
             {
+                // Also when the connection failed or something above threw.
+                mBluetoothHelper.CloseAndClean();
                 this.IsLoading = false;
             }
         }
