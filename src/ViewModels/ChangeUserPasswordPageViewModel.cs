@@ -147,7 +147,7 @@ namespace LiveCapture.ViewModels
                         Utils.Resources.GetString("ErrorWriteSettings"));
             }
 
-            return true;
+            return false;
         }
     }
 }

@@ -24,12 +24,11 @@ namespace LiveCapture.ViewModels {
         }
 
         async void NavigateToLoginAsync() {
-            // Clear login 
-            settings.IsSignedIn = false;
-
-            // Nothing else happens unless the user answers "Evet".
+            // Nothing happens unless the user answers "Evet".
             bool sure = await App.Current.MainPage.DisplayAlert("Çıkış", "Çıkmak istediğinize emin misiniz?", "Evet", "Hayır");
             if (sure == true) {
+                // Clear login 
+                settings.IsSignedIn = false;
                 settings.Logout();
 
                 await NavigationService.NavigateAsync($"/LoginPage");

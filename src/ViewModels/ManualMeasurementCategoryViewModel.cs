@@ -73,7 +73,7 @@ namespace LiveCapture.ViewModels {
                     await NavigationService.GoBackAsync();
                 }
             } catch {
-
+                await App.Current.MainPage.DisplayAlert("Hata", $"İşlem başarısız oldu.", Constants.AlertOK);
             }
         }
 

@@ -85,10 +85,11 @@ namespace LiveCapture.ViewModels {
         }
         /// <summary>
         /// Runs Init on every navigation to this page, so the device check repeats each time the
-        /// page is reached.
+        /// page is reached; coming back from manual entry does not open it again.
         /// </summary>
         public void OnNavigatedTo(INavigationParameters parameters) {
             MeasurementCategory = parameters.GetValue<MeasurementCategory>(nameof(MeasurementCategory)) ?? measurementCategory;
+            if (parameters.GetNavigationMode() == NavigationMode.Back && settings.CurrentDevice.DeviceType == DeviceType.Manuel) return;
             Init();
         }
         public void OnAppearing() {

@@ -265,9 +265,9 @@ namespace LiveCapture.ViewModels
                 setNewLanguage = true;
             }
 
-            // Index 1 is the value saved above as Manual, so the sensor call follows that choice.
-            // It is awaited while the loading indicator is still shown.
-            if (selectedWeightScaleType == 1)
+            // Index 0 is the value saved above as Bluetooth, so the sensor is opened only for the
+            // wireless scale. It is awaited while the loading indicator is still shown.
+            if (selectedWeightScaleType == 0)
             {
                 await App.UnityContainer.Resolve<IDeviceControlService>().OpenWeightScaleSensor();
             }

@@ -78,7 +78,9 @@ namespace LiveCapture.ViewModels
                 if (e is UserNotFoundError)
                 {
                     ClearInputs();
-                    await this.dialogService.AlertAsync(Translator.Instance.Translate("activity_searchpattient_notfound"), Translator.Instance.Translate("error_request"), Translator.Instance.Translate("user_add"), Translator.Instance.Translate("cancel"));
+                    // Choosing to add the patient opens the sign-up page.
+                    if (await this.dialogService.AlertAsync(Translator.Instance.Translate("activity_searchpattient_notfound"), Translator.Instance.Translate("error_request"), Translator.Instance.Translate("user_add"), Translator.Instance.Translate("cancel")))
+                        NavigateToSingupPatientPage();
                 }
                 else if (e is StructureAreaIDNotFoundError || e is UserAreaIDNotFoundError || e is HttpServiceError || e is HttpServiceTimeoutError)
                 {

@@ -195,13 +195,13 @@ namespace LiveCapture.ViewModels
                 SelectedBirthDateText = selectedBirthDate.ToString("dd/MM/yyyy");
                 patient.City = City.NullCityInstance;
                 patient.ResidenceCity = City.NullCityInstance;
+                // The birth state and residence state start as the null state object; an edited
+                // patient keeps its own.
+                patient.State = State.NullStateInstance;
+                patient.ResidenceState = State.NullStateInstance;
                 
                 mIsEdit = false;
             }
-            
-            // In both modes, the birth state and residence state start as the null state object.
-            patient.State = State.NullStateInstance;
-            patient.ResidenceState = State.NullStateInstance;
         }
 
         #region Set Datepicker's Event

@@ -178,6 +178,17 @@ namespace Prism.Navigation
         public T GetValue<T>(string key) => TryGetValue(key, out var value) ? (T)value : default;
     }
 
+    public enum NavigationMode { Back, New }
+
+    public static class INavigationParametersExtensions
+    {
+        internal const string NavigationModeKey = "__NavigationMode";
+
+        /// <summary>Back when the page is shown again because the one above it was taken off.</summary>
+        public static NavigationMode GetNavigationMode(this INavigationParameters parameters) =>
+            parameters.ContainsKey(NavigationModeKey) ? (NavigationMode)parameters[NavigationModeKey] : NavigationMode.New;
+    }
+
     public interface INavigationResult
     {
         bool Success { get; }
@@ -287,6 +298,7 @@ namespace Prism.Navigation
         {
             var popped = Top;
             _stack.RemoveAt(_stack.Count - 1);
+            if (!parameters.ContainsKey(INavigationParametersExtensions.NavigationModeKey)) parameters.Add(INavigationParametersExtensions.NavigationModeKey, NavigationMode.Back);
             Leave(popped, parameters);
             Destroy(popped);
             Show(parameters, true);

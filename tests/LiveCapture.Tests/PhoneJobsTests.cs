@@ -126,11 +126,13 @@ public class PhoneJobsTests
     {
         await LoginAsync("doctor", "doctor");
         var logout = await NavigateAsync<LogoutViewModel>("LogoutPage");
+        Settings.IsSignedIn = true;
 
         PhonePlatform.Answers.Enqueue(false);
         logout.ShowLoginPageCommand.Execute();
         await Until(() => PhonePlatform.Alerts.Count == 1);
         Assert.IsType<LogoutPage>(Page);
+        Assert.True(Settings.IsSignedIn);
 
         PhonePlatform.Answers.Enqueue(true);
         logout.ShowLoginPageCommand.Execute();
@@ -193,7 +195,9 @@ public class PhoneJobsTests
         edit.Patient.Email = "mario@example.org";
         edit.SignUpCommand.Execute();
         await Until(() => Page is PatientProfilePage && PhonePlatform.Alerts.Count == 0);
-        Assert.Equal("mario@example.org", (await new PatientService().GetPatientAsync("RSSMRA80A01H501U")).Email);
+        var saved = await new PatientService().GetPatientAsync("RSSMRA80A01H501U");
+        Assert.Equal("mario@example.org", saved.Email);
+        Assert.Equal("100", saved.State.Id);
     }
 
     [Fact]
@@ -207,6 +211,11 @@ public class PhoneJobsTests
         Assert.Contains("Do you want to add one?", PhonePlatform.Alerts[0]);
         Assert.IsType<SearchPatientsPage>(Page);
         Assert.False(search.Progress);
+
+        PhonePlatform.Answers.Enqueue(true);
+        search.TaxCode = "BNCGPP75C15L219R";
+        search.SearchCommand.Execute();
+        await Until(() => Page is SignUpPatientPage);
     }
 
     [Fact]
@@ -280,8 +289,23 @@ public class PhoneJobsTests
         Assert.Contains("does not match", PhonePlatform.Alerts[1]);
         Assert.Contains("current password is not correct", PhonePlatform.Alerts[2]);
 
-        await Submit("operator", "secret1", "secret1", 4);
-        Assert.Contains("has been changed", PhonePlatform.Alerts[3]);
+        var server = Domain.Constants.DEFAULT_REST_URL;
+        Domain.Constants.DEFAULT_REST_URL = ClosedServerUrl();
+        try
+        {
+            await Submit("operator", "secret1", "secret1", 4);
+            await Until(() => Page is TabbedPage);
+            await Task.Delay(100);
+        }
+        finally
+        {
+            Domain.Constants.DEFAULT_REST_URL = server;
+        }
+        Assert.Equal(4, PhonePlatform.Alerts.Count);
+        change = await NavigateAsync<ChangeUserPasswordPageViewModel>("CreateChangePasswordWizardWizardPage");
+
+        await Submit("operator", "secret1", "secret1", 5);
+        Assert.Contains("has been changed", PhonePlatform.Alerts[4]);
         await Until(() => Page is TabbedPage);
         Assert.Equal("Unauthorized", await new LiveCaptureCommons.WebApiServices.WebApiService(Domain.Constants.DEFAULT_REST_URL, "operator", "operator").ChangePasswordAsync("o1", "x"));
         Assert.Equal("OK", await new LiveCaptureCommons.WebApiServices.WebApiService(Domain.Constants.DEFAULT_REST_URL, "operator", "secret1").ChangePasswordAsync("o1", "operator"));
@@ -332,13 +356,16 @@ public class PhoneJobsTests
         Assert.Equal("conventional", stored.GetPreference(AppConstants.EcgType));
         Assert.Equal("mmol/L", stored.GetPreference(AppConstants.PreferredGlucoseAndCholesterolUnit));
         Assert.Equal("toMgPerdL", stored.GetPreference(AppConstants.PreferredGlucoseAndCholesterolConversion));
-        Assert.Contains("sensor: weight scale", PhonePlatform.Alerts);
+        Assert.DoesNotContain("sensor: weight scale", PhonePlatform.Alerts);
         Assert.Contains(": Language changed Please restart the app.", PhonePlatform.Alerts);
 
         var again = await NavigateAsync<PreferencesViewModel>("PreferencesPage");
         Assert.Equal(1, again.SelectedLanguage);
         Assert.Equal(0, again.SelectedEcgType);
         Assert.Equal(1, again.SelectedGlucoseAndCholesterolUnit);
+        again.SelectedWeightScaleType = 0;
+        again.SaveCommand.Execute();
+        await Until(() => PhonePlatform.Alerts.Contains("sensor: weight scale"));
     }
 
     [Fact]
@@ -379,16 +406,16 @@ public class PhoneJobsTests
         var manual = ViewModel<ManualMeasurementCategoryViewModel>();
         manual.MeasurementValues.Add(new Domain.MeasurementValue { MeasurementType = new Domain.MeasurementType { Id = "diastolic" }, Value = 80 });
         manual.SaveCommand.Execute();
-        await Task.Delay(500);
+        await Until(() => PhonePlatform.Alerts.Count == 1);
         Domain.Constants.DEFAULT_REST_URL = server;
-        Assert.Empty(PhonePlatform.Alerts);
+        Assert.Contains("Hata", PhonePlatform.Alerts[0]);
         Assert.Same(manual, Page.BindingContext);
 
         manual.MeasurementValues.Add(new Domain.MeasurementValue { MeasurementType = new Domain.MeasurementType { Id = "systolic" }, Value = 120 });
         manual.SaveCommand.Execute();
-        await Until(() => PhonePlatform.Alerts.Count == 1);
-        Assert.Contains("Kaydedildi", PhonePlatform.Alerts[0]);
-        await Until(() => Page is ManualMeasurementCategoryPage && Page.BindingContext != manual);
+        await Until(() => PhonePlatform.Alerts.Count == 2);
+        Assert.Contains("Kaydedildi", PhonePlatform.Alerts[1]);
+        await Until(() => Page is MeasurementCategoryPage);
 
         var url = HttpServicesHelper.RemoveNullsFromGetApi("measurements/by-categories?from={0}&to={1}&page={2}&userGroupId={3}&sort=date,desc", DateTime.Now.AddHours(-1), DateTime.Now.AddHours(1), 0, "g1");
         var saved = await HttpServices.Instance.GetPagedListWithPostAsync<Domain.Measurement>(url, Helpers.JsonHelper.ToJson(new[] { category }), -1);

@@ -174,11 +174,9 @@ namespace LiveCapture.Vendors.SOLDADEX
             var notes = device.Notes;
             var paringPassword = device.PairingPassword;
             var oldDevice = GetPairedDevice();
-            // && binds tighter than ||, so the type is written when the stored type is Unknown, or
-            // when the stored record has both the same type and the same address; e.g. stored
-            // BloodPressure at A resaved as BloodPressure at A rewrites the type, while
-            // BloodPressure at B leaves it.
-            if (oldDevice.DeviceType == DeviceType.Unknown || oldDevice.DeviceType == deviceType && oldDevice.Address == address)
+            // The type is written whenever it differs from the stored one (Unknown included), so
+            // the record never mixes the type of one device with the address of another.
+            if (oldDevice.DeviceType != deviceType)
             {
                 Preferences.Set(nameof(BluetoothSoldadexDevice.DeviceType), (int)deviceType);
             }
@@ -216,7 +214,7 @@ namespace LiveCapture.Vendors.SOLDADEX
                         Preferences.Set(nameof(BluetoothSoldadexDevice.Address), Guid.Empty.ToString());
                         break;
                     case DeviceType.WeightScale:
-                        Preferences.Set(nameof(BluetoothSoldadexDevice.PairingPassword), Guid.Empty.ToString());
+                        Preferences.Set(nameof(BluetoothSoldadexDevice.Address), Guid.Empty.ToString());
                         break;
                 }
             }
