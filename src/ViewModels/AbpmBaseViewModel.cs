@@ -84,8 +84,8 @@ namespace LiveCapture.ViewModels
             )
         {
             var recDuration = await GetRecordingDuration(data, morningStartTime);
-            // Note: At least 23 hours of recording
-            if (recDuration.TotalHours < 23 || await data.Analysis.IsRecordingEmpty())
+            // Note: At least 23 hours of recording, and not empty
+            if (recDuration.TotalHours >= 23 && !await data.Analysis.IsRecordingEmpty())
                 await SavePatientHolterIfNotExists(
                     patientId: patientId,
                     recordingDate: data.RecordingDate,

@@ -47,14 +47,22 @@ namespace LiveCapture.ViewModels
             if (data == null)
                 return;
 
-            var recDuration = await GetRecordingDuration(data, AppGlobals.MorningStartTime?.TimeOfDay);
-            if (recDuration.TotalHours >= 23)
+            // A failure to read the duration or to save is shown, and the results still open.
+            try
             {
-                await SavePatientHolterIfNotExists(
-                    patientId: patient.Id,
-                    recordingDate: data.RecordingDate,
-                    recordNum: data.RecordNum
-                );
+                var recDuration = await GetRecordingDuration(data, AppGlobals.MorningStartTime?.TimeOfDay);
+                if (recDuration.TotalHours >= 23)
+                {
+                    await SavePatientHolterIfNotExists(
+                        patientId: patient.Id,
+                        recordingDate: data.RecordingDate,
+                        recordNum: data.RecordNum
+                    );
+                }
+            }
+            catch (Exception exception)
+            {
+                await Utils.ShowAlert(exception.Message);
             }
             await NavigationService.NavigateAsync(nameof(AbpmResultsPageViewModel), data);
         }

@@ -120,6 +120,9 @@ namespace LiveCapture.ViewModels
             // call below.
             var info = await mHelper.GetPatientHolterInfo();
             var patient = AppGlobals.CurrentUserSafe;
+            // With no current user, nothing is started either.
+            if (patient == null)
+                return;
             // Every setup value is taken from AppGlobals, not from this view model's backing
             // fields, so edits on the form reach the device here only through AppGlobals.
             var mode = AppGlobals.AbpmConfigurationMode;

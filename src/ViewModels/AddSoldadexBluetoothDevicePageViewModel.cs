@@ -70,20 +70,19 @@ namespace LiveCapture.ViewModels
                 else
                 {
                     await UserDialog.Instance.AlertAsync(Messages.DeviceValidationsuccessfull);
-                    // Both calls are async void and are not awaited, so the PIN prompt and the
-                    // success alert with navigation start without waiting for each other.
-                    this.SavePairedDevice();
+                    // The PIN is entered and saved before the success alert and navigation.
+                    await this.SavePairedDevice();
                     this.DevicePairedSuccesful();
                 }
             }
             else
             {
-                this.SavePairedDevice();
+                await this.SavePairedDevice();
                 this.DevicePairedSuccesful();
             }
         }
 
-        private async void SavePairedDevice()
+        private async Task SavePairedDevice()
         {
             // The entered text is stored as the device PIN, together with the session patient's
             // id, the selected device's name and the device type; only a false result from the

@@ -68,14 +68,25 @@ namespace LiveCapture.ViewModels
                 await mBluetoothAdapter.EnableBluetooth(true);
                 mBluetoothParser.BluetoothParserExceptionCouting = 0;
 
-                while (!await mBluetoothAdapter.IsBluetoothOn())
+                // Waits at most 10 seconds for the user to enable Bluetooth.
+                for (var waited = 0; !await mBluetoothAdapter.IsBluetoothOn(); waited += 100)
+                {
+                    if (waited >= 10000)
+                    {
+                        await UserDialogs.Instance.LoadingIndicatorAsync();
+                        return;
+                    }
                     await Task.Delay(100);
+                }
 
+                // Subscribed once, however often Init runs.
+                CrossBluetoothLE.Current.StateChanged -= Bluetooth_StateChanged;
                 CrossBluetoothLE.Current.StateChanged += Bluetooth_StateChanged;
                 await UserDialogs.Instance.LoadingIndicatorAsync();
             }
             else
             {
+                CrossBluetoothLE.Current.StateChanged -= Bluetooth_StateChanged;
                 CrossBluetoothLE.Current.StateChanged += Bluetooth_StateChanged;
             }
             mBluetoothParser.BluetoothParserExceptionCouting = 0;
@@ -107,8 +118,9 @@ namespace LiveCapture.ViewModels
 
         private async void Bluetooth_StateChanged(object sender, BluetoothStateChangedArgs e)
         {
-            while (e.NewState != BluetoothState.On)
-                await Task.Delay(200);
+            // Another state change follows when Bluetooth is on again.
+            if (e.NewState != BluetoothState.On)
+                return;
 
             await Task.Delay(1000);
             Init();
@@ -224,6 +236,8 @@ namespace LiveCapture.ViewModels
 
         public void OnNavigatedFrom(INavigationParameters parameters)
         {
+            // OnNavigatedTo subscribes again through Init.
+            CrossBluetoothLE.Current.StateChanged -= Bluetooth_StateChanged;
             CloseDeviceConnection();
         }
 

@@ -78,7 +78,8 @@ namespace LiveCapture.ViewModels
 
         /// <summary>
         /// Created lazily by StartDeviceDiscoverTimer with the default System.Timers.Timer
-        /// interval, so its Elapsed handler runs on a thread-pool thread.
+        /// interval, firing once per Start so passes never overlap; its Elapsed handler runs on a
+        /// thread-pool thread.
         /// </summary>
         private Timer mDeviceDiscovertyTimer;
         /// <summary>
@@ -173,7 +174,7 @@ namespace LiveCapture.ViewModels
         {
             if (mDeviceDiscovertyTimer == null)
             {
-                mDeviceDiscovertyTimer = new System.Timers.Timer();
+                mDeviceDiscovertyTimer = new System.Timers.Timer { AutoReset = false };
                 mDeviceDiscovertyTimer.Elapsed += (sender, e) => DeviceDiscovertyTimer_Elapsed();
             }
 
@@ -437,11 +438,14 @@ namespace LiveCapture.ViewModels
                 t.Elapsed += discoveryTimeout;
                 t.Start();
 
-                var connected = await CheckDeviceAsync(device);
-                Debug.Log($"BluetoothMesurementBaseViewModel -> DeviceDiscovertyTimer_Elapsed | Check device '{device.Name}': {connected}");
+                // The check runs while the timeout counts; a rejected device goes on at once.
+                var checkDevice = CheckDeviceAsync(device);
 
-                while (!connected && !cancellationTokenSource.IsCancellationRequested && seconds > 0)
+                while (!checkDevice.IsCompleted && !cancellationTokenSource.IsCancellationRequested && seconds > 0)
                     await Task.Delay(100);
+
+                var connected = checkDevice.IsCompleted && await checkDevice;
+                Debug.Log($"BluetoothMesurementBaseViewModel -> DeviceDiscovertyTimer_Elapsed | Check device '{device.Name}': {connected}");
 
                 // When the timeout has already fired, the device has been torn down and the loop
                 // moves on to the next queued device.

@@ -93,8 +93,8 @@ namespace LiveCapture.ViewModels
                         byte[] receivedData = new byte[dataLength];
 
                         // Sees each outgoing frame before it is written: frames that start with
-                        // the finish bytes are passed over, and any other frame goes to Array.Copy
-                        // into receivedData.
+                        // the finish bytes are passed over, and any other frame is appended to
+                        // receivedData.
                         EventHandler<byte[]> handler = async (handlerSender, segment) =>
                         {
                             if (SoldadexDeviceHelper.ECG_TRANSFER_DATA_FIN.SequenceEqual(segment.Take(3)))
@@ -102,6 +102,8 @@ namespace LiveCapture.ViewModels
                             }
                             else
                             {
+                                dataLength += (UInt32)segment.Length;
+                                Array.Resize(ref receivedData, (int)dataLength);
                                 Array.Copy(segment, 0, receivedData, dataLength - (UInt32)segment.Length, (UInt32)segment.Length);
                             }
 
@@ -116,9 +118,8 @@ namespace LiveCapture.ViewModels
                             // segment 300 (0x012C) is acknowledged as 0x2C.
                             byte dataSegmentIdByte = BitConverter.GetBytes(dataSegmentId)[0];
                             
-                            // Wait blocks only until ForEach has started each async lambda, so the
-                            // writes for one segment are not awaited before the next segment's
-                            // frames are built.
+                            // Wait blocks until the frames of this segment are written, one after
+                            // the other, before the next segment's frames are built.
                             Task.Factory.StartNew(() =>
                             {
                                 List<byte[]> response = new List<byte[]>()
@@ -134,12 +135,11 @@ namespace LiveCapture.ViewModels
                                     response.Add(SoldadexDeviceHelper.ECG_TRANSFER_DATA_FIN);
                                 }
 
-                                response.ForEach(async (bytes) =>
+                                foreach (var bytes in response)
                                 {
                                     handler.Invoke(this, bytes);
-                                    await this.mWriteCharacteristic.WriteAsync(bytes);
-                                    await Task.Delay(1);
-                                });
+                                    this.mWriteCharacteristic.WriteAsync(bytes).Wait();
+                                }
                             }).Wait();
 
                             // This break ends the loop at the last segment. Without it, a count of
@@ -155,7 +155,8 @@ namespace LiveCapture.ViewModels
                     }
                 }
 
-                // receive data from ecg module, soldadex bloodpressure has no need for that part
+                // receive data from ecg module, soldadex bloodpressure has no need for that part;
+                // waited for, so its write ends before the one below
                 Task.Factory.StartNew(async () => {
 
                     if (this.mDeviceType == SoldadexDeviceHelper.DeviceType.ECG)
@@ -167,10 +168,10 @@ namespace LiveCapture.ViewModels
                         {
                             byte[] currentPayload = e.Characteristic.Value;
 
-                            // The loop ends only once the characteristic reads null, leaving the
-                            // last non-null value in receivedPayload for the write below and for
-                            // the final write in the handler.
-                            while (currentPayload != null)
+                            // The loop ends once the characteristic reads null or stops changing,
+                            // leaving the last value in receivedPayload for the write below and
+                            // for the final write in the handler.
+                            while (currentPayload != null && currentPayload != receivedPayload)
                             {
                                 receivedPayload = currentPayload;
                                 currentPayload = e.Characteristic.Value;
@@ -179,10 +180,10 @@ namespace LiveCapture.ViewModels
                             await this.mWriteCharacteristic.WriteAsync(receivedPayload);
                         }
                     }
-                });
+                }).Unwrap().Wait();
             });
 
-            // Sends receivedPayload back to the device; the ECG task may already have replaced it.
+            // Sends receivedPayload back to the device, after the ECG task is done with it.
             await this.mWriteCharacteristic.WriteAsync(receivedPayload);
         }
     }

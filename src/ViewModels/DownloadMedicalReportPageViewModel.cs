@@ -59,10 +59,12 @@ namespace LiveCapture.ViewModels
             {
                 var filePath = GetDefaultMedicalReportFileName(measurement);
 
-                await DownloadFileAsync(filePath);
                 // ShowActionAfterExportAsync is async void, so it is not awaited; it only posts UI
-                // updates.
-                ShowActionAfterExportAsync(filePath);
+                // updates. After a failure the error text stays and only the spinner stops.
+                if (await DownloadFileAsync(filePath))
+                    ShowActionAfterExportAsync(filePath);
+                else
+                    Device.BeginInvokeOnMainThread(() => IsRunning = false);
             }
             else
             {
@@ -74,7 +76,7 @@ namespace LiveCapture.ViewModels
             }
         }
 
-        private async Task DownloadFileAsync(string filePath)
+        private async Task<bool> DownloadFileAsync(string filePath)
         {
             Device.BeginInvokeOnMainThread(() => { ProgressText = Utils.Resources.GetString("GenerateMedicalReport"); });
 
@@ -99,14 +101,16 @@ namespace LiveCapture.ViewModels
                     ProgressText = Utils.Resources.GetString("DownloadMedicalReport");
                 });
 
-                // FileMode.Create overwrites any file at the same path. The using block closes the
-                // file before "FileDownloaded" is shown.
+                // FileMode.Create overwrites any file at the same path. The using blocks close the
+                // response stream and the file before "FileDownloaded" is shown.
+                using (stream)
                 using (var file = new FileStream(filePath, FileMode.Create, FileAccess.Write))
                 {
                     await stream.CopyToAsync(file);
                 }
 
                 Device.BeginInvokeOnMainThread(() => { ProgressText = Utils.Resources.GetString("FileDownloaded"); });
+                return true;
             }
             catch (WebException webException)
             {
@@ -123,6 +127,7 @@ namespace LiveCapture.ViewModels
                     {
                         ProgressText = Utils.Resources.GetString("ErrorCreateLocalReport");
                     });
+                return false;
             }
         }
 

@@ -103,13 +103,18 @@ namespace LiveCapture.ViewModels
 
                         // This second Elapsed handler is attached only after the measurement is
                         // stored. It navigates on the tick where elapsedTimeSec reaches seconds +
-                        // 3.
-                        countdownTimer.Elapsed += (s, e) =>
-                        {
-                            if (elapsedTimeSec >= seconds + 3)
-                                NavigationService.NavigateAsync(new Uri($"InChartsPage?{Utils.IN_CHARTS}",
-                                    UriKind.Relative));
-                        };
+                        // 3; when that tick has already passed, the timer is gone and the charts
+                        // page opens at once.
+                        if (elapsedTimeSec >= seconds + 3)
+                            await NavigationService.NavigateAsync(new Uri($"InChartsPage?{Utils.IN_CHARTS}",
+                                UriKind.Relative));
+                        else
+                            countdownTimer.Elapsed += (s, e) =>
+                            {
+                                if (elapsedTimeSec >= seconds + 3)
+                                    NavigationService.NavigateAsync(new Uri($"InChartsPage?{Utils.IN_CHARTS}",
+                                        UriKind.Relative));
+                            };
                     }
                     catch (Exception)
                     {
@@ -126,13 +131,20 @@ namespace LiveCapture.ViewModels
             }
             finally
             {
-                await OptionalStopCommandAsync();
-                await ClearAsync();
+                try
+                {
+                    await OptionalStopCommandAsync();
+                    await ClearAsync();
+                }
+                catch (Exception exception)
+                {
+                    await Utils.ShowAlert(Utils.Resources.GetString(exception.Message));
+                }
                 cancellationTokenSource.Cancel();
             }
 
-            // Reset after the finally block so a later connection callback can start a new
-            // capture.
+            // Reset after the finally block, even when closing failed, so a later connection
+            // callback can start a new capture.
             mDeviceConnected = false;
         }
     }

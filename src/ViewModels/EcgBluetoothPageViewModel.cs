@@ -49,11 +49,13 @@ namespace LiveCapture.ViewModels
         public void OnDeviceFound(BTDevice device)
         {
             // Devices with no name are ignored. A device already in the list, by BTDevice's
-            // equality, is not added again.
-            if (!devices.Contains(device) && device.Name != null)
+            // equality, is not added again; the check is made under the lock, as callbacks can
+            // come on several threads.
+            if (device.Name != null)
                 lock (collectionLock)
                 {
-                    devices.Add(device);
+                    if (!devices.Contains(device))
+                        devices.Add(device);
                 }
         }
 
@@ -117,10 +119,14 @@ namespace LiveCapture.ViewModels
                     await Utils.ShowAlert(Utils.Resources.GetString("ErrorShareLocationPermission"));
                 }
             }
+            catch (Exception exception)
+            {
+                // As on navigation, the exception message is used as a resource key.
+                await Utils.ShowAlert(Utils.Resources.GetString(exception.Message));
+            }
             finally
             {
-                // The progress bar is hidden even when connecting throws. The exception itself is
-                // not caught in this method.
+                // The progress bar is hidden even when connecting throws.
                 ProgressBarVisible = false;
             }
         }

@@ -73,6 +73,7 @@ namespace LiveCapture.ViewModels
         /// button hidden and export shown once the measurement is on the server.
         /// </summary>
         bool mUploadDone;
+        double mDurationMinutes;
 
         public DelegateCommand ExportCommand { get; }
         public DelegateCommand UploadCommand { get; }
@@ -302,9 +303,10 @@ namespace LiveCapture.ViewModels
                     {
                         EcgDuration = timeSpan.ToString("hh':'mm':'ss'.'fff", CultureInfo.InvariantCulture);
                     }
-                    // The Ekg count is scaled by 60 over the duration in minutes and truncated;
-                    // for example, a count of 3 over 2 minutes gives 3 * 30 = 90.
-                    Bpm = (int)(measurement.Ekg.Count * (60.0 / (timeSpan.TotalMinutes)));
+                    // The heart rate is the beats found by the analysis below, scaled by 60 over
+                    // the duration in minutes and truncated; for example, 3 beats over 2 minutes
+                    // give 3 * 30 = 90.
+                    mDurationMinutes = timeSpan.TotalMinutes;
                 }
 
                 PageNumber = 1;
@@ -320,6 +322,8 @@ namespace LiveCapture.ViewModels
             // A null result or peak list counts as zero peaks, and a missing heart rate counts as
             // zero.
             int peaksCount = result?.Peaks?.Count ?? 0;
+            if (mDurationMinutes > 0)
+                Bpm = (int)(peaksCount * (60.0 / mDurationMinutes));
             Handle(peaksCount, result?.Heart_rate_BPM ?? 0);
             // Checks run in order (too many peaks, no peaks, mean rate of 30 or less), and the
             // first match shows export with an error message; only a recording that passes all
@@ -347,8 +351,9 @@ namespace LiveCapture.ViewModels
                 }
                 else
                 {
-                    IsUploadButtonVisible = true;
-                    ExportButtonVisible = false;
+                    // After an upload, the same measurement is not offered for upload again.
+                    IsUploadButtonVisible = !mUploadDone;
+                    ExportButtonVisible = mUploadDone;
                 }
             }
         }

@@ -63,7 +63,7 @@ namespace LiveCapture.ViewModels
                     return null;
                 }                
 
-                return await mUsbService.GetDevices(device => device.Pid == Const.UsbVendorId);
+                return await mUsbService.GetDevices(device => device.Vid == Const.UsbVendorId);
             });
         }
 

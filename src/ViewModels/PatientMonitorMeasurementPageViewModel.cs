@@ -165,7 +165,17 @@ namespace LiveCapture.ViewModels
         {
             StateText = "Connecting...";
 
-            bool suitableBridedexDevice = await ConnectToDeviceAsync(e.Device);
+            bool suitableBridedexDevice;
+            try
+            {
+                suitableBridedexDevice = await ConnectToDeviceAsync(e.Device);
+            }
+            catch (Exception ex)
+            {
+                // A failed connection is handled like an unsuitable device.
+                Debug.WriteLine($"in DeviceDiscovered(), ex = {ex}");
+                suitableBridedexDevice = false;
+            }
 
             if (suitableBridedexDevice)
             {
@@ -281,7 +291,8 @@ namespace LiveCapture.ViewModels
         {
             // Appended at the end; DrawEcgWave consumes from the front at one sample per 200 ms
             // tick.
-            mEcgWaveData.Add(dat);
+            lock (mEcgWaveData)
+                mEcgWaveData.Add(dat);
         }
 
         /// <summary>
@@ -300,7 +311,8 @@ namespace LiveCapture.ViewModels
         /// </summary>
         public void OnSpO2WaveReceived(int dat)
         {
-            mSpO2WaweData.Add(dat);
+            lock (mSpO2WaweData)
+                mSpO2WaweData.Add(dat);
         }
 
         /// <summary>
@@ -359,8 +371,14 @@ namespace LiveCapture.ViewModels
         /// </summary>
         public async void OnNavigatedFrom(INavigationParameters parameters)
         {
+            // Ends this visit's draw loop and acquisition wait; OnNavigatedTo starts new ones.
+            mVisitCts?.Cancel();
             if (mBluetoothAdapter != null)
             {
+                // OnNavigatedTo attaches them again.
+                mBluetoothAdapter.DeviceDiscovered -= DeviceDiscovered;
+                mBluetoothAdapter.ScanTimeoutElapsed -= ScanTimeoutElapsed;
+
                 if (mBluetoothAdapter.IsScanning)
                     await mBluetoothAdapter.StopScanningForDevicesAsync();
 
@@ -391,6 +409,11 @@ namespace LiveCapture.ViewModels
         CancellationTokenSource mCts = new CancellationTokenSource();
 
         /// <summary>
+        /// Cancelled when the page is left, so the tasks of one visit end with it.
+        /// </summary>
+        CancellationTokenSource mVisitCts;
+
+        /// <summary>
         /// Resets per-visit state: adapter handlers, device queue, helper and wave buffers. It then
         /// starts four independent tasks: the save button after 30 s, acquisition start after 5 s,
         /// the permission, Bluetooth and scan chain after 5 s, and the draw loop. Exceptions thrown
@@ -403,6 +426,11 @@ namespace LiveCapture.ViewModels
             {
                 IsBusy = true;
                 mCts = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+                mVisitCts = new CancellationTokenSource();
+                var visit = mVisitCts.Token;
+                // A device and characteristic of an earlier visit were disconnected on leaving.
+                mDevice = null;
+                mWriteCharacteristic = null;
                 var MainPage_P = (parameters as INavigationParameters).GetValue<Xamarin.Forms.Page>("PatientMonitorMeasurementPageViewModel_Page");
 
                 StateText = AppResources.Connecting;
@@ -440,7 +468,11 @@ namespace LiveCapture.ViewModels
                 {
                     Debug.WriteLine($"in OnNavigatedTo(), starting Acquisition");
                     await Task.Delay(TimeSpan.FromSeconds(5));
-                    await StartAcquisition();
+                    // The start command needs the write characteristic of the connected device.
+                    while (mWriteCharacteristic == null && !visit.IsCancellationRequested)
+                        await Task.Delay(200);
+                    if (!visit.IsCancellationRequested)
+                        await StartAcquisition();
                 });
 
                 Task.Run(async () =>
@@ -453,10 +485,10 @@ namespace LiveCapture.ViewModels
                 // Polls every 200 ms and takes at most one sample per wave per tick, which is 5
                 // samples per second per wave. If the monitor sends more, for example 250 ECG
                 // samples a second, the buffers grow by about 245 samples each second. The loop
-                // ends once mAcquisitionStatus is Completed.
+                // ends once mAcquisitionStatus is Completed or the page is left.
                 Task.Run(async () =>
                 {
-                    while (mAcquisitionStatus != AcquisitionStatus.Completed)
+                    while (mAcquisitionStatus != AcquisitionStatus.Completed && !visit.IsCancellationRequested)
                     {
                         await Task.Delay(200);
                         drawECGCommand.Execute();
@@ -561,7 +593,8 @@ namespace LiveCapture.ViewModels
             {
                 var task = TaskConnectAsync(device);
             }
-            else
+            // A monitor connected by DeviceDiscovered during the scan is not queued.
+            else if (mDevice == null)
             {
                 IsBusy = false;
                 StateText = AppResources.Disconnected;
@@ -779,22 +812,28 @@ namespace LiveCapture.ViewModels
         /// </summary>
         void DrawEcgWave()
         {
-            if (mEcgWaveData.Count == 0) return;
+            lock (mEcgWaveData)
+            {
+                if (mEcgWaveData.Count == 0) return;
 
-            var currentItem = (int)mEcgWaveData[0];
-            EcgWaveCurrentValue = currentItem;
+                var currentItem = (int)mEcgWaveData[0];
+                EcgWaveCurrentValue = currentItem;
 
-            mEcgWaveData.RemoveAt(0);
+                mEcgWaveData.RemoveAt(0);
+            }
         }
 
         void DrawSpO2Wave()
         {
-            if (mSpO2WaweData.Count == 0) return;
+            lock (mSpO2WaweData)
+            {
+                if (mSpO2WaweData.Count == 0) return;
 
-            var currentItem = (int)mSpO2WaweData[0];
-            SpO2WaveCurrentValue = currentItem;
+                var currentItem = (int)mSpO2WaweData[0];
+                SpO2WaveCurrentValue = currentItem;
 
-            mSpO2WaweData.RemoveAt(0);
+                mSpO2WaweData.RemoveAt(0);
+            }
         }
 
         void DrawRespWave()

@@ -63,7 +63,8 @@ namespace LiveCapture.ViewModels
             {
                 userDialogs.ShowLoading();
 
-                applicationDeviceService.DeleteApplicationDeviceAsync(device.ApplicationDevice.ApplicationDeviceSerial);
+                // Waited for, so the list reloads after the deletion and its failures are caught below.
+                applicationDeviceService.DeleteApplicationDeviceAsync(device.ApplicationDevice.ApplicationDeviceSerial).GetAwaiter().GetResult();
 
                 Devices = applicationDeviceService.GetUserDevicesAsync(SoldadexDeviceHelper.GetDeviceSerial(mDeviceType))
                         .Result
