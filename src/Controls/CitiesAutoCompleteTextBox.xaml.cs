@@ -1,5 +1,6 @@
 using LiveCapture.Domain;
 using LiveCapture.Network;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -74,7 +75,17 @@ namespace LiveCapture.Controls
             {
                 var text = autoTextBox.Text;
                 var url = $"cities/by-name-starts-with?name={System.Uri.EscapeDataString(text)}";
-                var result = await HttpServices.Instance.GetListAsync<City>(url, -1);
+                List<City> result;
+                try
+                {
+                    result = await HttpServices.Instance.GetListAsync<City>(url, -1);
+                }
+                catch (System.Exception ex)
+                {
+                    // A failed lookup (no network, ended session) only leaves the suggestions as they are.
+                    Logger.Error(ex, nameof(AutoTextBox_TextChanged));
+                    return;
+                }
                 // A lookup that finishes after the text changed again is outdated.
                 if (text != autoTextBox.Text) return;
                 // On an empty result, clear ItemsSource as well as hiding the list, so GotFocus

@@ -90,6 +90,25 @@ public class RulesTests
     }
 
     [Fact]
+    public void AbpmDayTimesBeforeTheUtcOffsetBecomeThePreviousEveningInUtc()
+    {
+        var minutesToUtc = typeof(HttpServicesHelper).Assembly.GetType("LiveCapture.Helpers.DateHelper").GetMethod("MinutesToUtcTime");
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Etc/GMT-1");
+        TimeZoneInfo.ClearCachedData();
+        try
+        {
+            Assert.Equal(new TimeSpan(0, 30, 0), minutesToUtc.Invoke(null, new object[] { 90 }));
+            Assert.Equal(new TimeSpan(23, 30, 0), minutesToUtc.Invoke(null, new object[] { 30 }));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TZ", zone);
+            TimeZoneInfo.ClearCachedData();
+        }
+    }
+
+    [Fact]
     public void AbpmRecorderBuffersAreReadAtTheirByteOffsets()
     {
         var system = new byte[62];
