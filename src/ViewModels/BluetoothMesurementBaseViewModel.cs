@@ -479,12 +479,13 @@ namespace LiveCapture.ViewModels
                 }
 
                 // A rejected device is disconnected. The discovery timer is restarted if more
-                // devices are queued, although this loop also continues dequeuing.
+                // devices are queued, and this pass ends so that the next one takes them in turn.
                 await mBluetoothAdapter.DisconnectDeviceAsync(device);
 
                 if (mDevices.Count > 0)
                 {
                     mDeviceDiscovertyTimer.Start();
+                    break;
                 }
             }
         }
