@@ -8,7 +8,7 @@ namespace LiveCapture
 {
     public static class Const
     {
-        // Navigattion
+        // Navigation
         public const string NavMeasurementId = "measurementId";
         /// <summary>
         /// Each value is the key text itself, so two pages exchange a value only when both use the
@@ -21,7 +21,7 @@ namespace LiveCapture
         public const string NavMeasurementCategory = "measurementCategory";
         public const string NavMeasurementCategoryLoadLast = "measurementCategoryLoadLast";
         public const string NavArePatientMeasurements = "arePatientMeasurements";
-        public const string NavFistName = "fistName";
+        public const string NavFirstName = "fistName";
         public const string NavLastName = "lastName";
         public const string NavTaxCode = "taxCode";
         public const string NavSelectedState = "selectedState";

@@ -32,7 +32,7 @@ namespace LiveCapture
         /// Lock shared with WPF through EnableCollectionSynchronization so the upload list can be
         /// changed off the UI thread while it is bound.
         /// </summary>
-        private static readonly object lookObj = FileUploaderManager.looker;
+        private static readonly object lookObj = FileUploaderManager.locker;
 
         public HomeWindow()
         {
@@ -132,7 +132,7 @@ namespace LiveCapture
                 Logger.Error(ex, nameof(LoadMeasurementsAsync));
                 // The retry runs the whole method again, including this handler, and does not retry
                 // itself. Its inner finally clears the busy state before this one does.
-                if (retry && (DoctorHelper.IsUnauthorized(ex) || HttpServicesHelper.IsForbidenn(ex)))
+                if (retry && (DoctorHelper.IsUnauthorized(ex) || HttpServicesHelper.IsForbidden(ex)))
                 {
                     // The session is cleared before AutoLoginAsync, so the login starts from a
                     // logged-out state.

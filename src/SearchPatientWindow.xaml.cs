@@ -81,7 +81,7 @@ namespace LiveCapture
                 Logger.Error(e, "PatientListAync");
                 // On an authorization error the session is dropped and one silent login is tried,
                 // once; other errors are only logged and the window stays as it was.
-                if (retry && (DoctorHelper.IsUnauthorized(e) || HttpServicesHelper.IsForbidenn(e)))
+                if (retry && (DoctorHelper.IsUnauthorized(e) || HttpServicesHelper.IsForbidden(e)))
                 {
                     DoctorHelper.Logout(false, false);
                     // A default result from the auto login is taken as success and the whole

@@ -24,9 +24,9 @@ namespace LiveCapture.Domain
         /// </summary>
         public override bool Equals(object obj)
         {
-            if (obj is DomainBase && !string.IsNullOrEmpty((obj as DomainBase).Id) && !string.IsNullOrEmpty(Id))
+            if (obj is DomainBase other && !string.IsNullOrEmpty(other.Id) && !string.IsNullOrEmpty(Id))
             {
-                return (obj as DomainBase).Id.Equals(Id);
+                return other.Id.Equals(Id);
             }
 
             return this == obj;

@@ -21,7 +21,7 @@ namespace LiveCapture.Domain
                 var result = new HolterResult();
                 // The timestamp is only to the second, so two calls within one second for the same
                 // user write to the same file.
-                var patientInfoXml = $"{@".\temp\"}{DateTime.Now:yyyy-MM-dd HH-mm-ss}_{patient.Username}.xml";
+                var patientInfoXml = $@".\temp\{DateTime.Now:yyyy-MM-dd HH-mm-ss}_{patient.Username}.xml";
                 Logger.Debug("Patient info xml file path: {0}", patientInfoXml);
 
                 // generate patient data xml for holter
@@ -29,10 +29,10 @@ namespace LiveCapture.Domain
                 // Fills the fixed template; each SelectSingleNode throws if that node is missing
                 // from it.
                 doc.LoadXml(EcgmacHolterHelper.HOLTER_PATIENT_INFO_XML);
-                (doc.DocumentElement.SelectSingleNode("/Holter/Patient/ID")).InnerText = patient.Id;
-                (doc.DocumentElement.SelectSingleNode("/Holter/Patient/Name")).InnerText = patient.LastName + " " + patient.FirstName;
-                (doc.DocumentElement.SelectSingleNode("/Holter/Patient/Age")).InnerText = $"{patient.GetAge()}";
-                (doc.DocumentElement.SelectSingleNode("/Holter/Patient/Gender")).InnerText = $"{patient.UserInfo.Sex}";
+                doc.DocumentElement.SelectSingleNode("/Holter/Patient/ID").InnerText = patient.Id;
+                doc.DocumentElement.SelectSingleNode("/Holter/Patient/Name").InnerText = patient.LastName + " " + patient.FirstName;
+                doc.DocumentElement.SelectSingleNode("/Holter/Patient/Age").InnerText = $"{patient.GetAge()}";
+                doc.DocumentElement.SelectSingleNode("/Holter/Patient/Gender").InnerText = $"{patient.UserInfo.Sex}";
 
                 // Save the document to a file.
                 var writer = XmlWriter.Create(patientInfoXml);
@@ -68,8 +68,8 @@ namespace LiveCapture.Domain
 
                 var result = new HolterResult();
                 // path to FILEs
-                var nhdFullPath = $"{@".\temp\"}{DateTime.Now:yyyy-MM-dd HH-mm-ss}_temp_nhd.nhd";
-                var patientInfoXmlFullPath = $"{@".\temp\"}{DateTime.Now:yyyy-MM-dd HH-mm-ss}_temp_patient_info.xml";
+                var nhdFullPath = $@".\temp\{DateTime.Now:yyyy-MM-dd HH-mm-ss}_temp_nhd.nhd";
+                var patientInfoXmlFullPath = $@".\temp\{DateTime.Now:yyyy-MM-dd HH-mm-ss}_temp_patient_info.xml";
 
                 // 18, 5 and 0 are passed to the vendor reader as they are.
                 var readDataResponse = EcgmacHolterHelper.HolterReadDataDialog(nhdFullPath, patientInfoXmlFullPath, 18, 5, 0);
@@ -86,14 +86,14 @@ namespace LiveCapture.Domain
                     result.RecordingDate = DateTime.Parse(recordTime);
 
                     // create the zip file path
-                    var resultZipFullPath = $"{@".\temp\"}ECG_HOLTER_{result.PatientName?.Replace("?", "-").Replace("*", "-")}_{result.RecordingDate:yyyy-MM-dd HH-mm-ss}{".zip"}";
+                    var resultZipFullPath = $@".\temp\ECG_HOLTER_{result.PatientName?.Replace("?", "-").Replace("*", "-")}_{result.RecordingDate:yyyy-MM-dd HH-mm-ss}.zip";
                     if (File.Exists(resultZipFullPath))
                     {
                         File.Delete(resultZipFullPath);
                     }
 
                     // create temp dir
-                    var zippingDirPath = $"{@".\temp\"}{result.RecordingDate:yyyy-MM-dd HH-mm-ss}";
+                    var zippingDirPath = $@".\temp\{result.RecordingDate:yyyy-MM-dd HH-mm-ss}";
                     if (Directory.Exists(zippingDirPath))
                     {
                         Directory.Delete(zippingDirPath, true);

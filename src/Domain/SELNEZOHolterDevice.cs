@@ -12,7 +12,7 @@ namespace LiveCapture.Domain
     /// </summary>
     public class SELNEZOHolterDevice : BaseHolterDevice
     {
-        private const string PATINET_0_FILE_TAG = "CSZB";
+        private const string PATIENT_0_FILE_TAG = "CSZB";
         private const string PATIENT_0_FILE_VER = "001";
                
         public SELNEZOHolterDevice() : base("Live Capture Multi ECG", HolterDeviceType.LiveCaptureMultiEcg, "/Resources/ic_live_capture_multi_ecg.png")
@@ -121,7 +121,7 @@ namespace LiveCapture.Domain
                     // Question marks and asterisks in the name become dashes, so the name can be
                     // used in a file name. Example: ECG_HOLTER_ROSSI MARIO_2024-01-05
                     // 09-30-00.zip.
-                    String zipFile = $@"{@".\temp\"}ECG_HOLTER_{result.PatientName?.Replace("?","-").Replace("*", "-")}_{result.RecordingDate:yyyy-MM-dd HH-mm-ss}{".zip"}";
+                    String zipFile = $@".\temp\ECG_HOLTER_{result.PatientName?.Replace("?","-").Replace("*", "-")}_{result.RecordingDate:yyyy-MM-dd HH-mm-ss}.zip";
                     if (File.Exists(zipFile))
                     {
                         File.Delete(zipFile);
@@ -230,7 +230,7 @@ namespace LiveCapture.Domain
         {
             Logger.Info("Enter");
             using var writer = BinaryHelper.GetWriter(Path.Combine(rootPath, "PATIENT.0"));            
-            BinaryHelper.WriteStringFilled(PATINET_0_FILE_TAG, 4, writer);
+            BinaryHelper.WriteStringFilled(PATIENT_0_FILE_TAG, 4, writer);
             BinaryHelper.WriteStringFilled(PATIENT_0_FILE_VER, 4, writer);
             // Fixed-width layout that GetHolterFileAsync reads back by offset; changing any width
             // moves every offset after it.

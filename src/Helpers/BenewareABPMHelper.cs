@@ -350,7 +350,7 @@ namespace LiveCapture.Helpers
 
             // The index is the low nibble of the quality code, so values above 6 would go out of
             // range of this table.
-            string[] doc = { "Idle", "Light artifact", "Low artifact", "Moderate artifact", "High artifact", "Heavy artifact", " or arrhythmia" };
+            string[] qualityTexts = { "Idle", "Light artifact", "Low artifact", "Moderate artifact", "High artifact", "Heavy artifact", " or arrhythmia" };
             // Records are numbered from 1 on the device, so record i is requested as i + 1.
             for (int i = 0; i < sysInfo.nRecordNum; i++)
             {
@@ -362,19 +362,19 @@ namespace LiveCapture.Helpers
                 BeneABPResultInfo resultInfo = BeneABPResultInfo.ConvertFromByte(buffer, 0, Marshal.SizeOf(typeof(BeneABPResultInfo)));
                 beneABPResultInfoList.Add(resultInfo);
 
-                int wavestatus = BeneABPDevice.BeneABP_GetQualityCode(resultInfo.Quality);
-                string quastr = doc[wavestatus & 0xf];
+                int qualityCode = BeneABPDevice.BeneABP_GetQualityCode(resultInfo.Quality);
+                string qualityText = qualityTexts[qualityCode & 0xf];
 
-                if ((wavestatus & 0x40) > 0)
+                if ((qualityCode & 0x40) > 0)
                 {
-                    quastr += "or arrhythmia";
+                    qualityText += "or arrhythmia";
                 }
 
                 // A non-zero error code in the low 7 bits replaces the quality text. Bit 7 of Code
                 // flags a manual reading.
                 if ((resultInfo.Code & 0x7f) > 0)
                 {
-                    quastr = "Err_" + (resultInfo.Code & 0x7f);
+                    qualityText = "Err_" + (resultInfo.Code & 0x7f);
                 }
 
                 Logger.Debug($"[{i + 1}] " +
@@ -382,7 +382,7 @@ namespace LiveCapture.Helpers
                     $"BP: {resultInfo.SBP}/{resultInfo.DBP}({resultInfo.MBP}) " +
                     $"HR: {resultInfo.HR} " +
                     $"Manual: {(resultInfo.Code & 0x80) >> 0x7} " +
-                    $"Quality: {quastr}");
+                    $"Quality: {qualityText}");
             }
 
             return beneABPResultInfoList;
@@ -448,16 +448,16 @@ namespace LiveCapture.Helpers
         /// </summary>
         public static Task<UploadMeasurementStatus> UploadMeasurement(AbpmHolterValue data, string patientId)
         {
-            UserGroup ug = null;
+            UserGroup userGroup = null;
 
             if (DoctorHelper.ChooseWorkingGroupAfter)
             {
                 SelectWorkingGroupWindowNew selectWorkingGroupPopup = new SelectWorkingGroupWindowNew(null, SelectWorkingGroupWindowNew.ChooseType.Select);
                 bool? result = selectWorkingGroupPopup.ShowDialog();
 
-                if (result != null && (bool)result)
+                if (result == true)
                 {
-                    ug = selectWorkingGroupPopup.SelectedUserGroup;
+                    userGroup = selectWorkingGroupPopup.SelectedUserGroup;
                 }
                 else
                 {
@@ -466,13 +466,13 @@ namespace LiveCapture.Helpers
             }
             else
             {
-                ug = DoctorHelper.CurrentWorkingGroup;
+                userGroup = DoctorHelper.CurrentWorkingGroup;
             }
 
             string notes = null;
             var notesPopup = new InsertNotesWindow();
             bool? dialogResult = notesPopup.ShowDialog();
-            if (dialogResult != null && (bool)dialogResult)
+            if (dialogResult == true)
             {
                 notes = notesPopup.Notes;
             }
@@ -483,7 +483,7 @@ namespace LiveCapture.Helpers
 
             var morningStartTimePopup = new ABPMMorningStartTimeInputDialog();
             bool? morningStartTimeDialogResult = morningStartTimePopup.ShowDialog();
-            if (morningStartTimeDialogResult != null && (bool)morningStartTimeDialogResult)
+            if (morningStartTimeDialogResult == true)
             {
                 // The morning start is converted to UTC, like the day start and end times read
                 // from the device.
@@ -501,7 +501,7 @@ namespace LiveCapture.Helpers
                 RecordingDateTime = DateTime.Now,
                 AbpmHolterValue = data,
                 Notes = notes,
-                Measurement = new Measurement { UserGroup = ug }
+                Measurement = new Measurement { UserGroup = userGroup }
             };
 
             // Success and failure dialogs are shown from this background task, not from the UI
@@ -531,7 +531,6 @@ namespace LiveCapture.Helpers
         {
             try
             {
-                Stopwatch.StartNew();
                 Logger.Debug("Upload start");
                 var result = await HttpServices.Instance.PostObjectAsync<Measurement>("abpmholtermeasurements/upload", measurementMetadata, LcIniHelper.ReadUploadTimeoutInMilliseconds(30));
 
@@ -547,7 +546,7 @@ namespace LiveCapture.Helpers
             catch (Exception ex)
             {
                 Logger.Error(ex, "Upload error");
-                if (retry && (DoctorHelper.IsUnauthorized(ex) || Network.HttpServicesHelper.IsForbidenn(ex)))
+                if (retry && (DoctorHelper.IsUnauthorized(ex) || Network.HttpServicesHelper.IsForbidden(ex)))
                 {
                     DoctorHelper.Logout(false, false);
                     var result = await DoctorHelper.AutoLoginAsync();

@@ -40,7 +40,7 @@ namespace LiveCapture.Helpers
         /// Every change and enumeration of Files takes this lock, because AddFilesUnfinished adds
         /// files from a Task.Run background thread; the window binds Files under the same lock.
         /// </summary>
-        internal static readonly object looker = new object();
+        internal static readonly object locker = new object();
         public TrulyObservableCollection<HolterFile> Files { get; private set; } = new TrulyObservableCollection<HolterFile>();
 
         private FileUploaderManager()
@@ -49,7 +49,7 @@ namespace LiveCapture.Helpers
 
         public void AddFile(HolterFile file)
        {
-            lock (looker)
+            lock (locker)
             {
                 Files.Add(file);
             }
@@ -70,7 +70,7 @@ namespace LiveCapture.Helpers
         /// </summary>
         public void DeleteFile(int index)
         {
-            lock (looker)
+            lock (locker)
             {
                 Files[index].Uploader.Delete();
                 Files.RemoveAt(index);
@@ -79,7 +79,7 @@ namespace LiveCapture.Helpers
 
         public void DeleteFile(HolterFile file)
         {
-            lock (looker)
+            lock (locker)
             {
                 file.Uploader.Delete();
                 Files.Remove(file);
@@ -88,7 +88,7 @@ namespace LiveCapture.Helpers
 
         public void Clear()
         {
-            lock (looker)
+            lock (locker)
             {
                 Files.Clear();
             }
@@ -120,7 +120,7 @@ namespace LiveCapture.Helpers
         {
             // An empty list gives false; files in Queue and UploadCompleted give a count of 1, so
             // true.
-            lock (looker)
+            lock (locker)
             {
                 return Files.Where(i => i.State != Constants.UploadState.UploadCompleted).Count() > 0;
             }

@@ -79,7 +79,7 @@ namespace LiveCapture.Helpers
                     $"select vdisk file=\"{actualVhdFilePath}\"",
                     "attach vdisk",
                     "select partition 1",
-                    $"assign letter={"Z"}",
+                    "assign letter=Z",
                     "exit"
                 };
             }
@@ -92,13 +92,13 @@ namespace LiveCapture.Helpers
 
             var commands = new[]
             {
-                $"create vdisk file=\"{vhdFilePath}\" maximum={5000} type=fixed noerr",
-                $@"select vdisk file=""{vhdFilePath}""",
-                $"attach vdisk",
-                $"create partition primary noerr",
-                $"assign letter={"Z"} noerr",
-                $"format fs={"fat32"} label=\"{"IXRATIA"}\" quick noerr",
-                $"exit"
+                $"create vdisk file=\"{vhdFilePath}\" maximum=5000 type=fixed noerr",
+                $"select vdisk file=\"{vhdFilePath}\"",
+                "attach vdisk",
+                "create partition primary noerr",
+                "assign letter=Z noerr",
+                "format fs=fat32 label=\"IXRATIA\" quick noerr",
+                "exit"
             };
             return commands;
         }

@@ -17,7 +17,7 @@ namespace LiveCapture.Network
         public static string RemoveNullsFromGetApi(string api, params object[] args)
         {
             Logger.Info("Enter");
-            var notNullapi = new List<string>();
+            var notNullParams = new List<string>();
             // Requires a '?' in api; without one, indexing [1] throws.
             var apiArg = api.Split('?')[1]
                           .Split('&');
@@ -36,27 +36,27 @@ namespace LiveCapture.Network
                     else
                         parValue = args[j].ToString();
                 }
-                notNullapi.Add(new StringBuilder(parName).Append("=").Append(parValue).ToString());
+                notNullParams.Add(new StringBuilder(parName).Append("=").Append(parValue).ToString());
             }
 
-            return new StringBuilder(api.Split('?')[0]).Append("?").Append(string.Join("&", notNullapi)).ToString();
+            return new StringBuilder(api.Split('?')[0]).Append("?").Append(string.Join("&", notNullParams)).ToString();
         }
 
         public static bool IsUnauthorizedException(Exception ex)
         {
             Logger.Info("Enter");
-            HttpWebException httpws = ex as HttpWebException;
-            return httpws != null && httpws.HttpStatusCode == HttpStatusCode.Unauthorized;
+            HttpWebException httpException = ex as HttpWebException;
+            return httpException != null && httpException.HttpStatusCode == HttpStatusCode.Unauthorized;
         }
 
         /// <summary>
         /// True only for an HttpWebException carrying 403; any other exception type gives false.
         /// </summary>
-        public static bool IsForbidenn(Exception ex)
+        public static bool IsForbidden(Exception ex)
         {
             Logger.Info("Enter");
-            HttpWebException httpws = ex as HttpWebException;
-            return httpws != null && httpws.HttpStatusCode == HttpStatusCode.Forbidden;
+            HttpWebException httpException = ex as HttpWebException;
+            return httpException != null && httpException.HttpStatusCode == HttpStatusCode.Forbidden;
         }
 
         public static bool IsNetworkAvailable()

@@ -28,7 +28,7 @@ public class ServerJobsTests
         Assert.Null(DoctorHelper.CurrentDoctor);
         var ex = await Assert.ThrowsAsync<HttpWebException>(() => HttpServices.Instance.GetObjectAsync<HateoasUser>("user"));
         Assert.True(DoctorHelper.IsUnauthorized(ex));
-        Assert.False(HttpServicesHelper.IsForbidenn(ex));
+        Assert.False(HttpServicesHelper.IsForbidden(ex));
     }
 
     [Fact]

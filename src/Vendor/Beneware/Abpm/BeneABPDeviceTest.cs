@@ -14,10 +14,10 @@ namespace LiveCapture.Vendor.Beneware.Abpm
                    "Heavy artifact", " or arrhythmia" };
                 byte[] callBuffer = new byte[8192];
 				Console.WriteLine(BeneABPDevice.BeneABP_GetVersionCode());
-				int[] enumCount = new int[32];
+				int[] devinfo = new int[32];
 				// The enumeration buffer holds pairs of port number and connection type, so the
 				// capacity passed is half the array length: 32 ints give room for 16 devices.
-				int devCount = BeneABPDevice.BeneABP_EnumDevice(enumCount, enumCount.Length / 2, -1);
+				int devCount = BeneABPDevice.BeneABP_EnumDevice(devinfo, devinfo.Length / 2, -1);
 				int port = 0;
 				int deviceType = 0;
 				for (int i = 0; i < devCount; i++)
@@ -25,7 +25,7 @@ namespace LiveCapture.Vendor.Beneware.Abpm
 					string type = "";
 					// Each device occupies two slots: index i*2 is the port and i*2+1 is the
 					// connection type.
-					var infotype = enumCount[i * 2 + 1];
+					var infotype = devinfo[i * 2 + 1];
 					switch (infotype)
 					{
 						// Only USB records its port; for HID just the type is kept, so the open
@@ -37,7 +37,7 @@ namespace LiveCapture.Vendor.Beneware.Abpm
 						case 1:
 							type = "USB";
 							deviceType = 1;
-							port = enumCount[i * 2];
+							port = devinfo[i * 2];
 							break;
 						case 2:
 							type = "IrDA";
@@ -51,7 +51,7 @@ namespace LiveCapture.Vendor.Beneware.Abpm
 							break;
 					}
 
-					Console.WriteLine("ComNum: {0} DeviceType: {1}[{2}]", enumCount[i * 2], type, enumCount[i * 2 + 1]);
+					Console.WriteLine("ComNum: {0} DeviceType: {1}[{2}]", devinfo[i * 2], type, devinfo[i * 2 + 1]);
 				}
                 //Keep reading until firmware is up to date.
                 BeneABPSystemInfo sysInfo;
