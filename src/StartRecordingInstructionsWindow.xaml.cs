@@ -1,7 +1,5 @@
 using LiveCapture.Domain;
 using LiveCapture.Helpers;
-using LiveCapture.Helpers.ECGMACTracker;
-using LiveCapture.Helpers.SELNEZO;
 using LiveCapture.Network;
 using LiveCapture.Properties;
 using System.ComponentModel;

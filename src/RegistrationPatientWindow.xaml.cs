@@ -1,8 +1,5 @@
 using LiveCapture.Domain;
 using LiveCapture.Helpers;
-using LiveCapture.Helpers.ECGMAC;
-using LiveCapture.Helpers.ECGMACTracker;
-using LiveCapture.Helpers.SELNEZO;
 using LiveCapture.Properties;
 using System.Windows;
 using System.Windows.Controls;
