@@ -102,10 +102,10 @@ namespace LiveCapture
         private void DayInterval_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Ottiene l'oggetto selezionato
-            var selectedIndex = (sender as ComboBox).SelectedItem as ComboBoxItem;
+            var selectedItem = (sender as ComboBox).SelectedItem as ComboBoxItem;
 
             // Analizza il ContentString dell'oggetto selezionato per ottenere il valore dell'intervallo diurno e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
-            InitInfo.DayInterval = Int32.Parse(selectedIndex.Content as string);
+            InitInfo.DayInterval = Int32.Parse(selectedItem.Content as string);
         }
 
 
@@ -113,10 +113,10 @@ namespace LiveCapture
         private void NightInterval_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Ottiene l'oggetto selezionato
-            var selectedIndex = (sender as ComboBox).SelectedItem as ComboBoxItem;
+            var selectedItem = (sender as ComboBox).SelectedItem as ComboBoxItem;
 
             // Analizza il ContentString dell'oggetto selezionato per ottenere il valore dell'intervallo notturno e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
-            InitInfo.NightInterval = Int32.Parse(selectedIndex.Content as string);
+            InitInfo.NightInterval = Int32.Parse(selectedItem.Content as string);
         }
 
 
@@ -124,10 +124,10 @@ namespace LiveCapture
         private void CommonInterval_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Ottiene l'oggetto selezionato
-            var selectedIndex = (sender as ComboBox).SelectedItem as ComboBoxItem;
+            var selectedItem = (sender as ComboBox).SelectedItem as ComboBoxItem;
 
             // Analizza il ContentString dell'oggetto selezionato per ottenere il valore dell'intervallo comune e lo imposta nell'oggetto struttura contenente le info per l'inizializzazione della misurazione
-            InitInfo.CommonInterval = Int32.Parse(selectedIndex.Content as string);
+            InitInfo.CommonInterval = Int32.Parse(selectedItem.Content as string);
         }
 
 
@@ -262,7 +262,7 @@ namespace LiveCapture
         // Funzione che controlla sia il carattere immesso sia un numero
         private static bool IsNumeric(string text)
         {
-            return (_regex.IsMatch(text)) ? false : true;
+            return !_regex.IsMatch(text);
         }
 
 

@@ -52,10 +52,10 @@ namespace LiveCapture
                 }
 
                 // set temp folder
-                var tempConnStrPath = Path.Combine(Directory.GetCurrentDirectory(), ".\\temp\\");
-                if (!Directory.Exists(tempConnStrPath))
+                var tempFolderPath = Path.Combine(Directory.GetCurrentDirectory(), ".\\temp\\");
+                if (!Directory.Exists(tempFolderPath))
                 {
-                    Directory.CreateDirectory(tempConnStrPath);
+                    Directory.CreateDirectory(tempFolderPath);
                 }
             }
             catch (Exception ex)

@@ -28,12 +28,6 @@ namespace LiveCapture
 {
     public partial class HomeWindow : Window
     {
-        /// <summary>
-        /// Lock shared with WPF through EnableCollectionSynchronization so the upload list can be
-        /// changed off the UI thread while it is bound.
-        /// </summary>
-        private static readonly object lookObj = FileUploaderManager.locker;
-
         public HomeWindow()
         {
             InitializeComponent();
@@ -78,8 +72,9 @@ namespace LiveCapture
             LoadMeasurementsAsync();
             uploaderList.ItemsSource = FileUploaderManager.Instance.Files;
             // This must run before any other thread touches Files, otherwise changes from those
-            // threads can break the bound ListBox.
-            BindingOperations.EnableCollectionSynchronization(FileUploaderManager.Instance.Files, lookObj);
+            // threads can break the bound ListBox. WPF takes the manager's own lock, so the list
+            // can be changed off the UI thread while it is bound.
+            BindingOperations.EnableCollectionSynchronization(FileUploaderManager.Instance.Files, FileUploaderManager.locker);
             // The title is set only when the queue starts empty.
             if (FileUploaderManager.Instance.Files.Count == 0) UploaderTitle = Properties.Resources.UploaderTitle;
             FileUploaderManager.Instance.AddFilesUnfinished();
@@ -187,12 +182,12 @@ namespace LiveCapture
                             {
                                 if (holterDevice.Type == HolterDeviceType.LiveCaptureDirectHolterEcg)
                                 {
-                                    MessageBoxResult messaggboxResult =
+                                    MessageBoxResult messageBoxResult =
                                         MessageBox.Show(Properties.Resources.HolterEcgInitializationCompleted, string.Empty,
                                             MessageBoxButton.OK);
                                     // The dialog shows only OK, but closing it returns Cancel;
                                     // both lead to the electrode placement window.
-                                    if (messaggboxResult == MessageBoxResult.OK || messaggboxResult == MessageBoxResult.Cancel)
+                                    if (messageBoxResult == MessageBoxResult.OK || messageBoxResult == MessageBoxResult.Cancel)
                                     {
                                         ElectrodePlacementWindow electrodePlacementWindow =
                                             new ElectrodePlacementWindow();
@@ -415,7 +410,7 @@ namespace LiveCapture
                 Logger.Info("Enter");
                 // One folder per second-resolution timestamp, so runs in different seconds do not
                 // share a folder.
-                string destPath = $"{@".\temp\holterAnalysis"}\\{DateTime.Now:yyyy-MM-dd HH.mm.ss}";
+                string destPath = $@".\temp\holterAnalysis\{DateTime.Now:yyyy-MM-dd HH.mm.ss}";
                 ZipFile.ExtractToDirectory(filePath, destPath);
                 if (Directory.Exists(destPath))
                 {
@@ -491,7 +486,6 @@ namespace LiveCapture
                     // Extraction runs on the UI thread, unlike the disk operations above.
                     ZipFile.ExtractToDirectory(filePath, virtualCardioScoutRoot);
                     File.Delete(filePath);
-                    string driveName = dirInfo.Root.Name.Replace("\\", "");
                     OpenCardioExplorerAnalysisSoftware();
                 }
                 else
@@ -516,9 +510,9 @@ namespace LiveCapture
             Logger.Info("Enter");
             try
             {
-                if (sender is MenuItem)
+                if (sender is MenuItem menuItem)
                 {
-                    Measurement measurement = (sender as MenuItem).DataContext as Measurement;
+                    Measurement measurement = menuItem.DataContext as Measurement;
                     // Awaited, so every failure of the download reaches this catch.
                     await DoDownloadMedicalReportAsync(measurement);
                 }
@@ -678,7 +672,7 @@ namespace LiveCapture
             // Any running instance from this root is closed first, so the software opens on the
             // freshly extracted data.
             KillCardioExplorerIfRunning();
-            string rootPath = LcIniHelper.ReadCardioExlorerRootPath();
+            string rootPath = LcIniHelper.ReadCardioExplorerRootPath();
             Process processAnalysis = new Process
             {
                 StartInfo =
@@ -694,7 +688,7 @@ namespace LiveCapture
         private void KillCardioExplorerIfRunning()
         {
             Logger.Info("Enter");
-            string rootPath = LcIniHelper.ReadCardioExlorerRootPath();
+            string rootPath = LcIniHelper.ReadCardioExplorerRootPath();
             Process[] processes =
                 Process.GetProcessesByName(Path.GetFileNameWithoutExtension("\\SCOUT.EXE").ToLower());
             foreach (Process p in processes)

@@ -18,7 +18,7 @@ namespace LiveCapture
         private void LoginButton_Click(object sender, RoutedEventArgs e)
         {
             Logger.Info("Enter");
-            if(string.IsNullOrEmpty(usernameText.Text) || string.IsNullOrEmpty(passwordText.Password.ToString()))
+            if(string.IsNullOrEmpty(usernameText.Text) || string.IsNullOrEmpty(passwordText.Password))
             {
                 MessageBox.Show(Properties.Resources.SpecifyUsernameAndPassword, Properties.Resources.Attention, MessageBoxButton.OK, MessageBoxImage.Warning);
                 return;
@@ -31,7 +31,7 @@ namespace LiveCapture
             Logger.Info("Enter");
             SetLoading(true);
             string username = usernameText.Text;
-            string password = passwordText.Password.ToString();
+            string password = passwordText.Password;
             DoctorHelper.KeepMeLoggedIn = keepMeLoggedInCheckBox.IsChecked.HasValue && keepMeLoggedInCheckBox.IsChecked.Value;
             DoctorHelper.ChooseWorkingGroupAfter = chooseWorkingGroupAfterCheckBox.IsChecked.HasValue && chooseWorkingGroupAfterCheckBox.IsChecked.Value;
             Logger.Info($"Keep me logged in: {DoctorHelper.KeepMeLoggedIn}");

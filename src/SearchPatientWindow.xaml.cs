@@ -37,7 +37,7 @@ namespace LiveCapture
             Logger.Info("Enter");
             if (!string.IsNullOrEmpty(FirstName) && !string.IsNullOrEmpty(LastName))
             {
-                SearchPatientsAync(LastName, FirstName);
+                SearchPatientsAsync(LastName, FirstName);
             }
             else
             {
@@ -49,7 +49,7 @@ namespace LiveCapture
         /// Pages are fetched one after another until the server marks a page as last, and all pages
         /// are merged into one list.
         /// </summary>
-        private async Task SearchPatientsAync(string lastName, string firstName, string taxCode = null, bool retry = true)
+        private async Task SearchPatientsAsync(string lastName, string firstName, string taxCode = null, bool retry = true)
         {
             Logger.Info("Enter");
             try
@@ -84,12 +84,11 @@ namespace LiveCapture
                 if (retry && (DoctorHelper.IsUnauthorized(e) || HttpServicesHelper.IsForbidden(e)))
                 {
                     DoctorHelper.Logout(false, false);
-                    // A default result from the auto login is taken as success and the whole
-                    // search is repeated; anything else sends the user back to login with every
-                    // window closed.
-                    if (await DoctorHelper.AutoLoginAsync() == default)
+                    // A successful auto login repeats the whole search; anything else sends the
+                    // user back to login with every window closed.
+                    if (await DoctorHelper.AutoLoginAsync() == LoginResult.Ok)
                     {
-                        await SearchPatientsAync(lastName, firstName, taxCode, false);
+                        await SearchPatientsAsync(lastName, firstName, taxCode, false);
                     }
                     else
                     {
@@ -108,40 +107,40 @@ namespace LiveCapture
         {
             Logger.Info("Enter");
 
-            if (sender is ListViewItem ListViewItemClicked) {
-                var SelectedPatient = ListViewItemClicked.Content as User;
+            if (sender is ListViewItem clickedItem) {
+                var patient = clickedItem.Content as User;
                 if (DoctorHelper.ChooseWorkingGroupAfter)
                 {
                     var doctorGroups = DoctorHelper.CurrentDoctor.UserGroups;
-                    var patientGroup = SelectedPatient.UserGroups;
+                    var patientGroups = patient.UserGroups;
 
                     // Groups are matched with Contains, so this depends on how UserGroup compares
                     // for equality.
-                    if (doctorGroups.Any(x => patientGroup.Contains(x)))
+                    if (doctorGroups.Any(x => patientGroups.Contains(x)))
                     {
-                        var selectSharedWCWindow = new SelectWorkingGroupWindowNew(SelectedPatient, SelectWorkingGroupWindowNew.ChooseType.SelectMatched);
-                        var selectSharedWCWindowResult = selectSharedWCWindow.ShowDialog();
+                        var selectSharedGroupWindow = new SelectWorkingGroupWindowNew(patient, SelectWorkingGroupWindowNew.ChooseType.SelectMatched);
+                        var selectSharedGroupResult = selectSharedGroupWindow.ShowDialog();
 
                         // A null or false result from the group dialog leaves this window open
                         // with nothing selected.
-                        if (selectSharedWCWindowResult != null && selectSharedWCWindowResult.Value)
+                        if (selectSharedGroupResult != null && selectSharedGroupResult.Value)
                         {
-                            Finish(SelectedPatient);
+                            Finish(patient);
                             return;
                         }
                     }
                     else if (MessageBox.Show(Properties.Resources.SelectedPatientIsNotPresentInAnyOfYourGroups, Properties.Resources.Attention, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
                     {
-                        var selectWorkingGroupWindow = new SelectWorkingGroupWindowNew(SelectedPatient, SelectWorkingGroupWindowNew.ChooseType.ImportGroupToPatient);
+                        var selectWorkingGroupWindow = new SelectWorkingGroupWindowNew(patient, SelectWorkingGroupWindowNew.ChooseType.ImportGroupToPatient);
                         var selectWorkingGroupResult = selectWorkingGroupWindow.ShowDialog();
 
                         if (selectWorkingGroupResult != null && selectWorkingGroupResult.Value)
                         {
-                            Finish(SelectedPatient);
+                            Finish(patient);
                         }
                     }
                 }
-                else if(!SelectedPatient.UserGroups.Contains(DoctorHelper.CurrentWorkingGroup))
+                else if(!patient.UserGroups.Contains(DoctorHelper.CurrentWorkingGroup))
                 {
                     if (MessageBox.Show(string.Format(Properties.Resources.PatientNotInWorkingGroup, DoctorHelper.CurrentWorkingGroup.Name), Properties.Resources.Attention, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
                     {
@@ -149,7 +148,7 @@ namespace LiveCapture
                         // returned copy becomes the selection.
                         try
                         {
-                            SelectedPatient = await UpdatePatientGroupAsync(SelectedPatient, DoctorHelper.CurrentWorkingGroup);
+                            patient = await UpdatePatientGroupAsync(patient, DoctorHelper.CurrentWorkingGroup);
                         }
                         catch (Exception ex)
                         {
@@ -157,12 +156,12 @@ namespace LiveCapture
                             UiHelper.ShowErrorMessage(Properties.Resources.GenericError);
                             return;
                         }
-                        Finish(SelectedPatient);
+                        Finish(patient);
                     }
                 }
                 else
                 {
-                    Finish(SelectedPatient);
+                    Finish(patient);
                 }
             }
            

@@ -32,9 +32,9 @@ namespace LiveCapture
         /// </summary>
         public void Device_ItemClick(object sender, MouseButtonEventArgs e)
         {
-            if (sender is ListViewItem ListViewItemClicked)
+            if (sender is ListViewItem clickedItem)
             {
-                SelectedDevice = ListViewItemClicked.Content as BaseHolterDevice;
+                SelectedDevice = clickedItem.Content as BaseHolterDevice;
                 DialogResult = true;
                 Close();
             }

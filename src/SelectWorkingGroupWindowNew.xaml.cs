@@ -71,25 +71,25 @@ namespace LiveCapture
             }
             else
             {
-                var patientMatchingUserGroup = DoctorHelper.CurrentDoctor.UserGroups.Where(it => mPatient.UserGroups.Contains(it)).ToList();
-                var patienMismatchingUserGroup = DoctorHelper.CurrentDoctor.UserGroups.Where(it => !mPatient.UserGroups.Contains(it)).ToList();
+                var patientMatchingUserGroups = DoctorHelper.CurrentDoctor.UserGroups.Where(it => mPatient.UserGroups.Contains(it)).ToList();
+                var patientMismatchingUserGroups = DoctorHelper.CurrentDoctor.UserGroups.Where(it => !mPatient.UserGroups.Contains(it)).ToList();
 
                 // With exactly one shared group and no other group, it is chosen without asking;
                 // SelectedUserGroup stays null on this path.
-                if(patientMatchingUserGroup.Count == 1 && patienMismatchingUserGroup.Count == 0)
+                if(patientMatchingUserGroups.Count == 1 && patientMismatchingUserGroups.Count == 0)
                 {
                     Logger.Info("Only one group. Automatic selection");
-                    DoctorHelper.CurrentWorkingGroup = patientMatchingUserGroup[0];
+                    DoctorHelper.CurrentWorkingGroup = patientMatchingUserGroups[0];
                     DialogResult = true;
                     Close();
                     return;
                 }
 
-                InitRadioButtons(mChooseType == ChooseType.SelectMatched ? patientMatchingUserGroup : patienMismatchingUserGroup);
+                InitRadioButtons(mChooseType == ChooseType.SelectMatched ? patientMatchingUserGroups : patientMismatchingUserGroups);
 
                 // The import option is hidden when no group is left that the patient could be
                 // imported into.
-                if (patienMismatchingUserGroup.Count < 1)
+                if (patientMismatchingUserGroups.Count < 1)
                 {
                     importPatientToAnotherGroup.Visibility = Visibility.Collapsed;
                     separator.Visibility = Visibility.Collapsed;

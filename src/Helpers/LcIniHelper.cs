@@ -12,7 +12,7 @@ namespace LiveCapture.Helpers
             return IniConfigHelper.ReadValue(iniFilePath, "INFO", "AppVersion", "1.0.0");
         }
 
-        public static string ReadCardioExlorerRootPath()
+        public static string ReadCardioExplorerRootPath()
         {
             var iniFilePath = Path.GetFullPath(".\\LiveCapture.INI");
             return IniConfigHelper.ReadValue(iniFilePath, "CARDIOEXPLORER", "RootPath", "C:\\CardioScout6ch");

@@ -32,16 +32,16 @@ namespace LiveCapture.ViewModel
         }
 
         #region SetField
-        protected bool SetField<T>(ref T filed, T value, [CallerMemberName] string propertyName = null)
+        protected bool SetField<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
         {
             // Equal values return false without raising the event, so setting the same value again
             // does not refresh bindings.
-            if (EqualityComparer<T>.Default.Equals(filed, value))
+            if (EqualityComparer<T>.Default.Equals(field, value))
             {
                 return false;
             }
 
-            filed = value;
+            field = value;
 
             OnPropertyChanged(propertyName);
 

@@ -95,7 +95,7 @@ namespace LiveCapture.ViewModel
 
         private async Task LoadStatesAsync()
         {
-            Logger.Info($"Enter");
+            Logger.Info("Enter");
 
             try
             {
@@ -110,7 +110,7 @@ namespace LiveCapture.ViewModel
 
         private bool ValidateMandatoryField()
         {
-            Logger.Info($"Enter");
+            Logger.Info("Enter");
             // Each entry is true when a rule fails; saving is allowed only when every entry is
             // false. The tax code must be exactly 16 characters, so 15 or 17 fail.
             return new List<bool>
@@ -126,14 +126,14 @@ namespace LiveCapture.ViewModel
 
         private async Task SavePatientAsync(User patient)
         {
-            Logger.Info($"Enter");
+            Logger.Info("Enter");
             try
             {
                 IsLoading = true;
 
-                // The duplicate lookup filters only on tax code (escaped) across groups; the null
-                // names interpolate as empty values and the page is the first one.
-                var path = $"patients/inter-groups?taxCode={Uri.EscapeDataString(patient.TaxCode)}&firstName={null}&lastName={null}&page={0}";
+                // The duplicate lookup filters only on tax code (escaped) across groups; the names
+                // are sent empty and the page is the first one.
+                var path = $"patients/inter-groups?taxCode={Uri.EscapeDataString(patient.TaxCode)}&firstName=&lastName=&page=0";
                 var existingUser = await HttpServices.Instance.GetPagedListAsync<User>(path);
                 // Any hit stops the save, and only the first match's name is shown to the user.
                 if (existingUser is object && existingUser.Count > 0)
@@ -155,11 +155,11 @@ namespace LiveCapture.ViewModel
                 //chiedo all'utente il gruppo dove fare il check in
                 if (DoctorHelper.ChooseWorkingGroupAfter)
                 {
-                    var selectWg = new SelectWorkingGroupWindowNew(null, SelectWorkingGroupWindowNew.ChooseType.Select);
-                    var result = selectWg.ShowDialog();
-                    if (result is object && (bool)result)
+                    var selectWorkingGroupWindow = new SelectWorkingGroupWindowNew(null, SelectWorkingGroupWindowNew.ChooseType.Select);
+                    var result = selectWorkingGroupWindow.ShowDialog();
+                    if (result == true)
                     {
-                        patient.UserGroups.Add(selectWg.SelectedUserGroup);
+                        patient.UserGroups.Add(selectWorkingGroupWindow.SelectedUserGroup);
                     }
                     else
                     {

@@ -62,7 +62,7 @@ namespace LiveCapture.ViewModel
 
         private async Task SearchBluetoothDevicesAsync()
         {
-            Logger.Info($"Enter");
+            Logger.Info("Enter");
 
             try
             {
