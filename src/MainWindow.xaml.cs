@@ -112,8 +112,8 @@ namespace LiveCapture
                 string fileName = GetFileNameFromUrl(url);
                 Directory.CreateDirectory(".\\temp\\");
                 string localFilePath = Path.Combine(".\\temp\\", fileName);
-                WebClient c = new WebClient();
-                await c.DownloadFileTaskAsync(url, localFilePath);
+                WebClient webClient = new WebClient();
+                await webClient.DownloadFileTaskAsync(url, localFilePath);
                 System.Diagnostics.Process.Start(localFilePath);
                 Application.Current.Shutdown();
             }

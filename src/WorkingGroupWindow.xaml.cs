@@ -81,9 +81,8 @@ namespace LiveCapture
         {
             Logger.Info("Ok_Click");
 
-            if (userGroupsListBox.SelectedItem is UserGroup)
+            if (userGroupsListBox.SelectedItem is UserGroup group)
             {
-                var group = userGroupsListBox.SelectedItem as UserGroup;
                 Logger.Info("Ok_Click - Selected working group: {0}", group.ToJson());
 
                 DoctorHelper.CurrentWorkingGroup = group;

@@ -16,11 +16,11 @@ namespace LiveCapture.Converter
         /// <returns></returns>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is DateTime)
+            if (value is DateTime date)
             {
                 // Shows the date with no leading zeros, e.g. 5/3/2024. Any value that is not a
                 // DateTime shows as an empty string.
-                return ((DateTime)value).ToString("d/M/yyyy");
+                return date.ToString("d/M/yyyy");
             }
             return string.Empty;
         }
