@@ -136,18 +136,17 @@ namespace LiveCapture.ViewModels
 
         private void SetCharateristicParser()
         {
-            var local = UserDialogs.Instance;
-            local.ShowLoading(Strings.DetectingDevice);
+            UserDialogs.Instance.ShowLoading(Strings.DetectingDevice);
 
             var bluetoothType = mBluetoothAdapter.DetectBluetoothParser(mBluetoothParser);
-            local.HideLoading();
+            UserDialogs.Instance.HideLoading();
             UserDialogs.Instance.Alert(bluetoothType);
             Debug.Log($"BluetoothMeasurementViewModel -> SetCharateristicParser | Detected: {bluetoothType}");
         }
 
         protected override void Characteristic_ValueUpdated(object sender, CharacteristicUpdatedEventArgs e)
         {
-            Debug.Log($"BluetoothMeasurementViewModel -> Characteristic_ValueUpdated");
+            Debug.Log("BluetoothMeasurementViewModel -> Characteristic_ValueUpdated");
 
             BluetoothParserResult result;
 

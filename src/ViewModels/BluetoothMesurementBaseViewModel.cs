@@ -242,7 +242,7 @@ namespace LiveCapture.ViewModels
             // first one.
             if (!mBluetoothParser.Done)
             {
-                Debug.Log($"BluetoothMesurementBaseViewModel -> FinishMeasurement");
+                Debug.Log("BluetoothMesurementBaseViewModel -> FinishMeasurement");
 
                 SoundManager.
                     Instance.
@@ -375,7 +375,7 @@ namespace LiveCapture.ViewModels
             // Scanning is stopped first so that connecting to queued devices does not compete with
             // an active scan.
             await mBluetoothAdapter.StopScanningForDevicesAsync();
-            Debug.Log($"BluetoothMesurementBaseViewModel -> DeviceDiscovertyTimer_Elapsed");
+            Debug.Log("BluetoothMesurementBaseViewModel -> DeviceDiscovertyTimer_Elapsed");
 
             while (true)
             {
@@ -413,30 +413,29 @@ namespace LiveCapture.ViewModels
                     continue;
                 }
 
-                var clocked = false;
+                var timedOut = false;
                 var seconds = 5;
 
-                var local = this;
                 // Per-device timeout timer that fires once, one second after it starts. Its
-                // handler unsubscribes itself, disposes the timer and sets clocked. It then tears
+                // handler unsubscribes itself, disposes the timer and sets timedOut. It then tears
                 // down notifications, disposes the service and disconnects the device.
-                var t = new System.Timers.Timer(1000);
+                var timeoutTimer = new System.Timers.Timer(1000);
                 var cancellationTokenSource = new CancellationTokenSource();
 
                 async void discoveryTimeout(object s, ElapsedEventArgs e)
                 {
-                    t.Elapsed -= discoveryTimeout;
-                    t.Dispose();
-                    clocked = true;
+                    timeoutTimer.Elapsed -= discoveryTimeout;
+                    timeoutTimer.Dispose();
+                    timedOut = true;
                     cancellationTokenSource.Cancel();
 
-                    await local.DisableCharacteristicNotificationsAsync(mCharacteristic, Characteristic_ValueUpdated);
-                    await local.mService.DisposeAsync();
+                    await DisableCharacteristicNotificationsAsync(mCharacteristic, Characteristic_ValueUpdated);
+                    await mService.DisposeAsync();
 
-                    await local.mBluetoothAdapter.DisconnectDeviceAsync(device);
+                    await mBluetoothAdapter.DisconnectDeviceAsync(device);
                 }
-                t.Elapsed += discoveryTimeout;
-                t.Start();
+                timeoutTimer.Elapsed += discoveryTimeout;
+                timeoutTimer.Start();
 
                 // The check runs while the timeout counts; a rejected device goes on at once.
                 var checkDevice = CheckDeviceAsync(device);
@@ -449,7 +448,7 @@ namespace LiveCapture.ViewModels
 
                 // When the timeout has already fired, the device has been torn down and the loop
                 // moves on to the next queued device.
-                if (clocked)
+                if (timedOut)
                 {
                     continue;
                 }
@@ -458,9 +457,9 @@ namespace LiveCapture.ViewModels
                 // disposed, and it cannot later disconnect an accepted device. The discovery timer
                 // is stopped so that no new pass starts while this device is handled.
                 cancellationTokenSource.Cancel();
-                t.Elapsed -= discoveryTimeout;
-                t.Stop();
-                t.Dispose();
+                timeoutTimer.Elapsed -= discoveryTimeout;
+                timeoutTimer.Stop();
+                timeoutTimer.Dispose();
 
                 mDeviceDiscovertyTimer.Stop();
 

@@ -47,23 +47,22 @@ namespace LiveCapture.ViewModels
 
         private async void InitChangePasswordCommand()
         {
-            // The null test comes first so Length is never read on null. An empty string is
-            // rejected, but a password of only spaces passes.
-            if (oldPassword == null || oldPassword?.Length == 0)
+            // A missing or empty password is rejected, but a password of only spaces passes.
+            if (string.IsNullOrEmpty(oldPassword))
             {
                 await Utils.ShowAlert(Utils.Resources.GetString("ErrorOldPasswordCannotBeEmpty"),
                     Utils.PLEASE_VALIDATE_YOUR_INPUT);
                 return;
             }
 
-            if (newPassword == null || newPassword?.Length == 0)
+            if (string.IsNullOrEmpty(newPassword))
             {
                 await Utils.ShowAlert(Utils.Resources.GetString("ErrorNewPasswordCannotBeEmpty"),
                     Utils.PLEASE_VALIDATE_YOUR_INPUT);
                 return;
             }
 
-            if (confirmNewPassword == null || confirmNewPassword?.Length == 0)
+            if (string.IsNullOrEmpty(confirmNewPassword))
             {
                 await Utils.ShowAlert(Utils.Resources.GetString("ErrorConfirmNewPasswordCannotBeEmpty"),
                     Utils.PLEASE_VALIDATE_YOUR_INPUT);

@@ -73,7 +73,7 @@ namespace LiveCapture.ViewModels
                 // The bracketed count includes 3 extra seconds.
                 StateText =
                     $"{remainingTime.Minutes:00}:{remainingTime.Seconds:00} ({seconds + 3 - elapsedTimeSec} " +
-                    $"s)";
+                    "s)";
 
                 // The timer keeps ticking 3 seconds past the capture time and disposes itself on
                 // that tick. On the last ticks Progress goes above 1, for example 63/60 = 1.05.

@@ -106,9 +106,9 @@ namespace LiveCapture.ViewModels {
                                                                                    x.UserId == settings.CurrentUsername &&
                                                                                    x.IsActive == true);
             if (workingGroup != null) {
-                _ = NavigationService.NavigateAsync($"{nameof(MainMasterPage)}");
+                _ = NavigationService.NavigateAsync(nameof(MainMasterPage));
             } else {
-                var arg = await NavigationService.NavigateAsync($"{nameof(UserGroupsPage)}");
+                var arg = await NavigationService.NavigateAsync(nameof(UserGroupsPage));
                 // Handle is only called when the navigation result carries an exception.
                 arg.Exception?.Handle();
             }
@@ -119,7 +119,7 @@ namespace LiveCapture.ViewModels {
         /// </summary>
         private void NavigateToLogin() {
             settings.IsSignedIn = false;
-            _ = NavigationService.NavigateAsync($"{nameof(WelcomePage)}");
+            _ = NavigationService.NavigateAsync(nameof(WelcomePage));
         }
     }
 }

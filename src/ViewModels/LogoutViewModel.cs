@@ -31,7 +31,7 @@ namespace LiveCapture.ViewModels {
                 settings.IsSignedIn = false;
                 settings.Logout();
 
-                await NavigationService.NavigateAsync($"/LoginPage");
+                await NavigationService.NavigateAsync("/LoginPage");
             }
         }
 

@@ -122,13 +122,13 @@ namespace LiveCapture.ViewModels {
             // The Bluetooth settings entry opens QrCodePage and is added only for the Doctor
             // profile.
             if (settings.ServerCurrentUser.Profile == EmployeeProfile.Doctor) {
-                var bluetoothEbale = new MyMenuItem {
+                var bluetoothSettings = new MyMenuItem {
                     MenuIconSource = "ic_bluetooth_blue.png",
                     ElementName = "Bluetooth Ayarları",
                     NavigateTo = nameof(QrCodePage)
                 };
-                if (menuItems.Any(x => x.Id == bluetoothEbale.Id) == false) {
-                    menuItems.Add(bluetoothEbale);
+                if (menuItems.Any(x => x.Id == bluetoothSettings.Id) == false) {
+                    menuItems.Add(bluetoothSettings);
                 }
             }
             AddCommonsMenuItems();

@@ -25,7 +25,7 @@ namespace LiveCapture.ViewModels {
             } else {
                 // Any exception from the navigation result is handled rather than left on the
                 // result.
-                var arg = await NavigationService.NavigateAsync($"{nameof(UserGroupsPage)}");
+                var arg = await NavigationService.NavigateAsync(nameof(UserGroupsPage));
                 arg.Exception?.Handle();
             }
         }

@@ -69,11 +69,11 @@ namespace LiveCapture.ViewModels {
                 // The alert and the return navigation happen only on success.
                 settings.CurrentMeasurement = measurement;
                 if (isSuccess == true) {
-                    await App.Current.MainPage.DisplayAlert("Kaydedildi", $"İşlem başarılı oldu.", Constants.AlertOK);
+                    await App.Current.MainPage.DisplayAlert("Kaydedildi", "İşlem başarılı oldu.", Constants.AlertOK);
                     await NavigationService.GoBackAsync();
                 }
             } catch {
-                await App.Current.MainPage.DisplayAlert("Hata", $"İşlem başarısız oldu.", Constants.AlertOK);
+                await App.Current.MainPage.DisplayAlert("Hata", "İşlem başarısız oldu.", Constants.AlertOK);
             }
         }
 

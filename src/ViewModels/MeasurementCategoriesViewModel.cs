@@ -36,7 +36,7 @@ namespace LiveCapture.ViewModels {
 
         async void OpenMeasurementCategoryPage(MeasurementCategory measurementCategory) {
             // Relative navigation, so the category page is pushed on top of this one.
-            await NavigationService.NavigateAsync($"{nameof(MeasurementCategoryPage)}", new NavigationParameters { { nameof(MeasurementCategory), measurementCategory } });
+            await NavigationService.NavigateAsync(nameof(MeasurementCategoryPage), new NavigationParameters { { nameof(MeasurementCategory), measurementCategory } });
         }
 
         public void OnAppearing() {

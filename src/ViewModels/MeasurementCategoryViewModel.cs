@@ -50,7 +50,7 @@ namespace LiveCapture.ViewModels {
         /// </summary>
         async void Init() {
             if (settings.CurrentDevice.DeviceType == DeviceType.Manuel) {
-                await NavigationService.NavigateAsync($"{nameof(ManualMeasurementCategoryPage)}", new NavigationParameters { { nameof(MeasurementCategory), measurementCategory } });
+                await NavigationService.NavigateAsync(nameof(ManualMeasurementCategoryPage), new NavigationParameters { { nameof(MeasurementCategory), measurementCategory } });
 
                 return;
             }

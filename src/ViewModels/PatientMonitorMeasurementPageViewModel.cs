@@ -216,7 +216,7 @@ namespace LiveCapture.ViewModels
             // packets.
             if (e.Characteristic.Value.Length == 0)
             {
-                Debug.WriteLine($"Got empty data");
+                Debug.WriteLine("Got empty data");
                 return;
             }
             // Parsing is delegated to mHelper. It reports results through the On... callback
@@ -466,7 +466,7 @@ namespace LiveCapture.ViewModels
 
                 Task.Run(async () =>
                 {
-                    Debug.WriteLine($"in OnNavigatedTo(), starting Acquisition");
+                    Debug.WriteLine("in OnNavigatedTo(), starting Acquisition");
                     await Task.Delay(TimeSpan.FromSeconds(5));
                     // The start command needs the write characteristic of the connected device.
                     while (mWriteCharacteristic == null && !visit.IsCancellationRequested)
@@ -477,7 +477,7 @@ namespace LiveCapture.ViewModels
 
                 Task.Run(async () =>
                 {
-                    Debug.WriteLine($"in OnNavigatedTo(), starting scanning");
+                    Debug.WriteLine("in OnNavigatedTo(), starting scanning");
                     await Task.Delay(TimeSpan.FromSeconds(5));
                     await RequestLocationPermission();
                 });
@@ -715,7 +715,7 @@ namespace LiveCapture.ViewModels
         {
             Task.Run(async () =>
             {
-                Debug.WriteLine($"called WriteCommandAsync(StartPM) in TakeMeasurement()");
+                Debug.WriteLine("called WriteCommandAsync(StartPM) in TakeMeasurement()");
                 var result = await writeCommandAsync(new StartPM().ToByteArray());
             });
             mWriteCharacteristic.ValueUpdated += delegate
@@ -732,7 +732,7 @@ namespace LiveCapture.ViewModels
             //handle any notifying characteristics
             Task.Run(async () =>
             {
-                Debug.WriteLine($"called WriteCommandAsync(StopPM in CanceclMeasurement()");
+                Debug.WriteLine("called WriteCommandAsync(StopPM in CanceclMeasurement()");
                 var result = await writeCommandAsync(new StopPM().ToByteArray());
             });
         }
@@ -751,7 +751,7 @@ namespace LiveCapture.ViewModels
         {
             Device.InvokeOnMainThreadAsync(() =>
             {
-                Debug.WriteLine($"called WriteCommandAsync(StopPM in NibpNoResponseTimer");
+                Debug.WriteLine("called WriteCommandAsync(StopPM in NibpNoResponseTimer");
                 Task t = writeCommandAsync(new StopPM().ToByteArray());
                 mAcquisitionStatus = AcquisitionStatus.NibpError;
                 mNoResponseFromNibpTimer.Stop();
@@ -771,7 +771,7 @@ namespace LiveCapture.ViewModels
         {
             Device.BeginInvokeOnMainThread(async () =>
             {
-                Debug.WriteLine($"called WriteCommandAsync(StartNibp) in TakeNibpMeasurement()");
+                Debug.WriteLine("called WriteCommandAsync(StartNibp) in TakeNibpMeasurement()");
                 await writeCommandAsync(new StartNibp().ToByteArray());
 
                 mNoResponseFromNibpTimer.Elapsed += NibpNoResponseTimer;
@@ -799,7 +799,7 @@ namespace LiveCapture.ViewModels
         /// </summary>
         async Task StartAcquisition()
         {
-            Debug.WriteLine($"in StartAcquisition()");
+            Debug.WriteLine("in StartAcquisition()");
             IsBusy = true;
             TakeMeasurement();
             Device.BeginInvokeOnMainThread(() => UserDialogs.Instance.AlertAsync($"{AppResources.DisconnectFromPatientMonitor}", "Attention", "Ok"));
@@ -924,11 +924,11 @@ namespace LiveCapture.ViewModels
             {
                 // Give BLE 100 msec to send the command
 
-                Debug.WriteLine($"called TakeMeasurement() in PatientMonitorMeasurementPageViewModel.SaveMeasurement()");
+                Debug.WriteLine("called TakeMeasurement() in PatientMonitorMeasurementPageViewModel.SaveMeasurement()");
                 TakeMeasurement();
 
                 Thread.Sleep(100);
-                Debug.WriteLine($"called GetStatePM() in PatientMonitorMeasurementPageViewModel.SaveMeasurement()");
+                Debug.WriteLine("called GetStatePM() in PatientMonitorMeasurementPageViewModel.SaveMeasurement()");
                 // The GetStatePM write is started without awaiting it, so the task ends as soon as
                 // the write is issued and its result is ignored.
                 mWriteCharacteristic.WriteAsync(new GetStatePM().ToByteArray());

@@ -32,7 +32,7 @@ namespace LiveCapture.ViewModels
             get => checkableMeasurementCategories;
             set
             {
-                _ = SetProperty(ref checkableMeasurementCategories, value);
+                SetProperty(ref checkableMeasurementCategories, value);
             }
         }
 
@@ -54,7 +54,7 @@ namespace LiveCapture.ViewModels
             get => selectedEcgType;
             set
             {
-                _ = SetProperty(ref selectedEcgType, value);
+                SetProperty(ref selectedEcgType, value);
             }
         }
 
@@ -64,7 +64,7 @@ namespace LiveCapture.ViewModels
             get => selectedShowRealTimeEcg;
             set
             {
-                _ = SetProperty(ref selectedShowRealTimeEcg, value);
+                SetProperty(ref selectedShowRealTimeEcg, value);
             }
         }
 
@@ -74,7 +74,7 @@ namespace LiveCapture.ViewModels
             get => selectedShowInitialEcgWarning;
             set
             {
-                _ = SetProperty(ref selectedShowInitialEcgWarning, value);
+                SetProperty(ref selectedShowInitialEcgWarning, value);
             }
         }
 
@@ -84,7 +84,7 @@ namespace LiveCapture.ViewModels
             get => selectedLanguage;
             set
             {
-                _ = SetProperty(ref selectedLanguage, value);
+                SetProperty(ref selectedLanguage, value);
             }
         }
 
@@ -94,7 +94,7 @@ namespace LiveCapture.ViewModels
             get => selectedTemperatureUnit;
             set
             {
-                _ = SetProperty(ref selectedTemperatureUnit, value);
+                SetProperty(ref selectedTemperatureUnit, value);
             }
         }
 
@@ -104,7 +104,7 @@ namespace LiveCapture.ViewModels
             get => selectedGlucoseAndCholesterolUnit;
             set
             {
-                _ = SetProperty(ref selectedGlucoseAndCholesterolUnit, value);
+                SetProperty(ref selectedGlucoseAndCholesterolUnit, value);
             }
         }
 
@@ -114,7 +114,7 @@ namespace LiveCapture.ViewModels
             get => selectedWeightUnit;
             set
             {
-                _ = SetProperty(ref selectedWeightUnit, value);
+                SetProperty(ref selectedWeightUnit, value);
             }
         }
 
@@ -124,7 +124,7 @@ namespace LiveCapture.ViewModels
             get => selectedBloodPressureType;
             set
             {
-                _ = SetProperty(ref selectedBloodPressureType, value);
+                SetProperty(ref selectedBloodPressureType, value);
             }
         }
 
@@ -134,7 +134,7 @@ namespace LiveCapture.ViewModels
             get => selectedWeightScaleType;
             set
             {
-                _ = SetProperty(ref selectedWeightScaleType, value);
+                SetProperty(ref selectedWeightScaleType, value);
             }
         }
 

@@ -24,7 +24,7 @@ namespace LiveCapture.ViewModels
         {
             set
             {
-                _ = SetProperty(ref selectedCity, value);
+                SetProperty(ref selectedCity, value);
             }
         }
 

@@ -19,9 +19,9 @@ namespace LiveCapture.ViewModels
     public class SearchPatientResultViewModel : PagedListViewModel<User>, INavigationAware, INavigatedAware
     {
         private User selectedUser;
-        public User SelectedUser { set { _ = SetProperty(ref selectedUser, value); } }
+        public User SelectedUser { set { SetProperty(ref selectedUser, value); } }
         private bool patientNotFound = false;
-        public bool PatientNotFound { get => patientNotFound; set { _ = SetProperty(ref patientNotFound, value); } }
+        public bool PatientNotFound { get => patientNotFound; set { SetProperty(ref patientNotFound, value); } }
         public DelegateCommand<User> PatientDetailCommand { get; }
         public DelegateCommand RegisterNewPatientCommand { get; }
         public override DelegateCommand LoadMoreItemsCommand { get; }
@@ -99,7 +99,7 @@ namespace LiveCapture.ViewModels
 
         private async void ShowSignUpPatientPage()
         {
-            await NavigationService.NavigateAsync($"SignUpPatientFirstPage", animated: true);
+            await NavigationService.NavigateAsync("SignUpPatientFirstPage", animated: true);
         }
 
         private async void ShowPatientInfo(User patient)

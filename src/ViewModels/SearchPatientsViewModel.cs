@@ -39,7 +39,7 @@ namespace LiveCapture.ViewModels
         {
             SearchCommand = new DelegateCommand(SearchPatientAsync);
             ScanTaxCodeCommand = new DelegateCommand(ScanTaxCodeBarCodeAsync);
-            AddPatientCommand = new DelegateCommand(NavigateToSingupPatientPage);
+            AddPatientCommand = new DelegateCommand(NavigateToSignUpPatientPage);
         }
         /// <summary>
         /// Because this is async void, exceptions cannot reach the caller, so every failure has to
@@ -80,7 +80,7 @@ namespace LiveCapture.ViewModels
                     ClearInputs();
                     // Choosing to add the patient opens the sign-up page.
                     if (await this.dialogService.AlertAsync(Translator.Instance.Translate("activity_searchpattient_notfound"), Translator.Instance.Translate("error_request"), Translator.Instance.Translate("user_add"), Translator.Instance.Translate("cancel")))
-                        NavigateToSingupPatientPage();
+                        NavigateToSignUpPatientPage();
                 }
                 else if (e is StructureAreaIDNotFoundError || e is UserAreaIDNotFoundError || e is HttpServiceError || e is HttpServiceTimeoutError)
                 {
@@ -116,7 +116,7 @@ namespace LiveCapture.ViewModels
         }
         
         public DelegateCommand AddPatientCommand { get; }
-        async void NavigateToSingupPatientPage()
+        async void NavigateToSignUpPatientPage()
         {
             await this.navigationService.NavigateAsync("MainPage/PatientDataNavigationPage/SignUpPatientPage");
             // The inputs are cleared only after the navigation has been awaited.

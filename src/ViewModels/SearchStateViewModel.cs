@@ -44,12 +44,12 @@ namespace LiveCapture.ViewModels
         /// A blank or whitespace query restores the full list instance. Any other query builds a
         /// new collection from a lower-cased substring match on Name, so "ita" keeps "Italy".
         /// </summary>
-        void SearchState(string s)
+        void SearchState(string query)
         {
-            if (string.IsNullOrWhiteSpace(s))
+            if (string.IsNullOrWhiteSpace(query))
                 FilteredStates = states;
             else
-                FilteredStates = new ObservableCollection<State>(states.Where(state => state.Name.ToLower().Contains(s.ToLower())));
+                FilteredStates = new ObservableCollection<State>(states.Where(state => state.Name.ToLower().Contains(query.ToLower())));
         }
         
         public void OnAppearing()

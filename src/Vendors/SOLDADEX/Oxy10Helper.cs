@@ -17,8 +17,8 @@ namespace LiveCapture.Vendors.SOLDADEX
         public static byte[] EnableActiveSendingCommand = { 0xF0, 0x04, 0x02, 0x08, 0x0F, 0x2B };
 
         /// <summary>
-        /// The hear beat commands.
+        /// The heart beat commands.
         /// </summary>
-        public static byte[] HearBeatCommands = { 0xF0, 0x44, 0x00, 0x44 };
+        public static byte[] HeartBeatCommands = { 0xF0, 0x44, 0x00, 0x44 };
     }
 }
