@@ -87,7 +87,7 @@ namespace LiveCapture.ViewModels
         void UpdatePageInfo()
         {
             // With both counters at 1, as OnNavigatedTo sets them, this yields "1/1".
-            PageInfo = $"{pageNumber.ToString()}/{totalPages.ToString()}";
+            PageInfo = $"{pageNumber}/{totalPages}";
         }
 
         async void ShowEcgSettingsPopup()

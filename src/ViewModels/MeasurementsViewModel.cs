@@ -166,9 +166,9 @@ namespace LiveCapture.ViewModels
             {
                 // When a User arrives under UserObjectKey, only the patient-info flag is set: a
                 // user in 2 groups gives true, one in 1 group gives false.
-                if (parameters.ContainsKey(UserStruct.UserObjectKey) && parameters[UserStruct.UserObjectKey] is User checkableMeasurementCategory)
+                if (parameters.ContainsKey(UserStruct.UserObjectKey) && parameters[UserStruct.UserObjectKey] is User user)
                 {
-                    ShowPatientInfo = checkableMeasurementCategory.UserGroups.Count > 1;
+                    ShowPatientInfo = user.UserGroups.Count > 1;
                 }
                 else
                 {
@@ -177,8 +177,7 @@ namespace LiveCapture.ViewModels
                         // The list holds a single category built from
                         // UserStruct.NewDefaultInstance(), so the collection starts with exactly
                         // one toggle whose CategoryId is that category's Id.
-                        var lst = new List<DomainBase>() { new MeasurementCategory(UserStruct.NewDefaultInstance()) };
-                        var categoryIds = lst;
+                        var categoryIds = new List<DomainBase>() { new MeasurementCategory(UserStruct.NewDefaultInstance()) };
                         MeasurementCategories = new ObservableCollection<CheckableMeasurementCategory>(categoryIds.Select(i => new CheckableMeasurementCategory(i as MeasurementCategory) { CategoryId = i.Id }));
                         if ((parameters.ContainsKey("selectedActions") && parameters["selectedActions"] is ObservableCollection<ActionItem> items))
                         {
@@ -187,7 +186,7 @@ namespace LiveCapture.ViewModels
                                 // Matches each ActionItem Id to a CategoryId. SingleOrDefault
                                 // throws if two toggles share an id, and unmatched items are
                                 // ignored.
-                                var category = MeasurementCategories.SingleOrDefault(i => (i as CheckableMeasurementCategory).CategoryId == c.Id);
+                                var category = MeasurementCategories.SingleOrDefault(i => i.CategoryId == c.Id);
                                 if (category != null)
                                 {
                                     category.IsSelected = true;
@@ -225,7 +224,7 @@ namespace LiveCapture.ViewModels
             Items.Clear();
             // A null category or one flagged NoCategory reloads unfiltered (false); any other
             // reloads filtered (true).
-            if (category == null || (category as CheckableMeasurementCategory).NoCategory)
+            if (category == null || category.NoCategory)
             {
                 await InitializeMeasurements(false);
             }
@@ -238,7 +237,7 @@ namespace LiveCapture.ViewModels
             // with a new EventArgs as the sender.
             MessagingCenter.Send(
                new EventArgs(),
-               EventMessageNames.UpdateCategoriesMessage, MeasurementCategories.Where(i => (i as CheckableMeasurementCategory).IsSelected == true).Select(i => (i as CheckableMeasurementCategory).CategoryId).ToList());
+               EventMessageNames.UpdateCategoriesMessage, MeasurementCategories.Where(i => i.IsSelected == true).Select(i => i.CategoryId).ToList());
 
         }
 

@@ -186,9 +186,9 @@ namespace LiveCapture.ViewModels
                     // Without a patient, the text uses the first two characters of the user's name
                     // plus a label keyed by the first role with spaces turned into underscores;
                     // for example, role "Care Giver" gives key "Care_Giver".
-                    var mngr = AccessControlHelper.GetLabelManager();
+                    var labelManager = AccessControlHelper.GetLabelManager();
 
-                    return  $"{Labels.Hi} {AccessControlHelper.CurrentUser.Name.Substring(0,2)} {mngr.GetLabelFor($"{AccessControlHelper.CurrentUser.Roles[0].ToString().Replace(" ", "_")}")}, {DateTime.Now.DayOfWeek} {DateTime.Now.ToString("dd MMMM", new System.Globalization.CultureInfo("en-US"))}";
+                    return  $"{Labels.Hi} {AccessControlHelper.CurrentUser.Name.Substring(0,2)} {labelManager.GetLabelFor($"{AccessControlHelper.CurrentUser.Roles[0].ToString().Replace(" ", "_")}")}, {DateTime.Now.DayOfWeek} {DateTime.Now.ToString("dd MMMM", new System.Globalization.CultureInfo("en-US"))}";
                 }
             }
             catch (Exception e)

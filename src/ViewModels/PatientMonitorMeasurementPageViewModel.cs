@@ -59,7 +59,7 @@ namespace LiveCapture.ViewModels
         /// of the service, so notifications and written commands go through the same characteristic
         /// object.
         /// </summary>
-        private ICharacteristic mNotifiyCharacteristic;
+        private ICharacteristic mNotifyCharacteristic;
         private ICharacteristic mWriteCharacteristic;
         private bool mDeviceConnected = false;
         /// <summary>
@@ -83,8 +83,8 @@ namespace LiveCapture.ViewModels
         /// and the Draw...Wave methods remove from index 0.
         /// </summary>
         private List<double> mEcgWaveData;
-        private List<double> mSpO2WaweData;
-        private List<double> mRespWaweData;
+        private List<double> mSpO2WaveData;
+        private List<double> mRespWaveData;
 
         private string stateText;
         private string spo2;
@@ -311,8 +311,8 @@ namespace LiveCapture.ViewModels
         /// </summary>
         public void OnSpO2WaveReceived(int dat)
         {
-            lock (mSpO2WaweData)
-                mSpO2WaweData.Add(dat);
+            lock (mSpO2WaveData)
+                mSpO2WaveData.Add(dat);
         }
 
         /// <summary>
@@ -387,8 +387,8 @@ namespace LiveCapture.ViewModels
                     if (mDevice != null)
                         await mBluetoothAdapter.DisconnectDeviceAsync(mDevice);
 
-                    if (mNotifiyCharacteristic != null)
-                        await mNotifiyCharacteristic.StopUpdatesAsync();
+                    if (mNotifyCharacteristic != null)
+                        await mNotifyCharacteristic.StopUpdatesAsync();
                 }
                 catch
                 {
@@ -431,7 +431,7 @@ namespace LiveCapture.ViewModels
                 // A device and characteristic of an earlier visit were disconnected on leaving.
                 mDevice = null;
                 mWriteCharacteristic = null;
-                var MainPage_P = (parameters as INavigationParameters).GetValue<Xamarin.Forms.Page>("PatientMonitorMeasurementPageViewModel_Page");
+                var mainPage = parameters.GetValue<Xamarin.Forms.Page>("PatientMonitorMeasurementPageViewModel_Page");
 
                 StateText = AppResources.Connecting;
 
@@ -448,8 +448,8 @@ namespace LiveCapture.ViewModels
                 mHelper = new PatientMonitorHelper(this);
 
                 mEcgWaveData = new List<double>();
-                mSpO2WaweData = new List<double>();
-                mRespWaweData = new List<double>();
+                mSpO2WaveData = new List<double>();
+                mRespWaveData = new List<double>();
 
                 SaveButtonVisible = false;
                 // SaveButtonVisible is set to true 30 seconds after navigation, on the main
@@ -461,8 +461,8 @@ namespace LiveCapture.ViewModels
                 });
 
                 mEcgWaveData.Clear();
-                mSpO2WaweData.Clear();
-                mRespWaweData.Clear();
+                mSpO2WaveData.Clear();
+                mRespWaveData.Clear();
 
                 Task.Run(async () =>
                 {
@@ -591,7 +591,7 @@ namespace LiveCapture.ViewModels
             // observed here.
             if (mDevices.TryDequeue(out var device))
             {
-                var task = TaskConnectAsync(device);
+                _ = TaskConnectAsync(device);
             }
             // A monitor connected by DeviceDiscovered during the scan is not queued.
             else if (mDevice == null)
@@ -634,27 +634,23 @@ namespace LiveCapture.ViewModels
                 {
                     var characteristics = await mService.GetCharacteristicsAsync();
 
-                    var characteristicNotification = characteristics;
-
                     // FirstOrDefault returns null on an empty list, which skips the notification
                     // subscription.
-                    mNotifiyCharacteristic = characteristicNotification.FirstOrDefault();
+                    mNotifyCharacteristic = characteristics.FirstOrDefault();
 
-                    if (mNotifiyCharacteristic != null)
+                    if (mNotifyCharacteristic != null)
                     {
                         // The handler is attached before StartUpdatesAsync so the first
                         // notification is not missed.
-                        mNotifiyCharacteristic.ValueUpdated += Characteristic_ValueUpdated;
+                        mNotifyCharacteristic.ValueUpdated += Characteristic_ValueUpdated;
 
-                        await mNotifiyCharacteristic.StartUpdatesAsync();
+                        await mNotifyCharacteristic.StartUpdatesAsync();
 
 
                     }
-                    var characteristicData = characteristics;
-
                     // Same list and same FirstOrDefault call, so this is the same object as
-                    // mNotifiyCharacteristic.
-                    mWriteCharacteristic = characteristicData.FirstOrDefault();
+                    // mNotifyCharacteristic.
+                    mWriteCharacteristic = characteristics.FirstOrDefault();
 
 
                     if (mWriteCharacteristic != null)
@@ -752,7 +748,7 @@ namespace LiveCapture.ViewModels
             Device.InvokeOnMainThreadAsync(() =>
             {
                 Debug.WriteLine("called WriteCommandAsync(StopPM in NibpNoResponseTimer");
-                Task t = writeCommandAsync(new StopPM().ToByteArray());
+                _ = writeCommandAsync(new StopPM().ToByteArray());
                 mAcquisitionStatus = AcquisitionStatus.NibpError;
                 mNoResponseFromNibpTimer.Stop();
 
@@ -802,7 +798,7 @@ namespace LiveCapture.ViewModels
             Debug.WriteLine("in StartAcquisition()");
             IsBusy = true;
             TakeMeasurement();
-            Device.BeginInvokeOnMainThread(() => UserDialogs.Instance.AlertAsync($"{AppResources.DisconnectFromPatientMonitor}", "Attention", "Ok"));
+            Device.BeginInvokeOnMainThread(() => UserDialogs.Instance.AlertAsync(AppResources.DisconnectFromPatientMonitor, "Attention", "Ok"));
         }
 
         /// <summary>
@@ -825,25 +821,25 @@ namespace LiveCapture.ViewModels
 
         void DrawSpO2Wave()
         {
-            lock (mSpO2WaweData)
+            lock (mSpO2WaveData)
             {
-                if (mSpO2WaweData.Count == 0) return;
+                if (mSpO2WaveData.Count == 0) return;
 
-                var currentItem = (int)mSpO2WaweData[0];
+                var currentItem = (int)mSpO2WaveData[0];
                 SpO2WaveCurrentValue = currentItem;
 
-                mSpO2WaweData.RemoveAt(0);
+                mSpO2WaveData.RemoveAt(0);
             }
         }
 
         void DrawRespWave()
         {
-            if (mRespWaweData.Count == 0) return;
+            if (mRespWaveData.Count == 0) return;
 
-            var currentItem = (int)mRespWaweData[0];
+            var currentItem = (int)mRespWaveData[0];
             RespWaveCurrentValue = currentItem;
 
-            mRespWaweData.RemoveAt(0);
+            mRespWaveData.RemoveAt(0);
         }
 
         void StateTimerElapsed(object s, ElapsedEventArgs e)
@@ -860,7 +856,6 @@ namespace LiveCapture.ViewModels
         /// </summary>
         private async void FinishMeasurement()
         {
-            saveButtonVisible = false;
             saveButtonVisible = false;
 
             Task.Run(async () => await writeCommandAsync(new StopPM().ToByteArray()));
@@ -980,11 +975,11 @@ namespace LiveCapture.ViewModels
             Debug.WriteLine($"Max ECG value is {mEcgWaveData.Max()}");
             Debug.WriteLine($"Min ECG value is {mEcgWaveData.Min()}");
 
-            Debug.WriteLine($"Max SpO2 value is {mSpO2WaweData.Max()}");
-            Debug.WriteLine($"Min SpO2 value is {mSpO2WaweData.Min()}");
+            Debug.WriteLine($"Max SpO2 value is {mSpO2WaveData.Max()}");
+            Debug.WriteLine($"Min SpO2 value is {mSpO2WaveData.Min()}");
 
-            Debug.WriteLine($"Max Respiration value is {mRespWaweData.Max()}");
-            Debug.WriteLine($"Min Respiration value is {mRespWaweData.Min()}");
+            Debug.WriteLine($"Max Respiration value is {mRespWaveData.Max()}");
+            Debug.WriteLine($"Min Respiration value is {mRespWaveData.Min()}");
         }
     }
 }
