@@ -15,9 +15,9 @@ namespace LiveCapture.Utility.Bluetooth
         /// <summary>
         /// Setting a callback property again replaces the earlier delegate instead of adding to it.
         /// </summary>
-        private Action<int, int> OnProgressCallback;
-        private Action<string, string> OnShowValuesCallback;
-        private Action<Dictionary<MeasurementType, decimal>> OnFinishedCallback;
+        private Action<int, int> mProgressCallback;
+        private Action<string, string> mShowValuesCallback;
+        private Action<Dictionary<MeasurementType, decimal>> mFinishedCallback;
 
         public abstract void Parse(Plugin.BLE.Abstractions.Contracts.ICharacteristic characteristic);
 
@@ -25,32 +25,32 @@ namespace LiveCapture.Utility.Bluetooth
 
         public Action<int, int> ProgressCallback
         {
-            set { OnProgressCallback = value; }
+            set { mProgressCallback = value; }
         }
 
         public Action<string, string> ShowValuesCallback
         {
-            set { OnShowValuesCallback = value; }
+            set { mShowValuesCallback = value; }
         }
 
         public Action<Dictionary<MeasurementType, decimal>> FinishedCallback
         {
-            set { OnFinishedCallback = value; }
+            set { mFinishedCallback = value; }
         }
 
         protected void ShowValues(string value1, string value2)
         {
-            OnShowValuesCallback?.Invoke(value1, value2);
+            mShowValuesCallback?.Invoke(value1, value2);
         }
 
         protected void OnProgress(int progress, int duration)
         {
-            OnProgressCallback?.Invoke(progress, duration);
+            mProgressCallback?.Invoke(progress, duration);
         }
 
         protected void OnFinished(Dictionary<MeasurementType, decimal> values)
         {
-            OnFinishedCallback?.Invoke(values);
+            mFinishedCallback?.Invoke(values);
         }
     }
 }

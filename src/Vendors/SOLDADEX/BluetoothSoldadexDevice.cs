@@ -3,7 +3,7 @@
  * BluetoothSoldadexDevice property names, and holds the UUIDs, Bluetooth names and command bytes for
  * SOLDADEX blood pressure monitors and weight scales. The save methods write address, pairing password
  * and notes on every call, but write the device type only after checking the record returned by
- * GetPairedDevice. SavePariedDevices picks one device of the requested type from a list and hands
+ * GetPairedDevice. SavePairedDevices picks one device of the requested type from a list and hands
  * it to the single-device save. All methods share the same preference keys, so each save replaces
  * the previously stored address, password and notes. The UUID strings follow the Bluetooth base
  * UUID form.
@@ -123,7 +123,7 @@ namespace LiveCapture.Vendors.SOLDADEX
         /// <summary>
         /// The weight scale measurement command bye
         /// </summary>
-        public const byte WeightScaleMeasurementCommandBye = 0x9F;
+        public const byte WeightScaleMeasurementCommandByte = 0x9F;
 
         /// <summary>
         /// Gets the base time for soldadex device that starts from 2000/01/01.
@@ -141,8 +141,8 @@ namespace LiveCapture.Vendors.SOLDADEX
         /// <param name="deviceType">The device type.</param>
         /// <param name="notes">The device notes.</param>
         /// <param name="address">THe device address.</param>
-        /// <param name="paringPassword">The device password.</param>
-        public static void SavePariedDevice(DeviceType deviceType, string notes, Guid address, string paringPassword)
+        /// <param name="pairingPassword">The device password.</param>
+        public static void SavePairedDevice(DeviceType deviceType, string notes, Guid address, string pairingPassword)
         {
             // The record from GetPairedDevice decides, through its DeviceType, whether the type
             // key may be replaced.
@@ -159,7 +159,7 @@ namespace LiveCapture.Vendors.SOLDADEX
 
             // The Guid is stored in its default hyphenated string form.
             Preferences.Set(nameof(BluetoothSoldadexDevice.Address), address.ToString());
-            Preferences.Set(nameof(BluetoothSoldadexDevice.PairingPassword), paringPassword);
+            Preferences.Set(nameof(BluetoothSoldadexDevice.PairingPassword), pairingPassword);
             Preferences.Set(nameof(BluetoothSoldadexDevice.Notes), notes);
         }
 
@@ -167,12 +167,12 @@ namespace LiveCapture.Vendors.SOLDADEX
         /// Save Soldadex device into local preferences.
         /// </summary>
         /// <param name="device">The bluetooth device.</param>
-        public static void SavePariedDevice(BluetoothSoldadexDevice device)
+        public static void SavePairedDevice(BluetoothSoldadexDevice device)
         {
             var deviceType = device.DeviceType;
             var address = device.Address;
             var notes = device.Notes;
-            var paringPassword = device.PairingPassword;
+            var pairingPassword = device.PairingPassword;
             var oldDevice = GetPairedDevice();
             // The type is written whenever it differs from the stored one (Unknown included), so
             // the record never mixes the type of one device with the address of another.
@@ -184,7 +184,7 @@ namespace LiveCapture.Vendors.SOLDADEX
             // Written regardless of the check above, so the stored address always becomes this
             // device's.
             Preferences.Set(nameof(BluetoothSoldadexDevice.Address), address.ToString());
-            Preferences.Set(nameof(BluetoothSoldadexDevice.PairingPassword), paringPassword);
+            Preferences.Set(nameof(BluetoothSoldadexDevice.PairingPassword), pairingPassword);
             Preferences.Set(nameof(BluetoothSoldadexDevice.Notes), notes);
         }
 
@@ -193,14 +193,14 @@ namespace LiveCapture.Vendors.SOLDADEX
         /// </summary>
         /// <param name="devices">The paired devices.</param>
         /// <param name="deviceType">The device type.</param>
-        public static void SavePariedDevices(List<BluetoothSoldadexDevice> devices, DeviceType deviceType)
+        public static void SavePairedDevices(List<BluetoothSoldadexDevice> devices, DeviceType deviceType)
         {
             // FirstOrDefault takes only the first match, so further devices of the same type in
             // the list are ignored; a null list throws.
             var device = devices.FirstOrDefault(d => d.DeviceType == deviceType);
             if (device != null)
             {
-                SavePariedDevice(device);
+                SavePairedDevice(device);
             }
             else
             {
@@ -247,7 +247,7 @@ namespace LiveCapture.Vendors.SOLDADEX
             }
 
             lastConnectedDevices.Add(device);
-            // Unlike SavePariedDevice, every key is written unconditionally, including Id, which
+            // Unlike SavePairedDevice, every key is written unconditionally, including Id, which
             // neither save overload writes.
             Preferences.Set(nameof(BluetoothSoldadexDevice.DeviceType), (int)device.DeviceType);
             Preferences.Set(nameof(BluetoothSoldadexDevice.Id), device.Id.ToString());
