@@ -42,7 +42,7 @@ namespace LiveCapture.Domain
                 var holterInitResponse = EcgmacHolterHelper.HolterInitDialog(patientInfoXml);
                 // The XML is deleted only on success; after a cancel or an error it stays in
                 // .\temp.
-                if (holterInitResponse == 0)
+                if (holterInitResponse == EcgmacHolterHelper.HOLTER_SUCCESS)
                 {
                     Logger.Debug("DELETE patient info xml - Path: {0}", patientInfoXml);
                     // delete patient info xml
@@ -52,8 +52,8 @@ namespace LiveCapture.Domain
                 }
                 else
                 {
-                    // Status 3 means cancelled; any other non-zero value is an error.
-                    result.Code = holterInitResponse == 3 ? HolterResult.Codes.Cancelled : HolterResult.Codes.Error;
+                    // Any status other than cancel is an error.
+                    result.Code = holterInitResponse == EcgmacHolterHelper.HOLTER_CANCEL ? HolterResult.Codes.Cancelled : HolterResult.Codes.Error;
                 }
 
                 return result;
@@ -71,9 +71,10 @@ namespace LiveCapture.Domain
                 var nhdFullPath = $@".\temp\{DateTime.Now:yyyy-MM-dd HH-mm-ss}_temp_nhd.nhd";
                 var patientInfoXmlFullPath = $@".\temp\{DateTime.Now:yyyy-MM-dd HH-mm-ss}_temp_patient_info.xml";
 
-                // 18, 5 and 0 are passed to the vendor reader as they are.
-                var readDataResponse = EcgmacHolterHelper.HolterReadDataDialog(nhdFullPath, patientInfoXmlFullPath, 18, 5, 0);
-                if (readDataResponse == 0)
+                // The reader filters the recording at 0.67 Hz high pass, 30 Hz low pass and a 50 Hz notch.
+                var readDataResponse = EcgmacHolterHelper.HolterReadDataDialog(nhdFullPath, patientInfoXmlFullPath,
+                    EcgmacHolterHelper.FILTER_HP_067HZ, EcgmacHolterHelper.FILTER_LP_30HZ, EcgmacHolterHelper.FILTER_NOTCH_50HZ);
+                if (readDataResponse == EcgmacHolterHelper.HOLTER_SUCCESS)
                 {
                     // read patient info from xml
                     var doc = new XmlDocument();
@@ -119,7 +120,7 @@ namespace LiveCapture.Domain
                 }
                 else
                 {
-                    result.Code = readDataResponse == 3 ? HolterResult.Codes.Cancelled : HolterResult.Codes.Error;
+                    result.Code = readDataResponse == EcgmacHolterHelper.HOLTER_CANCEL ? HolterResult.Codes.Cancelled : HolterResult.Codes.Error;
                 }
 
                 return result;
