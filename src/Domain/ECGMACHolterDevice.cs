@@ -71,7 +71,6 @@ namespace LiveCapture.Domain
                 var nhdFullPath = $@".\temp\{DateTime.Now:yyyy-MM-dd HH-mm-ss}_temp_nhd.nhd";
                 var patientInfoXmlFullPath = $@".\temp\{DateTime.Now:yyyy-MM-dd HH-mm-ss}_temp_patient_info.xml";
 
-                // The reader filters the recording at 0.67 Hz high pass, 30 Hz low pass and a 50 Hz notch.
                 var readDataResponse = EcgmacHolterHelper.HolterReadDataDialog(nhdFullPath, patientInfoXmlFullPath,
                     EcgmacHolterHelper.FILTER_HP_067HZ, EcgmacHolterHelper.FILTER_LP_30HZ, EcgmacHolterHelper.FILTER_NOTCH_50HZ);
                 if (readDataResponse == EcgmacHolterHelper.HOLTER_SUCCESS)
